@@ -1,0 +1,18 @@
+using RENDANOR.LTT.Config;
+using RENDANOR.LTT.ViewModels.Base;
+using RENDANOR.LTT.ViewModels.Settings;
+
+namespace RENDANOR.LTT.ViewModels.Advanced
+{
+    /// <summary>
+    /// Same names and numbers as ErrorStatusState; keep the two in step.
+    /// </summary>
+    public enum ErrorState
+    {
+        NOFAILURE = 0,
+        FAILURE_CURRENT = 1,
+        FAILURE_PREV = 2,
+        FAILURE_ACK = 3,
+        OFF = 4,
+    }
+}

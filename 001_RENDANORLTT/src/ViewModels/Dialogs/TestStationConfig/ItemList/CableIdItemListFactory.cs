@@ -1,0 +1,25 @@
+using RENDANOR.LTT.Model.EF;
+using static RENDANOR.LTT.Model.EF.Config;
+
+namespace RENDANOR.LTT.ViewModels.Dialogs.TestStationConfig.ItemList
+{
+    /// <summary>
+    /// Every entry this factory builds starts out enabled.
+    /// </summary>
+    public class CableIdItemListFactory : IItemListFactory<string>
+    {
+
+        public ItemListBase<string> CreateNewItemList(string name)
+        {
+            return new CableIdItemList(name, true);
+        }
+
+        /// <summary>
+        /// Wraps the order's CableId value as the entry.
+        /// </summary>
+        public ItemListBase<string> CreateNewItemList(TestOrder item)
+        {
+            return new CableIdItemList(item.CableId, true);
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using RENDANOR.LTT.Model.EF;
+using static RENDANOR.LTT.Model.EF.Config;
+
+namespace RENDANOR.LTT.ViewModels.Dialogs.TestStationConfig.ItemList
+{
+    /// <summary>
+    /// Test order entry named by its TestOrderName. The item must be non-null.
+    /// </summary>
+    public class TestOrderIdItemList : ItemListBase<TestOrder>
+    {
+        public TestOrderIdItemList(TestOrder item, bool enabled)
+        {
+            Enabled = enabled;
+            Item = item;
+            ItemName = item.TestOrderName;
+        }
+    }
+}

@@ -1,0 +1,6 @@
+using RENDANOR.EventMessaging;
+using RENDANOR.EventMessaging.GenericSubscriber;
+
+namespace MesSyStreaming.TestStandInterface
+{
+}

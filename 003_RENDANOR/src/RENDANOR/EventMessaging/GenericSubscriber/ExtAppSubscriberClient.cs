@@ -1,0 +1,82 @@
+using RENDANOR.PipeMessaging;
+using RENDANOR.PipeMessaging.Client;
+using Newtonsoft.Json;
+using System;
+using System.Collections.Generic;
+using System.Text;
+
+#nullable disable
+namespace RENDANOR.EventMessaging.GenericSubscriber
+{
+  /// <summary>
+  /// Pipe client for an external application: sends its configuration and waits for "ACK", then
+  /// polls with "GetMessages".
+  /// </summary>
+  public class ExtAppSubscriberClient
+  {
+    private PipeMessagingClient client;
+    private object subscriptionDetails;
+
+    public ExtAppSubscriberClient(string PipeName) => this.client = new PipeMessagingClient(PipeName);
+
+    public bool ConnectedToServer() => this.client.IsConnected();
+
+    public bool TryToConnect(string StreamIdentifyer, object subscriptionDetails)
+    {
+      if (this.client.CanTryToConnect())
+        this.client.TryToConnect();
+      if (this.client.IsConnected())
+      {
+        this.subscriptionDetails = subscriptionDetails;
+        this.client.WriteMessage(new PipeMessage("Configuration", subscriptionDetails));
+        // ReadMessage blocks until the server replies to the configuration.
+        if (this.client.ReadMessage().MessageText != "ACK")
+          return false;
+        Console.WriteLine("Configuration passed!");
+      }
+      return this.client.IsConnected();
+    }
+
+    public void Disconnect()
+    {
+      if (!this.client.CanDisconnect())
+        return;
+      // The server is told before the pipe closes so it can acknowledge.
+      this.client.WriteMessage(new PipeMessage("CloseConnection", (object) null));
+      this.client.Disconnect();
+    }
+
+    public bool GetMessages<MessageType, PublicationDetails>(out string messages)
+    {
+      messages = string.Empty;
+      if (this.client.IsConnected())
+      {
+        this.client.WriteMessage(new PipeMessage("GetMessages", (object) null));
+        PipeMessage pipeMessage = this.client.ReadMessage();
+        // True means the server answered, even when Data was null and messages stays empty.
+        if (pipeMessage.MessageText == "Messages")
+        {
+          if (pipeMessage.Data != null)
+          {
+            pipeMessage.Data.ToString();
+            List<MessageType> list = new List<MessageType>();
+            StringBuilder stringBuilder = new StringBuilder();
+            list.AddRange((IEnumerable<MessageType>) pipeMessage.GetData<List<MessageType>>());
+            foreach (MessageType messageType in list)
+              (messageType as EventAggregatorMessage).publicationDetails = (IPublicationDetails) JsonConvert.DeserializeObject<object>((messageType as EventAggregatorMessage).publicationDetails.ToString());
+            foreach (MessageType message in list)
+            {
+              byte[] bytes = message is GenericCanMessage ? (message as GenericCanMessage).ConvertMessageToByteArray() : (message is GenericLinMessage ? (message as GenericLinMessage).ConvertMessageToByteArray() : (byte[]) null);
+              // Encoding.Default depends on the machine code page; a message that is neither CAN
+              // nor LIN gives null bytes and GetString throws.
+              stringBuilder.Append(Encoding.Default.GetString(bytes));
+            }
+            messages = stringBuilder.ToString();
+          }
+          return true;
+        }
+      }
+      return false;
+    }
+  }
+}

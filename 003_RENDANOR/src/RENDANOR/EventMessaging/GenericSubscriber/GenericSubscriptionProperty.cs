@@ -1,0 +1,23 @@
+using System;
+
+#nullable disable
+namespace RENDANOR.EventMessaging.GenericSubscriber
+{
+  public class GenericSubscriptionProperty<T> : ISubscription
+  {
+    public object subscriptionProperty { get; }
+
+    public GenericSubscriptionProperty(T subscriptionProperty) => this.subscriptionProperty = (object) subscriptionProperty;
+
+    public bool SubscriptionMatches(IPublicationDetails publicationDetails)
+    {
+      // Only publications of exactly GenericPublicationProperty<T> can match; any other T gives
+      // false.
+      if (!(publicationDetails is GenericPublicationProperty<T> publicationProperty))
+        return false;
+      // Dynamic Equals lets value types and overridden Equals compare by value; a null
+      // subscription value throws here.
+      return (bool) ((dynamic) this.subscriptionProperty).Equals(publicationProperty.publicationProperty);
+    }
+  }
+}

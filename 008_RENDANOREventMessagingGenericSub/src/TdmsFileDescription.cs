@@ -1,0 +1,199 @@
+using System.Collections.Generic;
+using System.Linq;
+using RENDANOR.TDMS.ReadWrite;
+
+namespace RENDANOR.EventMessaging.GenericSubscriber
+{
+    /// <summary>
+    /// Describes the groups, channels, properties and scaling of a measurement file before it is
+    /// written.
+    /// </summary>
+    public class TdmsFileDescription
+    {
+        internal FileProperties fileProperties { get; private set; }
+        internal List<ChannelGroup> ChannelGroups { get; }
+
+        internal List<Property> Properties { get; }
+
+        internal List<ChannelScaling> Scaling { get; }
+
+        public TdmsFileDescription()
+        {
+            ChannelGroups = new List<ChannelGroup>();
+            Properties = new List<Property>();
+            Scaling = new List<ChannelScaling>();
+            fileProperties = new FileProperties();
+        }
+
+        public TdmsFileDescription(FileProperties File,
+                                   List<ChannelGroup> ChannelGroups,
+                                   List<Property> Properties,
+                                   List<ChannelScaling> Scaling)
+        {
+            fileProperties = File;
+            this.ChannelGroups = ChannelGroups;
+            this.Properties = Properties;
+            this.Scaling = Scaling;
+        }
+
+        public void AddChannelGroup(string Name, string Description, List<Channel> tdmsChannels)
+        {
+            ChannelGroups.Add(new ChannelGroup(Name, Description, tdmsChannels));
+        }
+
+        public void AddChannelGroup(string Name, string Description)
+        {
+            ChannelGroups.Add(new ChannelGroup(Name, Description, new List<Channel>()));
+        }
+
+        /// <summary>
+        /// The group must be added first: First throws when no group has that name, and with
+        /// duplicate names the first one is used.
+        /// </summary>
+        public void AddChannel(string GroupName, string ChannelName, string Description, string UnitString, int TdmsChannelDataType)
+        {
+            GetChannelGroup(GroupName).AddChannel(ChannelName, Description, UnitString, TdmsChannelDataType);
+        }
+
+        private ChannelGroup GetChannelGroup(string GroupName)
+        {
+            return ChannelGroups.Where(x => x.Name == GroupName).First();
+        }
+
+
+        /// <summary>
+        /// The size is given in megabytes and stored in bytes.
+        /// </summary>
+        public void AddFileProperties(string filePath, string fileType, string Name, string Description, string Title,
+                                      string Author, long maxFileSize)
+        {
+            fileProperties = new FileProperties(filePath, fileType, Name, Description, Title, Author, maxFileSize);
+        }
+
+        public void AddProperty(Property tdmsProperty)
+        {
+            Properties.Add(tdmsProperty);
+        }
+
+
+
+        public void AddProperty(string ChannelGroupName, string ChannelName, string PropertyName, object PropertyValue)
+        {
+            Properties.Add(new Property(ChannelGroupName, ChannelName, PropertyName, PropertyValue));
+        }
+
+        public void AddScaling(string ChannelGroupName, string ChannelName, double Gain, double Offset)
+        {
+            Scaling.Add(new ChannelScaling(ChannelGroupName, ChannelName, Gain, Offset));
+        }
+
+        public void AddScaling(ChannelScaling ChannelScaling)
+        {
+            Scaling.Add(ChannelScaling);
+        }
+
+        public class ChannelScaling
+        {
+            public string ChannelGroupName { get; private set; }
+            public string ChannelName { get; private set; }
+            public double Gain { get; private set; }
+            public double Offset { get; private set; }
+
+            public ChannelScaling(string ChannelGroupName, string ChannelName, double Gain, double Offset)
+            {
+                this.ChannelGroupName = ChannelGroupName;
+                this.ChannelName = ChannelName;
+                this.Gain = Gain;
+                this.Offset = Offset;
+            }
+        }
+
+        public class Property
+        {
+            public string ChannelGroupName { get; }
+            public string ChannelName { get; }
+            public string PropertyName { get; }
+            public object PropertyValue { get; }
+
+            public Property(string ChannelGroupName, string ChannelName, string PropertyName, object PropertyValue)
+            {
+                this.ChannelGroupName = ChannelGroupName;
+                this.ChannelName = ChannelName;
+                this.PropertyName = PropertyName;
+                this.PropertyValue = PropertyValue;
+            }
+        }
+
+        public class FileProperties
+        {
+            public string filePath { get; set; }
+            public string fileType { get; }
+            public string Name { get; }
+            public string Description { get; }
+            public string Title { get; }
+            public string Author { get; }
+            public long maxFileSize { get; }
+
+            public FileProperties()
+            { }
+
+            public FileProperties(string filePath, string fileType, string Name, string Description, string Title,
+                string Author, long maxFileSizeInMegaByte)
+            {
+                this.filePath = filePath;
+                this.fileType = fileType;
+                this.Name = Name;
+                this.Description = Description;
+                this.Title = Title;
+                this.Author = Author;
+                // Megabytes to bytes: 10 gives 10 485 760. As long arithmetic, it overflows only
+                // for very large inputs.
+                maxFileSize = maxFileSizeInMegaByte * 1024 * 1024;
+            }
+        }
+
+        public class ChannelGroup
+        {
+            public string Name { get; }
+            public string Description { get; }
+
+            public List<Channel> Channels { get; }
+
+            public ChannelGroup(string name, string description, List<Channel> Channels)
+            {
+                Name = name;
+                Description = description;
+                this.Channels = Channels;
+            }
+
+            /// <summary>
+            /// The int is cast to TdmsSupportedDataTypes without a range check.
+            /// </summary>
+            public void AddChannel(string Name, string Description, string UnitString, int TdmsChannelDataType)
+            {
+                Channels.Add(new Channel(Name, Description, UnitString, (TdmsSupportedDataTypes)TdmsChannelDataType));
+            }
+
+            public void AddChannel(string Name, string Description, string UnitString, TdmsSupportedDataTypes TdmsChannelDataType)
+            {
+                Channels.Add(new Channel(Name, Description, UnitString, TdmsChannelDataType));
+            }
+        }
+
+        public class Channel
+        {
+            public string Name { get; }
+            public string Description { get; }
+            public string UnitString { get; }
+            public TdmsSupportedDataTypes TdmsChannelDataType { get; }
+
+            public Channel(string Name, string Description, string UnitString, TdmsSupportedDataTypes TdmsChannelDataType)
+            {
+                this.Name = Name;
+                this.Description = Description;
+                this.UnitString = UnitString;
+                this.TdmsChannelDataType = TdmsChannelDataType;
+            }
+        }
+    }
+}
