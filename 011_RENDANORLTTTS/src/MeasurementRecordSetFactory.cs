@@ -50,14 +50,14 @@ namespace RENDANOR.LTT.TS
             {
                 switch (_recordingConfig.RecordingSchema)
                 {
-                    case LttDataRecordingConfig.RecordingSchemaEnum.ByCycleMultiple:
+                    case LttDataRecordingConfig.RecordingSchemaEnum.RecordByCycle:
                         // Records every Nth cycle, e.g. Parameter 100 records at cycles 0, 100,
                         // 200. A Parameter of 0 throws DivideByZeroException.
                         return (CurrentCycles % _recordingConfig.Parameter == 0);
-                    case LttDataRecordingConfig.RecordingSchemaEnum.ByTCC:
+                    case LttDataRecordingConfig.RecordingSchemaEnum.RecordByTcc:
                         // Records only while the TCC value equals the parameter exactly.
                         return (TCC == _recordingConfig.Parameter);
-                    case LttDataRecordingConfig.RecordingSchemaEnum.ByTime:
+                    case LttDataRecordingConfig.RecordingSchemaEnum.RecordByTime:
                         return RecordingByTimeIsActive;
                     default:
                         return true;
@@ -74,7 +74,7 @@ namespace RENDANOR.LTT.TS
         public bool IsValidRecord(TestResult result)
         {
             // BOOL and STRING were filtered out in old TS too...
-            if (Result.LimitType != LimitDataType.Numeric)
+            if (Result.LimitType != LimitDataType.NUMERIC)
             {
                 return false;
             }

@@ -46,9 +46,9 @@ namespace RENDANOR.LTT.TS
         {
             switch (_recordingConfig.RecordingSchema)
             {
-                case LttDataRecordingConfig.RecordingSchemaEnum.ByCycle:
-                case LttDataRecordingConfig.RecordingSchemaEnum.ByCycleMultiple:
-                case LttDataRecordingConfig.RecordingSchemaEnum.ByTCC:
+                case LttDataRecordingConfig.RecordingSchemaEnum.RecordAll:
+                case LttDataRecordingConfig.RecordingSchemaEnum.RecordByCycle:
+                case LttDataRecordingConfig.RecordingSchemaEnum.RecordByTcc:
                     if (_currentCycle != resultFactory.CurrentCycles)
                     {
                         _currentCycle = resultFactory.CurrentCycles;
@@ -56,7 +56,7 @@ namespace RENDANOR.LTT.TS
                     }
 
                     break;
-                case LttDataRecordingConfig.RecordingSchemaEnum.ByTime:
+                case LttDataRecordingConfig.RecordingSchemaEnum.RecordByTime:
                     // While time-based recording is inactive the flags are cleared on every call,
                     // so the next active window starts with none set.
                     if (!resultFactory.RecordingByTimeIsActive)

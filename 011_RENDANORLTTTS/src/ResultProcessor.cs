@@ -132,7 +132,7 @@ namespace RENDANOR.LTT.TS
 
             var propertyObject = context.AsPropertyObject();
 
-            // The stored number is cast to the enum; a value outside NumVal and StringVal sets
+            // The stored number is cast to the enum; a value outside NUMERIC and STRING sets
             // neither result nor status below.
             var dataType = (LimitDataType)(int)propertyObject.GetValNumber("Step.LimitStepData.LimitData.DataType", 0);
 
@@ -161,13 +161,13 @@ namespace RENDANOR.LTT.TS
             //set result value
             switch (dataType)
             {
-                case LimitDataType.NumVal:
+                case LimitDataType.NUMERIC:
                     // The option 16 is passed to TestStand unchanged when reading the evaluated
                     // number.
                     propertyObject.SetValNumber("Step.Result.Numeric", 0, dataSourcePropObj.GetValNumber(string.Empty, 16));
                     break;
 
-                case LimitDataType.StringVal:
+                case LimitDataType.STRING:
                     propertyObject.SetValString("Step.Result.String", 0, dataSourcePropObj.GetValString(string.Empty, 0));
                     break;
             }
@@ -180,7 +180,7 @@ namespace RENDANOR.LTT.TS
             //check limits
             switch (dataType)
             {
-                case LimitDataType.NumVal:
+                case LimitDataType.NUMERIC:
                     {
                         // NumVal1 is the high limit and NumVal2 the low limit.
                         double value = propertyObject.GetValNumber("Step.Result.Numeric", 0);
@@ -194,7 +194,7 @@ namespace RENDANOR.LTT.TS
                         propertyObject.SetValString("Step.Result.Status", 0, CheckLimits(value, low, high, comparator));
                         break;
                     }
-                case LimitDataType.StringVal:
+                case LimitDataType.STRING:
                     {
                         var value = propertyObject.GetValString("Step.Result.String", 0);
                         var expectedValue = propertyObject.GetValString("Step.LimitStepData.LimitData.StringVal", 0);
@@ -285,7 +285,7 @@ namespace RENDANOR.LTT.TS
                 _appLog.Debug($"ResultProcessor[{ID}]({UID}): init CSV: {_sw.ElapsedMilliseconds} ms");
             }
 
-            if (this._recordingConfig.HasOutputTypeSet(LttDataRecordingConfig.RecordingOutputTypeEnum.Mdf))
+            if (this._recordingConfig.HasOutputTypeSet(LttDataRecordingConfig.RecordingOutputTypeEnum.Mdf4))
             {
                 _sw.Restart();
                 IMesDatModel model = this.InitializeMDFRecording();
@@ -371,7 +371,7 @@ namespace RENDANOR.LTT.TS
                     model = this.InitializeCSVRecording();
                     break;
 
-                case LttDataRecordingConfig.RecordingOutputTypeEnum.Mdf:
+                case LttDataRecordingConfig.RecordingOutputTypeEnum.Mdf4:
                     model = this.InitializeMDFRecording();
                     break;
 
@@ -701,7 +701,7 @@ namespace RENDANOR.LTT.TS
                     measDataType = typeof(MesDatCsvModel);
                     break;
 
-                case LttDataRecordingConfig.RecordingOutputTypeEnum.Mdf:
+                case LttDataRecordingConfig.RecordingOutputTypeEnum.Mdf4:
                     measDataType = typeof(MesDatMdfModel);
                     break;
             }
@@ -758,7 +758,7 @@ namespace RENDANOR.LTT.TS
                 var name = this._historyConfig.GetName(columnId);
                 // The insert date column is always named "Original Date", whatever the config
                 // says.
-                if (columnId == HistoryColumnID.InsertDateColumn)
+                if (columnId == HistoryColumnID.Time)
                 {
                     name = "Original Date";
                 }

@@ -42,7 +42,7 @@ namespace RENDANOR.LTT.TS
                 Unit = (string)po.GetValString("Result.Units", (int)PropertyOptions.PropOption_NoOptions);
                 var PropObjectFormat = po.GetPropertyObject("Result.Numeric", (int)PropertyOptions.PropOption_NoOptions);
 
-                if (LimitType == LimitDataType.Numeric)
+                if (LimitType == LimitDataType.NUMERIC)
                 {
                     ActualValue = (double)po.GetValNumber("Result.Numeric", (int)PropertyOptions.PropOption_NoOptions);
                     // Formatted with the step's own numeric format; the record later parses this
@@ -54,7 +54,7 @@ namespace RENDANOR.LTT.TS
                     ActualValue = FormattedActualValue = (string)po.GetValString("Result.String", (int)PropertyOptions.PropOption_NoOptions);
                 }
 
-                if (LimitType == LimitDataType.Numeric)
+                if (LimitType == LimitDataType.NUMERIC)
                 {
                     ExpectedValue1 = (double)po.GetValNumber("LimitStepData.LimitData.NumVal1", (int)PropertyOptions.PropOption_NoOptions);
                     FormatedExpectedValue1 = ResultProcessor.GetFormattedValue(ExpectedValue1, PropObjectFormat.NumericFormat);
@@ -102,14 +102,14 @@ namespace RENDANOR.LTT.TS
                 // value comes from Limits.Low, which is why GetRecord moves LimitMin to LimitMax
                 // for numeric limit tests.
                 CompType = (string)po.GetValString("Comp", (int)PropertyOptions.PropOption_NoOptions);
-                LimitType = LimitDataType.Numeric;
+                LimitType = LimitDataType.NUMERIC;
             }
             else if (IsStringTest)
             {
                 ActualValue = FormattedActualValue = (string)po.GetValString("Result.String", (int)PropertyOptions.PropOption_NoOptions);
                 ExpectedValue1 = (string)po.GetValString("Limits.String", (int)PropertyOptions.PropOption_NoOptions);
                 FormatedExpectedValue1 = ExpectedValue1.ToString();
-                LimitType = LimitDataType.String;
+                LimitType = LimitDataType.STRING;
             }
             else if (IsPassFailTest)
             {
@@ -139,7 +139,7 @@ namespace RENDANOR.LTT.TS
                     ActualValue = (bool)po.GetValBoolean("Result.PassFail", (int)PropertyOptions.PropOption_NoOptions);
                     FormattedActualValue = ((bool)ActualValue) ? "True" : "False";
                 }
-                LimitType = LimitDataType.Bool;//PassFail is a bool
+                LimitType = LimitDataType.BOOL;//PassFail is a bool
             }
             else if (IsMesSyComm)
             {
@@ -170,7 +170,7 @@ namespace RENDANOR.LTT.TS
                     FormattedActualValue = ((bool)ActualValue) ? "True" : "False";
                 }
 
-                LimitType = LimitDataType.Bool;//PassFail is a bool
+                LimitType = LimitDataType.BOOL;//PassFail is a bool
             }
         }
 

@@ -48,7 +48,7 @@ namespace RENDANOR.LTT.Services.HistoryData
                 switch ((HistoryColumnID)Enum.Parse(typeof(HistoryColumnID), id))
                 {
                     case (HistoryColumnID.Time):
-                    case (HistoryColumnID.AbsoluteTime):
+                    case (HistoryColumnID.Date):
                         ColumnDataResolver.Add(id, (int index, string colName, HistoryDataContainer data) => { return data.TestResult != null ? data.TestResult.DateAndTime : data.TimeStamp; });
                         break;
                     case (HistoryColumnID.Info):
@@ -57,7 +57,7 @@ namespace RENDANOR.LTT.Services.HistoryData
                             switch (data.Category)
                             {
                                 case HistoryInfoCategory.MeasureError:
-                                case HistoryInfoCategory.TestResult:
+                                case HistoryInfoCategory.MEASUREMENT:
                                     if (data.TestResult != null)
                                         return data.TestResult.Description;
                                     else
@@ -71,7 +71,7 @@ namespace RENDANOR.LTT.Services.HistoryData
                                             return string.Format("unknown {0} message", data.Category);
                                         }
                                     }
-                                case HistoryInfoCategory.Error:
+                                case HistoryInfoCategory.ERROR:
                                     if (data.TestStep != null)
                                         return data.TestStep.ErrorCode.ToString() + " " + data.TestStep.ErrorMsg;
                                     else if (!string.IsNullOrEmpty(data.Message)) return data.Message;
@@ -1005,7 +1005,7 @@ namespace RENDANOR.LTT.Services.HistoryData
         private void CheckForMdfRecording()
         {
             var rec_config = GlobalConfig.LoadDataRecordingConfig();
-            if (rec_config.HasOutputTypeSet(LttDataRecordingConfig.RecordingOutputTypeEnum.MDS))
+            if (rec_config.HasOutputTypeSet(LttDataRecordingConfig.RecordingOutputTypeEnum.Mdf4))
             {
                 if (rpClient == null)
                     rpClient = new ResultProcessorClient();

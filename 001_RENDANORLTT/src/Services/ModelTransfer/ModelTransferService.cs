@@ -121,10 +121,10 @@ namespace RENDANOR.LTT.Services.ModelTransfer
             using (LttConfigModel model = new LttConfigModel())
             {
                 GlobalConfig.ModulesConfig = GlobalConfig.LoadModulesConfig();
-                string[] psModules = GlobalConfig.ModulesConfig.GetModuleNames(ModuleType.Power);
-                string[] tsModules = GlobalConfig.ModulesConfig.GetModuleNames(ModuleType.TempSensor);
+                string[] psModules = GlobalConfig.ModulesConfig.GetModuleNames(ModuleType.PS);
+                string[] tsModules = GlobalConfig.ModulesConfig.GetModuleNames(ModuleType.TS);
 
-                foreach (string module in GlobalConfig.ModulesConfig.GetModuleNames(ModuleType.Power))
+                foreach (string module in GlobalConfig.ModulesConfig.GetModuleNames(ModuleType.PS))
                 {
                     int index = LttModulesConfig.GetModuleIndex(module);
                     // A module index of 0 means the name could not be parsed. The throw happens
@@ -150,7 +150,7 @@ namespace RENDANOR.LTT.Services.ModelTransfer
                         model.PowerSupplies.Remove(ps);
                 }
 
-                foreach (string tsm in GlobalConfig.ModulesConfig.GetModuleNames(ModuleType.TempSensor))
+                foreach (string tsm in GlobalConfig.ModulesConfig.GetModuleNames(ModuleType.TS))
                 {
                     int index = LttModulesConfig.GetModuleIndex(tsm);
                     if (index == 0)

@@ -202,7 +202,7 @@ namespace RENDANOR.LTT.ViewModels.Dialogs
                 {
                     // Built lazily from the current RecordTCC with a 255 mask, so later changes to
                     // Config.RecordTCC are not shown again in these bits.
-                    recordTccValue = BitViewModel.ToBitViewModel(Config.RecordTCC, 255ul);
+                    recordTccValue = BitViewModel.ToBitViewModel((ulong)Config.RecordTCC, 255ul);
 
                     foreach (BitViewModel b in recordTccValue)
                     {

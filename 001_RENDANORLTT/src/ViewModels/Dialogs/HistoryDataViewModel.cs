@@ -526,8 +526,8 @@ namespace RENDANOR.LTT.ViewModels.Dialogs
         /// </summary>
         private string GetDefaultFilter(int errorNumber = -1)
         {
-            string catColumnName = histConfig.GetName(HistoryColumnID.INFO_CATEGORY);
-            string measIdColumnName = histConfig.GetName(HistoryColumnID.MEAS_ID);
+            string catColumnName = histConfig.GetName(HistoryColumnID.Category);
+            string measIdColumnName = histConfig.GetName(HistoryColumnID.MeasId);
 
             if (String.IsNullOrEmpty(catColumnName)) return string.Empty;
 
@@ -626,7 +626,7 @@ namespace RENDANOR.LTT.ViewModels.Dialogs
         /// </summary>
         private bool FilterByErrorNumber(int errorNumber)
         {
-            return !String.IsNullOrEmpty(histConfig.GetName(HistoryColumnID.MEAS_ID)) && errorNumber >= 0;
+            return !String.IsNullOrEmpty(histConfig.GetName(HistoryColumnID.MeasId)) && errorNumber >= 0;
         }
         /// <summary>
         /// Values are put between quotes without escaping, so a value that contains ' would break

@@ -214,7 +214,7 @@ namespace RENDANOR.LTT.ViewModels.Dialogs
             {
                 foreach (var stationViewModel in TestStationSelection)
                 {
-                    stationViewModel.AddLogToHistoryQueue(HistoryLogEntry, Config.HistoryInfoCategory.Comment, false);
+                    stationViewModel.AddLogToHistoryQueue(HistoryLogEntry, Config.HistoryInfoCategory.COMMENT, false);
                 }
             }
             else

@@ -549,13 +549,13 @@ namespace RENDANOR.LTT.ViewModels.Main
                 new DelegateCommand(param => ShowUserManagement(), param => ShowUserManagementEnabled())), false, false);
 
             registry.Add(new UiCommand(CMD_OPEN_PS_PANEL, Resources.Resources.TXT_PS_SHORT,
-                new DelegateCommand(param => ShowHardwarePanel(ModuleType.PowerControl), param => HardwareMenuEnabled())), false, false);
+                new DelegateCommand(param => ShowHardwarePanel(ModuleType.PS), param => HardwareMenuEnabled())), false, false);
 
             registry.Add(new UiCommand(CMD_OPEN_TCC_PANEL, Resources.Resources.TXT_TCC_SHORT,
-                new DelegateCommand(param => ShowHardwarePanel(ModuleType.TempChamberController), param => HardwareMenuEnabled())), false, false);
+                new DelegateCommand(param => ShowHardwarePanel(ModuleType.TCC), param => HardwareMenuEnabled())), false, false);
 
             registry.Add(new UiCommand(CMD_OPEN_TS_PANEL, Resources.Resources.TXT_TS_SHORT,
-                new DelegateCommand(param => ShowHardwarePanel(ModuleType.TemperController), param => HardwareMenuEnabled())), false, false);
+                new DelegateCommand(param => ShowHardwarePanel(ModuleType.TS), param => HardwareMenuEnabled())), false, false);
 
             registry.Add(new UiCommand(CMD_OPEN_MODULE_CONFIG, Resources.Resources.TXT_MODULES_CONFIG,
                 new DelegateCommand(param => ShowModuleConfig())), false, false);
@@ -1956,7 +1956,7 @@ namespace RENDANOR.LTT.ViewModels.Main
                 {
                     // Daily MDF files are merged only when MDF output is selected and daily
                     // auto-merge is on.
-                    if (recordingConfig.HasOutputTypeSet(LttDataRecordingConfig.RecordingOutputTypeEnum.MdfFiles) &&
+                    if (recordingConfig.HasOutputTypeSet(LttDataRecordingConfig.RecordingOutputTypeEnum.Mdf4) &&
                         recordingConfig.MdfAutoMergeDaily)
                     {
                         foreach (var station in EnabledTestStations)
@@ -2723,7 +2723,7 @@ namespace RENDANOR.LTT.ViewModels.Main
             object[] parameter = new object[4];
 
             // power supplies
-            foreach (var name in GlobalConfig.ModulesConfig.GetModuleNames(ModuleType.PowerSupply))
+            foreach (var name in GlobalConfig.ModulesConfig.GetModuleNames(ModuleType.PS))
             {
                 int modNo = LttModulesConfig.GetModuleIndex(name);
                 // Module index 0 is skipped for both module types.
@@ -2753,7 +2753,7 @@ namespace RENDANOR.LTT.ViewModels.Main
             }
 
             // temperature sim
-            foreach (var name in GlobalConfig.ModulesConfig.GetModuleNames(ModuleType.TemperController))
+            foreach (var name in GlobalConfig.ModulesConfig.GetModuleNames(ModuleType.TS))
             {
                 int modNo = LttModulesConfig.GetModuleIndex(name);
                 if (modNo == 0) //virtual station is not needed to be updated

@@ -486,7 +486,7 @@ namespace RENDANOR.LTT.ViewModels.TestGroup
                     // The same result object is queued for every station of the group.
                     foreach (var station in StationsForGroup)
                     {
-                        station.AddResultToHistoryQueue(psCond, HistoryInfoCategory.Error);
+                        station.AddResultToHistoryQueue(psCond, HistoryInfoCategory.ERROR);
                     }
                 }
             }
@@ -528,7 +528,7 @@ namespace RENDANOR.LTT.ViewModels.TestGroup
 
                     foreach (var station in StationsForGroup)
                     {
-                        station.AddResultToHistoryQueue(tsCond, HistoryInfoCategory.Error);
+                        station.AddResultToHistoryQueue(tsCond, HistoryInfoCategory.ERROR);
                     }
                 }
             }

@@ -637,7 +637,7 @@ namespace RENDANOR.LTT.ViewModels.TestStation
             _cyclesWithoutTSErrorCounter = 0;
         }
 
-        public void AddResultToHistoryQueue(TestResult result, HistoryInfoCategory type = HistoryInfoCategory.TestResult)
+        public void AddResultToHistoryQueue(TestResult result, HistoryInfoCategory type = HistoryInfoCategory.MEASUREMENT)
         {
             // Results arriving while the station is idle are dropped.
             if (IsRunning)
@@ -671,7 +671,7 @@ namespace RENDANOR.LTT.ViewModels.TestStation
                     ErrorNumber = errorNr,
                     Description = Resources.Resources.TXT_DISABLED + ": " + DutErrorDataLookup[errorNr].ErrorText
                 };
-                var resultContainer = new HistoryDataContainer(fakeResult, HistoryInfoCategory.TestResult);
+                var resultContainer = new HistoryDataContainer(fakeResult, HistoryInfoCategory.MEASUREMENT);
                 _histDataService.AddData(TestStationIndex, resultContainer);
             }
         }
@@ -968,7 +968,7 @@ namespace RENDANOR.LTT.ViewModels.TestStation
 
 
                     };
-                    _testResultQueue.Add(new TestResultWorkerData(errorTestResult, HistoryInfoCategory.Error));
+                    _testResultQueue.Add(new TestResultWorkerData(errorTestResult, HistoryInfoCategory.ERROR));
                 }
             }
         }
@@ -1381,11 +1381,11 @@ namespace RENDANOR.LTT.ViewModels.TestStation
 
             TestStationState = TestStationState.RUNNING;
             ActiveTestOrder.LastStart = DateTime.Now;
-            AddLogToHistoryQueue(TestExec.SequenceFileName, HistoryInfoCategory.Test);
-            AddLogToHistoryQueue($"GUI {LttApp.Version}", HistoryInfoCategory.Test);
-            AddLogToHistoryQueue(Resources.Resources.TXT_PROJECT_ID + " = " + ActiveTestOrder.QualificationName, HistoryInfoCategory.Test);
-            AddLogToHistoryQueue(Resources.Resources.TXT_TESTORDER_ID + " = " + ActiveTestOrder.TestOrderName, HistoryInfoCategory.Test);
-            AddLogToHistoryQueue(Resources.Resources.TXT_GROUP + " = " + TestGroup.Name, HistoryInfoCategory.Test);
+            AddLogToHistoryQueue(TestExec.SequenceFileName, HistoryInfoCategory.TST_BEGIN);
+            AddLogToHistoryQueue($"GUI {LttApp.Version}", HistoryInfoCategory.TST_BEGIN);
+            AddLogToHistoryQueue(Resources.Resources.TXT_PROJECT_ID + " = " + ActiveTestOrder.QualificationName, HistoryInfoCategory.TST_BEGIN);
+            AddLogToHistoryQueue(Resources.Resources.TXT_TESTORDER_ID + " = " + ActiveTestOrder.TestOrderName, HistoryInfoCategory.TST_BEGIN);
+            AddLogToHistoryQueue(Resources.Resources.TXT_GROUP + " = " + TestGroup.Name, HistoryInfoCategory.TST_BEGIN);
         }
 
         private void OnStationStopped(object sender, TestExecEventData e)
@@ -1402,11 +1402,11 @@ namespace RENDANOR.LTT.ViewModels.TestStation
                     case TestStationState.ERROR:
                         if (StationStatus.StartsWith(Resources.Resources.TXT_ERR_LIM_REACHED))
                         {
-                            AddLogToHistoryQueue(Resources.Resources.TXT_STATION_STOPPED_ERROR_LIMIT, HistoryInfoCategory.TestAbort);
+                            AddLogToHistoryQueue(Resources.Resources.TXT_STATION_STOPPED_ERROR_LIMIT, HistoryInfoCategory.TST_END);
                         }
                         else
                         {
-                            AddLogToHistoryQueue(Resources.Resources.TXT_STATION_STOPPED_ERROR, HistoryInfoCategory.TestAbort);
+                            AddLogToHistoryQueue(Resources.Resources.TXT_STATION_STOPPED_ERROR, HistoryInfoCategory.TST_END);
                         }
                         break;
                     case TestStationState.STOP_REQUESTED:
@@ -1414,18 +1414,18 @@ namespace RENDANOR.LTT.ViewModels.TestStation
                     case TestStationState.ABORT_REQUESTED:
                         if (_maxRuntimeReached)
                         {
-                            AddLogToHistoryQueue(Resources.Resources.TXT_STATION_STOPPED_RUNTIME, HistoryInfoCategory.TestAbort);
+                            AddLogToHistoryQueue(Resources.Resources.TXT_STATION_STOPPED_RUNTIME, HistoryInfoCategory.TST_END);
                         }
                         else
                         {
-                            AddLogToHistoryQueue(Resources.Resources.TXT_STATION_STOPPED_USER, HistoryInfoCategory.TestAbort);
+                            AddLogToHistoryQueue(Resources.Resources.TXT_STATION_STOPPED_USER, HistoryInfoCategory.TST_END);
                         }
                         break;
                     case TestStationState.RUNNING:
-                        AddLogToHistoryQueue(Resources.Resources.TXT_STATION_STOPPED_TESTPLAN, HistoryInfoCategory.TestAbort);
+                        AddLogToHistoryQueue(Resources.Resources.TXT_STATION_STOPPED_TESTPLAN, HistoryInfoCategory.TST_END);
                         break;
                     default:
-                        AddLogToHistoryQueue(Resources.Resources.TXT_STATION_STOPPED, HistoryInfoCategory.TestAbort);
+                        AddLogToHistoryQueue(Resources.Resources.TXT_STATION_STOPPED, HistoryInfoCategory.TST_END);
                         break;
                 }
 
