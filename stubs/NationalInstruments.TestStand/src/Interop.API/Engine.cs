@@ -1,0 +1,148 @@
+// Stand-in for the NI TestStand engine (Interop.API Engine / EngineClass). The station's settings
+// (version, configuration folder, search directories, type palette files, loaded sequence files)
+// are held in memory for the whole process, as the installed TestStand holds them for the machine.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace NationalInstruments.TestStand.Interop.API
+{
+    public class Engine
+    {
+        const string VERSION = "2019";
+
+        static readonly object sync = new object();
+        static string configDirectory;
+        static string nextConfigDirectory;
+        static readonly SearchDirectories searchDirectories = new SearchDirectories();
+        static List<PropertyObjectFile> typePaletteFiles = new List<PropertyObjectFile>();
+        static readonly Dictionary<string, SequenceFile> sequenceFiles = new Dictionary<string, SequenceFile>();
+
+        /// <summary>
+        /// A new engine takes up a configuration folder set by SetConfigDirectory before it started.
+        /// </summary>
+        public Engine()
+        {
+            lock (sync)
+            {
+                if (nextConfigDirectory != null)
+                {
+                    configDirectory = nextConfigDirectory;
+                    nextConfigDirectory = null;
+                }
+                if (configDirectory == null)
+                {
+                    configDirectory = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData),
+                        "National Instruments", "TestStand " + VERSION + " (" + Bitness + ")", "Cfg");
+                }
+            }
+        }
+
+        static string Bitness { get { return Environment.Is64BitProcess ? "64-bit" : "32-bit"; } }
+
+        public string VersionString { get { return VERSION + " (" + Bitness + ")"; } }
+
+        public SearchDirectories SearchDirectories { get { return searchDirectories; } }
+
+        public string GetTestStandPath(TestStandPaths path)
+        {
+            lock (sync) { return configDirectory; }
+        }
+
+        /// <summary>The folder is taken up by the next engine that starts.</summary>
+        public void SetConfigDirectory(string path, bool flag)
+        {
+            lock (sync) { nextConfigDirectory = path; }
+        }
+
+        public void LoadTypePaletteFilesEx(TypeConflictHandlerTypes handler, int options)
+        {
+            // The palette list is held in memory; there is nothing further to load.
+        }
+
+        public void UnloadTypePaletteFiles()
+        {
+            // Nothing is loaded beyond the palette list itself.
+        }
+
+        public Array GetTypePaletteFileList()
+        {
+            lock (sync) { return typePaletteFiles.ToArray(); }
+        }
+
+        public void SetTypePaletteFileList(object files)
+        {
+            lock (sync) { typePaletteFiles = ((IEnumerable)files).Cast<PropertyObjectFile>().ToList(); }
+        }
+
+        public PropertyObjectFile NewPropertyObjectFile(PropertyObjectFileTypes type)
+        {
+            // The project creates type palette files only.
+            return new PropertyObjectFile();
+        }
+
+        /// <summary>
+        /// Returns the sequence file already loaded from the path, or loads it: the file must exist;
+        /// its content is not read, the stand-in holds the sequence file in memory.
+        /// </summary>
+        public SequenceFile GetSequenceFileEx(string path, int options, TypeConflictHandlerTypes handler)
+        {
+            lock (sync)
+            {
+                SequenceFile file;
+                if (!sequenceFiles.TryGetValue(path, out file))
+                {
+                    if (!File.Exists(path))
+                    {
+                        throw new FileNotFoundException("Sequence file not found.", path);
+                    }
+                    file = new SequenceFile(this, path);
+                    sequenceFiles.Add(path, file);
+                }
+                return file;
+            }
+        }
+
+        public bool ReleaseSequenceFileEx(SequenceFile file, int options)
+        {
+            lock (sync) { return sequenceFiles.Remove(file.Path); }
+        }
+
+        internal void Rename(SequenceFile file, string newPath)
+        {
+            lock (sync)
+            {
+                sequenceFiles.Remove(file.Path);
+                sequenceFiles[newPath] = file;
+            }
+        }
+
+        public void AbortAll()
+        {
+            // The stand-in runs no executions.
+        }
+
+        public void UnloadAllModules()
+        {
+            // The stand-in loads no code modules.
+        }
+
+        /// <summary>
+        /// A rooted path is looked up as it is, a relative one in the enabled search directories.
+        /// </summary>
+        public void FindPath(string path, out string foundPath, out FindPathStatusValues status)
+        {
+            IEnumerable<string> candidates = Path.IsPathRooted(path)
+                ? new[] { path }
+                : searchDirectories.Cast<SearchDirectory>().Where(sd => !sd.Disabled).Select(sd => Path.Combine(sd.Path, path));
+            foundPath = candidates.FirstOrDefault(p => File.Exists(p) || Directory.Exists(p)) ?? "";
+            status = (foundPath.Length > 0) ? FindPathStatusValues.FindPathStatus_Success : FindPathStatusValues.FindPathStatus_NotFound;
+        }
+    }
+
+    public class EngineClass : Engine
+    {
+    }
+}
