@@ -40,7 +40,7 @@ namespace RENDANOR.Vector.MDF
             {
                 this.mdf4Lib = new VMdf4Lib();
                 ErrorCode errorCode = this.mdf4Lib.Init(this.MDF4LIB_CUSTOMER_NAME, this.MDF4LIB_SERIAL_NUMBER, this.MDF4LIB_REG_KEY, null, true, true);
-                if (errorCode != ErrorCode.NO_ERROR)
+                if (errorCode != ErrorCode.eOK)
                 {
                     // A library that failed Init is disposed and cleared so that the next OpenLib
                     // call starts over instead of reusing a half-initialised instance.
@@ -55,7 +55,7 @@ namespace RENDANOR.Vector.MDF
 
                 if (logSink != null)
                 {
-                    this.fileManager.RegisterLogSink(logSink, LogSinkLevel.INFO);
+                    this.fileManager.RegisterLogSink(logSink, LogSinkLevel.eInfo);
                 }
             }
 
@@ -78,7 +78,7 @@ namespace RENDANOR.Vector.MDF
         {
             if (this.fileManager == null)
             {
-                return ErrorCode.NO_ERROR;
+                return ErrorCode.eOK;
             }
 
             return this.fileManager.SortFile(filePath, sortedFilePath);
@@ -89,7 +89,7 @@ namespace RENDANOR.Vector.MDF
 
         /// <summary>
         /// Builds a local-time DateTime from the timestamp's local parts. Sub-millisecond precision
-        /// is dropped: usec 123456 becomes msec 123. A year, month or day of zero makes the
+        /// is dropped: ns 123456789 becomes msec 123. A year, month or day of zero makes the
         /// DateTime constructor throw.
         /// </summary>
         public static DateTime ToDateTime(ITimeStamp timeStamp)
@@ -105,15 +105,15 @@ namespace RENDANOR.Vector.MDF
 
                 uint minute = 0;
                 uint second = 0;
-                uint usec = 0; //usec 0..999999
+                uint ns = 0; //ns 0..999999999
                 int msec = 0;
 
                 bool getLocal = true;
 
-                timeStamp.GetTimeParts(getLocal, out year, out month, out day, out hour, out minute, out second, out usec);
+                timeStamp.GetTimeParts(getLocal, ref year, ref month, ref day, ref hour, ref minute, ref second, ref ns);
 
                 //msec ranges from 0-999
-                msec = (int)(usec / 1000.0);
+                msec = (int)(ns / 1000000.0);
 
                 var kind = DateTimeKind.Local;
                 return new DateTime((int)year, (int)month, (int)day, (int)hour, (int)minute, (int)second, (int)msec, kind);
@@ -124,16 +124,16 @@ namespace RENDANOR.Vector.MDF
             MdfSimpleDataType result;
             switch (dataType)
             {
-                case ChannelDataType.DOUBLE:
+                case ChannelDataType.eReal_LE:
                     result = MdfSimpleDataType.DOUBLE;
                     break;
-                case ChannelDataType.UNSIGNED_INT:
+                case ChannelDataType.eInteger_Unsigned_LE:
                     result = MdfSimpleDataType.UINT;
                     break;
-                case ChannelDataType.SIGNED_INT:
+                case ChannelDataType.eInteger_Signed_LE:
                     result = MdfSimpleDataType.INT;
                     break;
-                case ChannelDataType.STRING:
+                case ChannelDataType.eString_UTF8:
                     result = MdfSimpleDataType.STRING;
                     break;
                 default:
@@ -153,16 +153,16 @@ namespace RENDANOR.Vector.MDF
             switch (dataType)
             {
                 case MdfSimpleDataType.DOUBLE:
-                    result = ChannelDataType.DOUBLE;
+                    result = ChannelDataType.eReal_LE;
                     break;
                 case MdfSimpleDataType.UINT:
-                    result = ChannelDataType.UNSIGNED_INT;
+                    result = ChannelDataType.eInteger_Unsigned_LE;
                     break;
                 case MdfSimpleDataType.INT:
-                    result = ChannelDataType.SIGNED_INT;
+                    result = ChannelDataType.eInteger_Signed_LE;
                     break;
                 case MdfSimpleDataType.STRING:
-                    result = ChannelDataType.STRING;
+                    result = ChannelDataType.eString_UTF8;
                     break;
                 default:
                     result = (ChannelDataType)(-1);

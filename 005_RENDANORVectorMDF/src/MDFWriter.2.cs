@@ -75,8 +75,8 @@ namespace RENDANOR.Vector.MDF
 
             var errorCode = (ErrorCode)0;
 
-            _file = FileManager.CreateFile(filePath, Mdf4LibDotNetWrapper.Constants.MDF_VERSION_4_20,
-                ref errorCode, CreateFileOptionFlags.NoVersionConversion, false);
+            _file = FileManager.CreateFile(filePath, 420 /* MDF 4.20 */,
+                ref errorCode, CreateFileOptionFlags.eCreateFileOptionUnspecified, false);
             if (_file == null)
             {
                 throw new InvalidOperationException($"Could not create MDF file {filePath}, error code: {errorCode}");
@@ -85,15 +85,15 @@ namespace RENDANOR.Vector.MDF
             // Offset of the local zone at the start instant, so a DST date gets its own offset.
             // E.g. UTC+2 is passed as 120 minutes.
             TimeSpan utcOffset = TimeZoneInfo.Local.GetUtcOffset(startTime);
-            // Sub-millisecond precision is dropped; milliseconds are scaled to microseconds, e.g.
-            // 250 ms becomes 250000. The returned error code is not checked.
+            // Sub-millisecond precision is dropped; milliseconds are scaled to nanoseconds, e.g.
+            // 250 ms becomes 250000000. The returned error code is not checked.
             errorCode = _file.SetStartTime((uint)startTime.Year, (uint)startTime.Month, 
-                (uint)startTime.Day, (uint)startTime.Hour, (uint)startTime.Minute, (uint)startTime.Second, (uint)(startTime.Millisecond * 1000), 
-                TimeStampType.TsTypeStartOfMeasurement, (int)utcOffset.TotalMinutes, 0);
+                (uint)startTime.Day, (uint)startTime.Hour, (uint)startTime.Minute, (uint)startTime.Second, (uint)(startTime.Millisecond * 1000000), 
+                TimeStampType.eLocalTimeWithOffsets, (int)utcOffset.TotalMinutes, 0);
 
             if (logSink != null)
             {
-                _file.RegisterLogSink(logSink, LogSinkLevel.LogSinkLevelVerbose);
+                _file.RegisterLogSink(logSink, LogSinkLevel.eInfo);
             }
             // On failure part way through, _file remains set and the groups created so far stay
             // registered; CloseFile releases them.
@@ -169,7 +169,7 @@ namespace RENDANOR.Vector.MDF
             {
                 // The time is set first so the values written next belong to this record.
                 res = objectRefs.DataWriter.SetTimeSec(record.Timestamp);
-                if (res != ErrorCode._success) throw new Exception($"error calling SetTimeSec: {res}");
+                if (res != ErrorCode.eOK) throw new Exception($"error calling SetTimeSec: {res}");
 
                 int i = 0;
                 // Values map to value channels by position; more values than channels throws
@@ -205,14 +205,14 @@ namespace RENDANOR.Vector.MDF
                         
                     }
 
-                    if (res != ErrorCode._success)
+                    if (res != ErrorCode.eOK)
                         throw new Exception($"error calling WriteRawValue: {res}");
                 }
 
                 // Each record is flushed on its own, so every input record becomes exactly one
                 // row.
                 res = objectRefs.DataWriter.FlushRecord();
-                if (res != ErrorCode._success) throw new Exception($"error calling FlushRecord: {res}");
+                if (res != ErrorCode.eOK) throw new Exception($"error calling FlushRecord: {res}");
             }
         }
 
@@ -230,8 +230,8 @@ namespace RENDANOR.Vector.MDF
             // header:
 
             // comment must be set before adding measurements
-            res = file.SetCommentTextAndFields(header.Comment, header.Author, header.Department, header.Project, header.Subject);
-            if (res != ErrorCode._success)
+            res = file.SetCommentTextAndFields(header.Comment, header.Author, header.Department, header.Project, header.Subject, null);
+            if (res != ErrorCode.eOK)
                 throw new Exception($"Could not set file comment. error code: {res}");
 
             // groups:
@@ -280,7 +280,7 @@ namespace RENDANOR.Vector.MDF
                     IChannel valueChannel;
                     // Variable-length types such as strings get a VLSD channel; everything else
                     // gets a fixed 64-bit channel.
-                    if (dataType == ChannelDataType.VLSD) 
+                    if (dataType == ChannelDataType.eString_UTF8) 
                     {
                         // GetDataByteCount gives the current record size, which is used as this
                         // channel's byte offset, so channels are placed one after another in

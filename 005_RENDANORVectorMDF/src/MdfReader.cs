@@ -48,9 +48,9 @@ namespace RENDANOR.Vector.MDF
             }
 
             header = new MdfHeaderData();
-            using (var file = this.FileManager.OpenFile(filePath, out error, OpenFileMode.READ, true))
+            using (var file = this.FileManager.OpenFile(filePath, ref error, OpenFileMode.eReadShare, true))
             {
-                if (file == null || error != ErrorCode.NO_ERROR)
+                if (file == null || error != ErrorCode.eOK)
                 {
                     throw new Exception(string.Format("Could not read MDF file {0}, error code: {1}", filePath, error));
                 }
@@ -84,9 +84,9 @@ namespace RENDANOR.Vector.MDF
             }
 
             IList<MdfChannelGrpDefinition> grps = new List<MdfChannelGrpDefinition>();
-            using (var file = this.FileManager.OpenFile(filePath, out error, OpenFileMode.READ, true))
+            using (var file = this.FileManager.OpenFile(filePath, ref error, OpenFileMode.eReadShare, true))
             {
-                if (file == null || error != ErrorCode.NO_ERROR)
+                if (file == null || error != ErrorCode.eOK)
                 {
                     throw new Exception(string.Format("Could not read MDF file '{0}': {1}", filePath, error));
                 }
@@ -99,8 +99,8 @@ namespace RENDANOR.Vector.MDF
 
                 for (ulong iGrp = 0; iGrp < numGrps; iGrp++)
                 {
-                    IChannelGroup channelGroup = file.GetChannelGroup(iGrp, out error);
-                    if (channelGroup == null || error != ErrorCode.NO_ERROR)
+                    IChannelGroup channelGroup = file.GetChannelGroup(iGrp, ref error);
+                    if (channelGroup == null || error != ErrorCode.eOK)
                     {
                         throw new Exception(string.Format("Could not get channel group object {0} from MDF file '{1}': {2}", iGrp, filePath, error));
                     }
@@ -131,9 +131,9 @@ namespace RENDANOR.Vector.MDF
             var error = (ErrorCode)(-1);
             // Unlike GetFileInfo, this does not check FileManager first; with no manager set, the
             // call fails with a NullReferenceException.
-            using (var file = this.FileManager.OpenFile(filePath, out error, OpenFileMode.READ, false))
+            using (var file = this.FileManager.OpenFile(filePath, ref error, OpenFileMode.eReadShare, false))
             {
-                if (file == null || error != ErrorCode.NO_ERROR)
+                if (file == null || error != ErrorCode.eOK)
                 {
                     throw new Exception(string.Format("Could not read MDF file '{0}': {1}", filePath, error));
                 }
@@ -152,11 +152,11 @@ namespace RENDANOR.Vector.MDF
 
                 // retrieve channels
                 IList<string> chNames;
-                channels = this.GetChannels(group, ChannelFilterFlags.OnlyUsefulChannels, out chNames);
+                channels = this.GetChannels(group, ChannelFilterFlags.eAllDataChannels, out chNames);
                 
                 // master channel
-                masterChannel = group.GetMasterChannel(SyncType.TIME_SYNCHRONIZED, out error);
-                if (masterChannel == null || error != ErrorCode.NO_ERROR)
+                masterChannel = group.GetMasterChannel(SyncType.eTimeSync, ref error);
+                if (masterChannel == null || error != ErrorCode.eOK)
                 {
                     Cleanup(group, channels, masterChannel, dpr);
                     throw new Exception(string.Format("Channel group '{0}' has no master channel, which is not supported: {1}", grpDefinition.Name, error));
@@ -171,8 +171,8 @@ namespace RENDANOR.Vector.MDF
                 }
 
                 // create datapointer
-                dpr = group.CreateDataPointerEx(DataPointerOptionsFlags.OnlyAttachedRecords, out error);
-                if (dpr == null || error != ErrorCode.NO_ERROR)
+                dpr = group.CreateDataPointerEx(DataPointerOptionsFlags.eDataPointerOptionsFlagsDefault, ref error);
+                if (dpr == null || error != ErrorCode.eOK)
                 {
                     Cleanup(group, channels, masterChannel, dpr);
                     throw new Exception(string.Format("Could not create data pointer object for channel group '{0}': {1}", grpDefinition.Name, error));
@@ -267,8 +267,8 @@ namespace RENDANOR.Vector.MDF
             MdfReadReferences rRef = new MdfReadReferences();
 
             var error = (ErrorCode)(-1);
-            IFile file = this.FileManager.OpenFile(fileInfo.FilePath, out error, OpenFileMode.READ, false);
-            if (file == null || error != ErrorCode.NO_ERROR)
+            IFile file = this.FileManager.OpenFile(fileInfo.FilePath, ref error, OpenFileMode.eReadShare, false);
+            if (file == null || error != ErrorCode.eOK)
             {
                 throw new Exception(string.Format("Could not read MDF file '{0}': {1}", fileInfo.FilePath, error));
             }
@@ -282,8 +282,8 @@ namespace RENDANOR.Vector.MDF
 
             for (ulong iGrp = 0; iGrp < grpNum; iGrp++)
             {
-                IChannelGroup channelGroup = file.GetChannelGroup(iGrp, out error);
-                if (channelGroup == null || error != ErrorCode.NO_ERROR)
+                IChannelGroup channelGroup = file.GetChannelGroup(iGrp, ref error);
+                if (channelGroup == null || error != ErrorCode.eOK)
                 {
                     file.Dispose();
                     throw new Exception(string.Format("Could not get channel group object {0} from MDF file '{1}': {2}", iGrp, fileInfo.FilePath, error));
@@ -345,11 +345,11 @@ namespace RENDANOR.Vector.MDF
 
             // retrieve channels
             IList<string> chNames;
-            channels = this.GetChannels(group, ChannelFilterFlags.OnlyUsefulChannels, out chNames);
+            channels = this.GetChannels(group, ChannelFilterFlags.eAllDataChannels, out chNames);
 
             // master channel
-            masterChannel = group.GetMasterChannel(SyncType.TIME_SYNCHRONIZED, out error);
-            if (masterChannel == null || error != ErrorCode.NO_ERROR)
+            masterChannel = group.GetMasterChannel(SyncType.eTimeSync, ref error);
+            if (masterChannel == null || error != ErrorCode.eOK)
             {
                 Cleanup(group, channels, masterChannel, dpr);
                 throw new Exception(string.Format("Channel group '{0}' has no master channel, which is not supported: {1}", grpDefinition.Name, error));
@@ -364,8 +364,8 @@ namespace RENDANOR.Vector.MDF
             }
 
             // create datapointer
-            dpr = group.CreateDataPointerEx(DataPointerOptionsFlags.OnlyAttachedRecords, out error);
-            if (dpr == null || error != ErrorCode.NO_ERROR)
+            dpr = group.CreateDataPointerEx(DataPointerOptionsFlags.eDataPointerOptionsFlagsDefault, ref error);
+            if (dpr == null || error != ErrorCode.eOK)
             {
                 Cleanup(group, channels, masterChannel, dpr);
                 throw new Exception(string.Format("Could not create data pointer object for channel group '{0}': {1}", grpDefinition.Name, error));
@@ -453,7 +453,7 @@ namespace RENDANOR.Vector.MDF
             ErrorCode error1 = (ErrorCode)(-1);
             ErrorCode error2 = (ErrorCode)(-1);
 
-            ITimeStamp result = mdfFile.GetStartTime(out error1);
+            ITimeStamp result = mdfFile.GetStartTime(ref error1);
             
             uint year = 0;
             uint month = 0;
@@ -464,41 +464,41 @@ namespace RENDANOR.Vector.MDF
             uint second = 0;
             uint usec = 0;
 
-            error2 = result.GetTimeParts(true, out year, out month, out day, out hour, out minute, out second, out usec);
+            error2 = result.GetTimeParts(true, ref year, ref month, ref day, ref hour, ref minute, ref second, ref usec);
 
             bool logged = false;
-            if (error2 != ErrorCode.NO_ERROR || year == 0)
+            if (error2 != ErrorCode.eOK || year == 0)
             {
                 logged = true;
-                FileManager.LogMessage(LogSinkLevel.WARNING, $"{mdfFile.GetFileName()}: GetStartTime() failed. Error1 {error1}. Error2 {error2}. Year={year}");
+                FileManager.LogMessage(LogSinkLevel.eWarning, $"{mdfFile.GetFileName()}: GetStartTime() failed. Error1 {error1}. Error2 {error2}. Year={year}");
 
                 // retry a few times
                 for (int i = 0; i < 5; i++)
                 {
-                    result = mdfFile.GetStartTime(out error1);
-                    error2 = result.GetTimeParts(true, out year, out month, out day, out hour, out minute, out second, out usec);
+                    result = mdfFile.GetStartTime(ref error1);
+                    error2 = result.GetTimeParts(true, ref year, ref month, ref day, ref hour, ref minute, ref second, ref usec);
 
-                    if (error2 == ErrorCode.NO_ERROR && year != 0)
+                    if (error2 == ErrorCode.eOK && year != 0)
                     {
-                        FileManager.LogMessage(LogSinkLevel.WARNING, $"{mdfFile.GetFileName()}: GetStartTime() failed. Retry OK");
+                        FileManager.LogMessage(LogSinkLevel.eWarning, $"{mdfFile.GetFileName()}: GetStartTime() failed. Retry OK");
                         // success
                        break;
                     }
-                    FileManager.LogMessage(LogSinkLevel.WARNING, $"{mdfFile.GetFileName()}: GetStartTime() failed. Error1 {error1}. Error2 {error2}. Year={year}");
+                    FileManager.LogMessage(LogSinkLevel.eWarning, $"{mdfFile.GetFileName()}: GetStartTime() failed. Error1 {error1}. Error2 {error2}. Year={year}");
                     Thread.Sleep(100);
                 }
             }
 
             if (logged)
             {
-                FileManager.LogMessage(LogSinkLevel.WARNING, $"{mdfFile.GetFileName()}: after retry");
+                FileManager.LogMessage(LogSinkLevel.eWarning, $"{mdfFile.GetFileName()}: after retry");
             }
 
             DateTime mdfStartDateTimeX = MDFLib.ToDateTime(result);
 
             if (logged)
             {
-                FileManager.LogMessage(LogSinkLevel.WARNING, $"{mdfFile.GetFileName()}: mdfStartDateTime after error = {mdfStartDateTimeX}");
+                FileManager.LogMessage(LogSinkLevel.eWarning, $"{mdfFile.GetFileName()}: mdfStartDateTime after error = {mdfStartDateTimeX}");
             }
 
             return mdfStartDateTimeX;
@@ -550,8 +550,8 @@ namespace RENDANOR.Vector.MDF
 
             for (ulong iGrp = 0; iGrp < numGrps; iGrp++)
             {
-                group = file.GetChannelGroup(iGrp, out error);
-                if (group == null || error != ErrorCode.NO_ERROR)
+                group = file.GetChannelGroup(iGrp, ref error);
+                if (group == null || error != ErrorCode.eOK)
                 {
                     throw new Exception(string.Format("Could not get channel group object {0} from MDF file '{1}': {2}", iGrp, file.GetFilePath(), error));
                 }
@@ -579,7 +579,7 @@ namespace RENDANOR.Vector.MDF
             IList<string> channelNames;
             IList<MdfSimpleDataType> dataTypes = new List<MdfSimpleDataType>();
             
-            var channels = this.GetChannels(channelGroup, ChannelFilterFlags.OnlyUsefulChannels, out channelNames);
+            var channels = this.GetChannels(channelGroup, ChannelFilterFlags.eAllDataChannels, out channelNames);
             if (channels != null)
             {
                 foreach (var channel in channels)

@@ -1,8 +1,6 @@
 namespace Vector.Mdf4LibDotNet
 {
 	using System;
-	using MDF4Lib;
-	using DExceptionExtensions;
 
 	/// <summary>
 	/// Callback for assert exception handling

@@ -8,6 +8,7 @@ using System.Security;
 
 [assembly: AssemblyVersion("1.9.0.0")]
 
+#if MDF4LIB_NATIVE_GLUE // native glue: needs the native MDF4 library and the CRT helpers of Module1 (see README)
 internal partial class Module1
 {
     [DebuggerStepThrough]
@@ -25,6 +26,7 @@ internal partial class Module1
         return functionPointer.ToPointer();
     }
 }
+#endif
 
 namespace msclr.interop
 {
@@ -83,6 +85,7 @@ namespace msclr.interop
         }
     }
 
+#if MDF4LIB_NATIVE_GLUE
     internal class context_node_char : context_node_base, IDisposable
     {
         private unsafe sbyte* _ptr;
@@ -181,6 +184,7 @@ namespace msclr.interop
             GC.SuppressFinalize(this);
         }
     }
+#endif
 }
 
 namespace Vector.Mdf4LibDotNet
@@ -486,13 +490,17 @@ namespace Vector.Mdf4LibDotNet
 
     public partial class VMdf4Lib : IDisposable
     {
+#if MDF4LIB_NATIVE_GLUE
         private unsafe VMdf4LibData* m_pData;
+#endif
 
         public unsafe VMdf4Lib()
         {
             // The object holds no native data until an Init overload succeeds. ReleaseData treats
             // null as nothing to free.
+#if MDF4LIB_NATIVE_GLUE
             m_pData = null;
+#endif
         }
 
         private void DisposeData()
@@ -502,6 +510,7 @@ namespace Vector.Mdf4LibDotNet
 
         private unsafe void ReleaseData()
         {
+#if MDF4LIB_NATIVE_GLUE
             VMdf4LibData* pData = m_pData;
             // m_pData is cleared after the delete so that a second call, from Dispose followed by
             // the finalizer or from repeated Dispose, finds null and does nothing.
@@ -513,6 +522,9 @@ namespace Vector.Mdf4LibDotNet
                 Module1.@delete((void*)pData, 80u);
                 m_pData = null;
             }
+#else
+            m_FileManagerType = null;
+#endif
         }
 
         public ErrorCode Init(string customerName, string serialNo, string regKey, IAssertCallback assertCallback, bool initCOM, bool multithreadedCOM, IDictionary<string, string> renameMap)
@@ -620,6 +632,7 @@ namespace Vector.Mdf4LibDotNet
         }
     }
 
+#if MDF4LIB_NATIVE_GLUE
     internal sealed partial class MComment : MBase, IComment
     {
         private unsafe MDF4Lib.IComment* m_pInterface;
@@ -1144,4 +1157,5 @@ namespace Vector.Mdf4LibDotNet
             GC.SuppressFinalize(this);
         }
     }
+#endif
 }
