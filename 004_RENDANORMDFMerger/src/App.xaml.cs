@@ -6,6 +6,7 @@ using NLog.Layouts;
 using DevExpress.Mvvm.Native;
 using DevExpress.Xpf.Core;
 using System.Reflection;
+using RENDANOR.MDF.Merger.Views;
 
 namespace RENDANOR.MDF.Merger
 {
@@ -47,7 +48,7 @@ namespace RENDANOR.MDF.Merger
                 var model = new ViewModels.MainViewModel(_logSink);
                 // Unattended runs always delete sources after merging; only the extra folder and
                 // today's files are optional.
-                model.CommandLineMergeDaily(dir, add_dir, deleteAfter: true, includeToday: incToday);
+                model.CommandLineMergeDaily(dir, add_dir, deleteAfterwards: true, includeToday: incToday);
                 // No window is opened in this branch, so the application is shut down explicitly
                 // once the merge returns.
                 Application.Current.Shutdown();
@@ -64,7 +65,7 @@ namespace RENDANOR.MDF.Merger
 
         private void ShowUsage(string[] args)
         {
-            _logSink.OnLogEntry(LogSinkLevel.Error, "Invalid command line arguments: " + String.Join(",", args));
+            _logSink.OnLogEntry(LogSinkLevel.eError, "Invalid command line arguments: " + String.Join(",", args));
         }
 
         private void View_Closing(object sender, System.ComponentModel.CancelEventArgs e)
@@ -74,7 +75,7 @@ namespace RENDANOR.MDF.Merger
 
         private void App_DispatcherUnhandledException(object sender, System.Windows.Threading.DispatcherUnhandledExceptionEventArgs e)
         {
-            _logSink.OnLogEntry(LogSinkLevel.Error, e.Exception.ToString());
+            _logSink.OnLogEntry(LogSinkLevel.eError, e.Exception.ToString());
             DXMessageBox.Show("We are sorry for the inconvenience but an unexpected error happend just right now." + 
                 "\nPlease send the error log to support for analysis.", "Error", MessageBoxButton.OK, MessageBoxImage.Hand);
             // Marking the exception handled keeps the application running after the message box.
@@ -130,16 +131,16 @@ namespace RENDANOR.MDF.Merger
         {
             switch (level)
             {
-                case LogSinkLevel.Error:
-                case LogSinkLevel.Fatal:
+                case LogSinkLevel.eError:
+                case LogSinkLevel.eFatalError:
                     logger.Error(msg);
                     break;
-                case LogSinkLevel.Warning:
+                case LogSinkLevel.eWarning:
                     // Warnings and infos both go to Trace, so they appear only when the NLog rules
                     // enable Trace level.
                     logger.Trace(msg);
                     break;
-                case LogSinkLevel.Info:
+                case LogSinkLevel.eInfo:
                     logger.Trace(msg);
                     break;
             }

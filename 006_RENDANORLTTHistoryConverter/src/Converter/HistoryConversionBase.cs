@@ -1,5 +1,3 @@
-using DevExpress.Mvvm.POCO;
-using RENDANOR.Common.ObjectEventHandle;
 using RENDANOR.LTT.Config;
 using RENDANOR.LTT.HistoryConverter.Views;
 using NLog;
@@ -164,7 +162,7 @@ namespace RENDANOR.LTT.HistoryConverter.Converter
                     {
                         // The manufacturer column may appear at any position, as long as its name
                         // exists somewhere in the header.
-                        if (column.ID == HistoryColumnID.ID_DUT_MANUFACTURER)
+                        if (column.ID == HistoryColumnID.Step)
                         {
                             if (!cols.Any(e => e == column.ColumnName.ToString()))
                                 throw new Exception($"Column configuration does not match.\nColums in file: {columns}\nExpected columns: {string.Join(Delimiter, ColumnConfig.ColumnDefinitions.Select(x => x.ColumnName))}\nFailed with column '{column.ColumnName}'");

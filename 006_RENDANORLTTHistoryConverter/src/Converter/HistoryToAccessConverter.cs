@@ -392,17 +392,17 @@ namespace RENDANOR.LTT.HistoryConverter.Converter
 
             // When the Info column is empty the Action field is written blank; otherwise Action
             // already holds the Info text copied in ProcessInfoCatColumns.
-            if (string.IsNullOrEmpty(columns[ColumnConfig.GetIndex(HistoryColumnID.Info)]))
+            if (string.IsNullOrEmpty(columns[ColumnConfig.GetIndex(HistoryColumnID.Category)]))
             {
                 sqlQuery += "(' '),";
             }
             else
             {
-                sqlQuery += (HasColumn(HistoryColumnID.Action)) ? "('" + columns[ColumnConfig.GetIndex(HistoryColumnID.Action)] + "')," : "(' '),";
+                sqlQuery += (HasColumn(HistoryColumnID.Category)) ? "('" + columns[ColumnConfig.GetIndex(HistoryColumnID.Category)] + "')," : "(' '),";
             }
             // Entries whose error text contains "Disabled:" produce no statement at all and are
             // skipped by the caller.
-            if (columns[ColumnConfig.GetIndex(HistoryColumnID.Errortext)].Contains("Disabled:"))
+            if (columns[ColumnConfig.GetIndex(HistoryColumnID.Info)].Contains("Disabled:"))
             {
                 sqlQuery = null;
             }
@@ -412,39 +412,39 @@ namespace RENDANOR.LTT.HistoryConverter.Converter
                 // fixed default timestamp is used.
                 sqlQuery += (HasColumn(HistoryColumnID.Date) || HasColumn(HistoryColumnID.Time)) ? "('" + columns[ColumnConfig.GetIndex(HistoryColumnID.Date)] + " " + columns[ColumnConfig.GetIndex(HistoryColumnID.Time)] + "'), " :
                                                                                                     "(' 01.01.1904 00:00:00.000 '), ";
-                sqlQuery += (HasColumn(HistoryColumnID.Number)) ? "('" + columns[ColumnConfig.GetIndex(HistoryColumnID.Number)] + "')," : "(' '),";
-                sqlQuery += (HasColumn(HistoryColumnID.DT)) ? "('" + columns[ColumnConfig.GetIndex(HistoryColumnID.DT)] + "')," : "(' '),";
-                sqlQuery += (HasColumn(HistoryColumnID.Testplace)) ? "('" + columns[ColumnConfig.GetIndex(HistoryColumnID.Testplace)] + "')," : "('0'),";
-                sqlQuery += (HasColumn(HistoryColumnID.Hour)) ? "('" + columns[ColumnConfig.GetIndex(HistoryColumnID.Hour)] + "')," : "('0'),";
-                sqlQuery += (HasColumn(HistoryColumnID.Hourel)) ? "('" + columns[ColumnConfig.GetIndex(HistoryColumnID.Hourel)] + "')," : "('0'),";
-                sqlQuery += (HasColumn(HistoryColumnID.T)) ? "('" + columns[ColumnConfig.GetIndex(HistoryColumnID.T)] + "')," : "('0'),";
-                sqlQuery += (HasColumn(HistoryColumnID.Error)) ? "('" + columns[ColumnConfig.GetIndex(HistoryColumnID.Error)] + "')," : "('0'),";
-                sqlQuery += (HasColumn(HistoryColumnID.Cycles)) ? "('" + columns[ColumnConfig.GetIndex(HistoryColumnID.Cycles)] + "')," : "('0'),";
+                sqlQuery += (HasColumn(HistoryColumnID.SerialNo)) ? "('" + columns[ColumnConfig.GetIndex(HistoryColumnID.SerialNo)] + "')," : "(' '),";
+                sqlQuery += (HasColumn(HistoryColumnID.DutType)) ? "('" + columns[ColumnConfig.GetIndex(HistoryColumnID.DutType)] + "')," : "(' '),";
+                sqlQuery += (HasColumn(HistoryColumnID.Station)) ? "('" + columns[ColumnConfig.GetIndex(HistoryColumnID.Station)] + "')," : "('0'),";
+                sqlQuery += (HasColumn(HistoryColumnID.SwTime)) ? "('" + columns[ColumnConfig.GetIndex(HistoryColumnID.SwTime)] + "')," : "('0'),";
+                sqlQuery += (HasColumn(HistoryColumnID.StTime)) ? "('" + columns[ColumnConfig.GetIndex(HistoryColumnID.StTime)] + "')," : "('0'),";
+                sqlQuery += (HasColumn(HistoryColumnID.Temp)) ? "('" + columns[ColumnConfig.GetIndex(HistoryColumnID.Temp)] + "')," : "('0'),";
+                sqlQuery += (HasColumn(HistoryColumnID.Confail)) ? "('" + columns[ColumnConfig.GetIndex(HistoryColumnID.Confail)] + "')," : "('0'),";
+                sqlQuery += (HasColumn(HistoryColumnID.Cycle)) ? "('" + columns[ColumnConfig.GetIndex(HistoryColumnID.Cycle)] + "')," : "('0'),";
                 // Errortext and Extra_Text are exclusive: with Info text present the error text
                 // goes to Errortext, otherwise it goes to Extra_Text and Errortext stays blank.
-                if (string.IsNullOrWhiteSpace(columns[ColumnConfig.GetIndex(HistoryColumnID.Info)]))
+                if (string.IsNullOrWhiteSpace(columns[ColumnConfig.GetIndex(HistoryColumnID.Category)]))
                 {
                     sqlQuery += "(' '),";
                 }
                 else
                 {
-                    sqlQuery += (HasColumn(HistoryColumnID.Errortext)) ? "('" + columns[ColumnConfig.GetIndex(HistoryColumnID.Errortext)] + "')," : "(' '),";
+                    sqlQuery += (HasColumn(HistoryColumnID.Info)) ? "('" + columns[ColumnConfig.GetIndex(HistoryColumnID.Info)] + "')," : "(' '),";
                 }
 
-                sqlQuery += (HasColumn(HistoryColumnID.U)) ? "('" + columns[ColumnConfig.GetIndex(HistoryColumnID.U)] + "')," : "('0'),";
-                sqlQuery += (HasColumn(HistoryColumnID.Actual)) ? "('" + columns[ColumnConfig.GetIndex(HistoryColumnID.Actual)] + "')," : "('0'),";
-                sqlQuery += (HasColumn(HistoryColumnID.Einheit)) ? "('" + columns[ColumnConfig.GetIndex(HistoryColumnID.Einheit)] + "')," : "(' '),";
-                sqlQuery += (HasColumn(HistoryColumnID.Gmin)) ? "('" + columns[ColumnConfig.GetIndex(HistoryColumnID.Gmin)] + "')," : "('0'),";
-                sqlQuery += (HasColumn(HistoryColumnID.Gmax)) ? "('" + columns[ColumnConfig.GetIndex(HistoryColumnID.Gmax)] + "')," : "('0'),";
-                sqlQuery += (HasColumn(HistoryColumnID.Kommentar)) ? "('" + columns[ColumnConfig.GetIndex(HistoryColumnID.Kommentar)] + "')," : "(' '),";
-                sqlQuery += (HasColumn(HistoryColumnID.Anhang)) ? "('" + columns[ColumnConfig.GetIndex(HistoryColumnID.Anhang)] + "')," : "(' '),";
-                sqlQuery += (HasColumn(HistoryColumnID.Bundle)) ? "('" + columns[ColumnConfig.GetIndex(HistoryColumnID.Bundle)] + "')," : "(' '),";
-                sqlQuery += (HasColumn(HistoryColumnID.Axis)) ? "('" + columns[ColumnConfig.GetIndex(HistoryColumnID.Axis)] + "')," : "(' '),";
-                sqlQuery += (HasColumn(HistoryColumnID.StatusDefinition)) ? "('" + columns[ColumnConfig.GetIndex(HistoryColumnID.StatusDefinition)] + "')," : "(' '),";
-                sqlQuery += (HasColumn(HistoryColumnID.TCC1_8)) ? "('" + columns[ColumnConfig.GetIndex(HistoryColumnID.TCC1_8)] + "')," : "(' '),";
-                if (string.IsNullOrWhiteSpace(columns[ColumnConfig.GetIndex(HistoryColumnID.Info)]))
+                sqlQuery += (HasColumn(HistoryColumnID.Voltage)) ? "('" + columns[ColumnConfig.GetIndex(HistoryColumnID.Voltage)] + "')," : "('0'),";
+                sqlQuery += (HasColumn(HistoryColumnID.ActualValue)) ? "('" + columns[ColumnConfig.GetIndex(HistoryColumnID.ActualValue)] + "')," : "('0'),";
+                sqlQuery += (HasColumn(HistoryColumnID.Unit)) ? "('" + columns[ColumnConfig.GetIndex(HistoryColumnID.Unit)] + "')," : "(' '),";
+                sqlQuery += (HasColumn(HistoryColumnID.Min)) ? "('" + columns[ColumnConfig.GetIndex(HistoryColumnID.Min)] + "')," : "('0'),";
+                sqlQuery += (HasColumn(HistoryColumnID.Max)) ? "('" + columns[ColumnConfig.GetIndex(HistoryColumnID.Max)] + "')," : "('0'),";
+                sqlQuery += (HasColumn(HistoryColumnID.Comment)) ? "('" + columns[ColumnConfig.GetIndex(HistoryColumnID.Comment)] + "')," : "(' '),";
+                sqlQuery += (HasColumn(HistoryColumnID.Step)) ? "('" + columns[ColumnConfig.GetIndex(HistoryColumnID.Step)] + "')," : "(' '),";
+                sqlQuery += (HasColumn(HistoryColumnID.CableId)) ? "('" + columns[ColumnConfig.GetIndex(HistoryColumnID.CableId)] + "')," : "(' '),";
+                sqlQuery += (HasColumn(HistoryColumnID.VibrationAxis)) ? "('" + columns[ColumnConfig.GetIndex(HistoryColumnID.VibrationAxis)] + "')," : "(' '),";
+                sqlQuery += (HasColumn(HistoryColumnID.OpMode)) ? "('" + columns[ColumnConfig.GetIndex(HistoryColumnID.OpMode)] + "')," : "(' '),";
+                sqlQuery += (HasColumn(HistoryColumnID.Preload)) ? "('" + columns[ColumnConfig.GetIndex(HistoryColumnID.Preload)] + "')," : "(' '),";
+                if (string.IsNullOrWhiteSpace(columns[ColumnConfig.GetIndex(HistoryColumnID.Category)]))
                 {
-                    sqlQuery += "('" + columns[ColumnConfig.GetIndex(HistoryColumnID.Errortext)] + "'))";
+                    sqlQuery += "('" + columns[ColumnConfig.GetIndex(HistoryColumnID.Info)] + "'))";
                 }
                 else
                 {
@@ -482,8 +482,8 @@ namespace RENDANOR.LTT.HistoryConverter.Converter
 
         private static bool IsRuntimeColumn(int index)
         {
-            return index == ColumnConfig.GetIndex(HistoryColumnID.Hour)
-                || index == ColumnConfig.GetIndex(HistoryColumnID.Hourel);
+            return index == ColumnConfig.GetIndex(HistoryColumnID.SwTime)
+                || index == ColumnConfig.GetIndex(HistoryColumnID.StTime);
         }
 
         private static void ProcessRuntimeColumns(string[] columns, string col, int index)
@@ -521,16 +521,16 @@ namespace RENDANOR.LTT.HistoryConverter.Converter
 
         private static bool IsInfoCatColumn(int index)
         {
-            return index == ColumnConfig.GetIndex(HistoryColumnID.Action);
+            return index == ColumnConfig.GetIndex(HistoryColumnID.Category);
         }
 
         private static void ProcessInfoCatColumns(string[] columns, string col, int index)
         {
             // The Info text, when present, replaces the Action value; otherwise an empty Action
             // becomes a single space.
-            if (!(string.IsNullOrEmpty(columns[ColumnConfig.GetIndex(HistoryColumnID.Info)])))
+            if (!(string.IsNullOrEmpty(columns[ColumnConfig.GetIndex(HistoryColumnID.Category)])))
             {
-                columns[ColumnConfig.GetIndex(HistoryColumnID.Action)] = columns[ColumnConfig.GetIndex(HistoryColumnID.Info)];
+                columns[ColumnConfig.GetIndex(HistoryColumnID.Category)] = columns[ColumnConfig.GetIndex(HistoryColumnID.Category)];
             }
             else if (string.IsNullOrEmpty(col))
             {
@@ -540,7 +540,7 @@ namespace RENDANOR.LTT.HistoryConverter.Converter
 
         private static bool IsInfoColumn(int index)
         {
-            return index == ColumnConfig.GetIndex(HistoryColumnID.Errortext);
+            return index == ColumnConfig.GetIndex(HistoryColumnID.Info);
         }
 
         /// <summary>
@@ -555,7 +555,7 @@ namespace RENDANOR.LTT.HistoryConverter.Converter
 
         private static bool IsTccColumn(int index)
         {
-            return index == ColumnConfig.GetIndex(HistoryColumnID.TCC1_8);
+            return index == ColumnConfig.GetIndex(HistoryColumnID.Preload);
         }
 
         private static void ProcessTccColumns(string[] columns, string col, int index)
@@ -610,14 +610,14 @@ namespace RENDANOR.LTT.HistoryConverter.Converter
         /// </summary>
         private bool IsNumericColumn(int index)
         {
-            return index == ColumnConfig.GetIndex(HistoryColumnID.Testplace)
-                || index == ColumnConfig.GetIndex(HistoryColumnID.T)
-                || index == ColumnConfig.GetIndex(HistoryColumnID.Error)
-                || index == ColumnConfig.GetIndex(HistoryColumnID.Cycles)
-                || index == ColumnConfig.GetIndex(HistoryColumnID.U)
-                || index == ColumnConfig.GetIndex(HistoryColumnID.Actual)
-                || index == ColumnConfig.GetIndex(HistoryColumnID.Gmax)
-                || index == ColumnConfig.GetIndex(HistoryColumnID.Gmin);
+            return index == ColumnConfig.GetIndex(HistoryColumnID.Station)
+                || index == ColumnConfig.GetIndex(HistoryColumnID.Temp)
+                || index == ColumnConfig.GetIndex(HistoryColumnID.Confail)
+                || index == ColumnConfig.GetIndex(HistoryColumnID.Cycle)
+                || index == ColumnConfig.GetIndex(HistoryColumnID.Voltage)
+                || index == ColumnConfig.GetIndex(HistoryColumnID.ActualValue)
+                || index == ColumnConfig.GetIndex(HistoryColumnID.Max)
+                || index == ColumnConfig.GetIndex(HistoryColumnID.Min);
         }
 
         private static void ProcessNumericColumns(string[] columns, string col, int index)

@@ -445,29 +445,29 @@ namespace RENDANOR.LTT.HistoryConverter.Converter
             string line = null;
 
             //Integer columns
-            int[] intColIndizes = new int[] {   Get1BasedColumnIndex(HistoryColumnID.CycleCounterConfigurationStopFaults),
-                                                Get1BasedColumnIndex(HistoryColumnID.MeasValue),
-                                                Get1BasedColumnIndex(HistoryColumnID.MeasMaxLimit),
-                                                Get1BasedColumnIndex(HistoryColumnID.TestStationID),
-                                                Get1BasedColumnIndex(HistoryColumnID.MeasID)
+            int[] intColIndizes = new int[] {   Get1BasedColumnIndex(HistoryColumnID.Cycle),
+                                                Get1BasedColumnIndex(HistoryColumnID.Confail),
+                                                Get1BasedColumnIndex(HistoryColumnID.Preload),
+                                                Get1BasedColumnIndex(HistoryColumnID.Station),
+                                                Get1BasedColumnIndex(HistoryColumnID.MeasId)
                                             };
 
             //Double columns
-            int[] doubleColIndizes = new int[] { Get1BasedColumnIndex(HistoryColumnID.LoadProfileOutputRMSDiffDistancePeak),
-                                                 Get1BasedColumnIndex(HistoryColumnID.LoadProfileOutputRMSDiffAccRMSPeak),
-                                                 Get1BasedColumnIndex(HistoryColumnID.LoadProfileOutputRMSDiffAccRMSYZMaxPeak),
-                                                 Get1BasedColumnIndex(HistoryColumnID.DeviceLatitude),
-                                                 Get1BasedColumnIndex(HistoryColumnID.DeviceLongitude)
+            int[] doubleColIndizes = new int[] { Get1BasedColumnIndex(HistoryColumnID.ActualValue),
+                                                 Get1BasedColumnIndex(HistoryColumnID.Min),
+                                                 Get1BasedColumnIndex(HistoryColumnID.Max),
+                                                 Get1BasedColumnIndex(HistoryColumnID.Voltage),
+                                                 Get1BasedColumnIndex(HistoryColumnID.Temp)
                                                };
 
             //Seconds columns
-            int[] timeInSecondsbasedColIndizes = new int[] { Get1BasedColumnIndex(HistoryColumnID.CycleTimerConfigurationStopFaults),
-                                                             Get1BasedColumnIndex(HistoryColumnID.PanelOpenTime)
+            int[] timeInSecondsbasedColIndizes = new int[] { Get1BasedColumnIndex(HistoryColumnID.SwTime),
+                                                             Get1BasedColumnIndex(HistoryColumnID.StTime)
                                                            };
 
             // Every column configured as barcode scan prefix is a custom column, found by its
             // 1-based position in the definitions.
-            int[] customColIndizes = HistoryConversionBase.ColumnConfig.ColumnDefinitions.Where(x => x.ID == HistoryColumnID.BarcodeScanPrefix).Select(x => HistoryConversionBase.ColumnConfig.ColumnDefinitions.IndexOf(x) + 1).ToArray();
+            int[] customColIndizes = HistoryConversionBase.ColumnConfig.ColumnDefinitions.Where(x => x.ID == HistoryColumnID.Step).Select(x => HistoryConversionBase.ColumnConfig.ColumnDefinitions.IndexOf(x) + 1).ToArray();
 
             //Convert Info indizes (if not changed within the configuration this will just be ascending)
             int[] doubleColIndex0Based = ToZeroBase(doubleColIndizes);
@@ -593,7 +593,7 @@ namespace RENDANOR.LTT.HistoryConverter.Converter
         void AddPerDutOverviewEntry(FileStream fs, string[] values)
         {
             //We show each individual measurement
-            OverviewEntry entry = PerDutOverview.FirstOrDefault(x => x.DUTName == GetValue(values, HistoryColumnID.DUTID));
+            OverviewEntry entry = PerDutOverview.FirstOrDefault(x => x.DUTName == GetValue(values, HistoryColumnID.SerialNo));
             if (entry == null)
             {
                 //Split the filename 
@@ -602,13 +602,13 @@ namespace RENDANOR.LTT.HistoryConverter.Converter
 
                 // Convert.ToInt32 throws on a non-numeric test station, which aborts the row
                 // through the caller's catch.
-                entry = new OverviewEntry { TestStation = Convert.ToInt32(GetValue(values, HistoryColumnID.TestStationID)),
+                entry = new OverviewEntry { TestStation = Convert.ToInt32(GetValue(values, HistoryColumnID.Station)),
                                             ProjectID = fileParts.Length > 0 ? fileParts[0] : "",
                                             TestorderID = fileParts.Length > 1 ? fileParts[1] : "",
-                                            CableID = GetValue(values, HistoryColumnID.CableID),
-                                            VibrationAxis = GetValue(values, HistoryColumnID.VibrationTestAxis),
-                                            DUTType = GetValue(values, HistoryColumnID.DUTType),
-                                            DUTName = GetValue(values, HistoryColumnID.DUTID)
+                                            CableID = GetValue(values, HistoryColumnID.CableId),
+                                            VibrationAxis = GetValue(values, HistoryColumnID.VibrationAxis),
+                                            DUTType = GetValue(values, HistoryColumnID.DutType),
+                                            DUTName = GetValue(values, HistoryColumnID.SerialNo)
                 };
                 PerDutOverview.Add(entry);
             }
@@ -621,7 +621,7 @@ namespace RENDANOR.LTT.HistoryConverter.Converter
             {
                 // The entry is looked up by DUT name, so rows from different files with the same
                 // DUT name count toward one column.
-                OverviewEntry entry = PerDutOverview.FirstOrDefault(x => x.DUTName == GetValue(values, HistoryColumnID.DUTID));
+                OverviewEntry entry = PerDutOverview.FirstOrDefault(x => x.DUTName == GetValue(values, HistoryColumnID.SerialNo));
                 if (entry != null)
                 {
                     entry.AddMeasurement(meas);
@@ -829,7 +829,7 @@ namespace RENDANOR.LTT.HistoryConverter.Converter
             sheet.Cells[9, 2].Style.Font.Bold = true;
 
             //Read runtime cycles from history data
-            var dutIdColumn = GetColumnByHeaderID(historyDataSheet, HistoryColumnID.DUTID);
+            var dutIdColumn = GetColumnByHeaderID(historyDataSheet, HistoryColumnID.SerialNo);
 
             //Header names
             colIndex = 3;
@@ -844,8 +844,8 @@ namespace RENDANOR.LTT.HistoryConverter.Converter
                     // Row indices here are the history sheet's, before AddAdditionalColumns
                     // inserts its column, so the configured column positions still match.
                     int lastRssRow = dutIdColumn.Last(x => x.Value.Equals(entry.DUTName)).Start.Row;
-                    runtime = GetValueByHeaderID(historyDataSheet, lastRssRow, HistoryColumnID.CycleTimerConfigurationStopFaults).ToString();
-                    cycle = GetValueByHeaderID(historyDataSheet, lastRssRow, HistoryColumnID.CycleCounterConfigurationStopFaults).ToString();
+                    runtime = GetValueByHeaderID(historyDataSheet, lastRssRow, HistoryColumnID.SwTime).ToString();
+                    cycle = GetValueByHeaderID(historyDataSheet, lastRssRow, HistoryColumnID.Cycle).ToString();
                 }
                 // Forces the test station row to text format so the number is shown as written in
                 // the header row.
@@ -977,8 +977,8 @@ namespace RENDANOR.LTT.HistoryConverter.Converter
             // meas is reset to an empty measurement first so every early return leaves it
             // assigned.
             meas = new Measurement(0, "");
-            string key = GetValue(values, HistoryColumnID.MeasID);
-            string measInfo = GetValue(values, HistoryColumnID.MeasInfo);
+            string key = GetValue(values, HistoryColumnID.MeasId);
+            string measInfo = GetValue(values, HistoryColumnID.Info);
 
             // Rows whose info text mentions "Disabled" never count as errors.
             if (measInfo.Contains("Disabled"))
@@ -1023,11 +1023,11 @@ namespace RENDANOR.LTT.HistoryConverter.Converter
 
         bool IsSystemError(string[] values, out Measurement meas)
         {
-            string measurementName = GetValue(values, HistoryColumnID.MeasurementName); //Turbo Ethernet
-            string producer = GetValue(values, HistoryColumnID.Producer); //VT-System
-            string measID = GetValue(values, HistoryColumnID.MeasID);
+            string measurementName = GetValue(values, HistoryColumnID.Info); //Turbo Ethernet
+            string producer = GetValue(values, HistoryColumnID.Category); //VT-System
+            string measID = GetValue(values, HistoryColumnID.MeasId);
 
-            string sysCategoryName = GetCategoryText(HistoryInfoCategory.VTSSystem);
+            string sysCategoryName = GetCategoryText(HistoryInfoCategory.System);
             // A row is a system error only when the producer matches the configured system
             // category text and the measurement ID is not empty.
             if (producer.Equals(sysCategoryName) && measID != "")
@@ -1049,9 +1049,9 @@ namespace RENDANOR.LTT.HistoryConverter.Converter
 
         bool IsTestplanError(string[] values, out Measurement meas)
         {
-            string infoText = GetValue(values, HistoryColumnID.MeasurementName); //Turbo Ethernet
-            string producer = GetValue(values, HistoryColumnID.Producer);
-            string status = GetValue(values, HistoryColumnID.MeasID);
+            string infoText = GetValue(values, HistoryColumnID.Info); //Turbo Ethernet
+            string producer = GetValue(values, HistoryColumnID.Category);
+            string status = GetValue(values, HistoryColumnID.MeasId);
 
             string testPlanCategorytext = GetCategoryText(HistoryInfoCategory.TESTPLAN);
 
