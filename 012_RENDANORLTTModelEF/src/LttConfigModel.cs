@@ -437,7 +437,6 @@ namespace RENDANOR.LTT.Model.EF
             sqlBuilder.InitialCatalog = DbName;
             sqlBuilder.UserID = UserName;
             sqlBuilder.Password = Password;
-            sqlBuilder.IntegratedSecurity = false;
             sqlBuilder.PersistSecurityInfo = true;
 
             // Build the SqlConnection connection string.
@@ -1396,9 +1395,7 @@ namespace RENDANOR.LTT.Model.EF
                 var duplicates = Limits.Where(x => x.DutTypeId == duttype.DutTypeId).GroupBy(x => x.ErrorNumber).Where(grp => grp.Count() > 1).ToList();
                 if (duplicates.Count > 0)
                 {
-                    // The keys of different DUT types are appended without a separator between the
-                    // groups.
-                    duplicateErrorNumberString += String.Join(",", duplicates.Select(x => x.Key));
+                    duplicateErrorNumberString += (duplicateErrorNumberString.Length > 0 ? "," : "") + String.Join(",", duplicates.Select(x => x.Key));
                 }
             }
             if (!String.IsNullOrEmpty(duplicateErrorNumberString))
