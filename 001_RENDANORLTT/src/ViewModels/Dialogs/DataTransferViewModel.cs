@@ -619,7 +619,7 @@ namespace RENDANOR.LTT.ViewModels.Dialogs
 
             try
             {
-                mesDatModel.Initialize(initializeDataBase, ModelDirection.create_source);
+                mesDatModel.Initialize(initializeDataBase, ModelDirection.Reader);
                 mesDatModel.ExportData(projectID, testOrderId, selectedDUTs, destination);
             }
             catch (MesDatException exc)

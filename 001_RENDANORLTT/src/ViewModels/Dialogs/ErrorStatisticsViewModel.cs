@@ -226,7 +226,7 @@ namespace RENDANOR.LTT.ViewModels.Dialogs
             // reading another folder replaces the old data.
             model?.Dispose();
             model = new MesDatCsvModel();
-            model.Initialize(directory, ModelDirection.Write);
+            model.Initialize(directory, ModelDirection.Writer);
 
             // TestOrders is swapped whole and then announced, so the view rebinds to the new list.
             TestOrders = model.TestContainerList;

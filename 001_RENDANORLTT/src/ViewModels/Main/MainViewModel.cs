@@ -1972,7 +1972,7 @@ namespace RENDANOR.LTT.ViewModels.Main
                             };
 
                             mdfModel.Initialize(GlobalConfig.MainConfig.Paths.DataLogsBasePath,
-                                ModelDirection.WRITER_MODEL);
+                                ModelDirection.Writer);
                             mdfModel.MergeDailyMdfFiles(testContainerSpec, true, true);
                             mdfModel.Dispose();
                         }
