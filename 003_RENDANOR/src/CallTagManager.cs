@@ -1,3 +1,5 @@
+namespace LogicFactory.Modules.Common;
+
 /// <summary>
 /// Keeps the current and the previous tag; each new tag moves the old current one into previous
 /// under the lock.

@@ -1,5 +1,7 @@
 using System;
 
+namespace LogicFactory.Modules.Common;
+
 internal struct MessageItem
 {
 

@@ -97,7 +97,7 @@ namespace MesSyStreaming.TestStandInterface
                         container.AddWaveform(frameDestination.ChannelGroupName,
                                               frameDestination.GetSignalDestination(signal.Key),
                                               signal.Value.ToArray(),
-                                              TdmsSupportedDataTypes.Double);
+                                              RENDANOR.EventMessaging.TdmsSupportedDataTypes.Double);
                     }
                 }  
             }
@@ -121,6 +121,7 @@ namespace MesSyStreaming.TestStandInterface
     #endregion
 
 
+#if MESSY_STANDALONE // repeats 003's copy, which the build uses
     #region LabVIEW interface
 
     /// <summary>
@@ -239,4 +240,5 @@ namespace MesSyStreaming.TestStandInterface
         }
     }
     #endregion
+#endif
 }

@@ -11,6 +11,7 @@ using System.Linq;
 
 namespace MesSyStreaming.TestStandInterface
 {
+#if MESSY_STANDALONE // repeats 003's copy, which the build uses
     /// <summary>
     /// Public entry points. These validate arguments and then delegate to one shared static core
     /// instance.
@@ -101,6 +102,7 @@ namespace MesSyStreaming.TestStandInterface
             File.AddSignal(FrameID, new XnetSignal(NameShort, ByteOrder, Comment, ConfigStatus, DataType, DefaultValue, MaxValue, MinValue, NumberOfBits, ScalingFactor, ScalingOffset, StartBit, Unit));
         }
     }
+#endif
 
     /// <summary>
     /// Reads fixed-size analog frames from one device over TCP. Every 100 ms a timer publishes
@@ -280,7 +282,7 @@ namespace MesSyStreaming.TestStandInterface
                         // frames. Example: 2 frames give 260 shorts, and 260 / 129 = 2.
                         var Datasets = (analogChannels.Count() / numberOfAnalogChannel);
 
-                        EventAggregatorMessage message = new GenericSubscriber.AnalogDeviceMessage<short>(analogChannels, RENDANOR.TDMS.ReadWrite.TdmsSupportedDataTypes.Int16, Datasets, numberOfAnalogChannel, Timestamps, new TcpIpDevicePublicationDetails(Server, Port));
+                        EventAggregatorMessage message = new GenericSubscriber.AnalogDeviceMessage<short>(analogChannels, TdmsSupportedDataTypes.Int16, Datasets, numberOfAnalogChannel, Timestamps, new TcpIpDevicePublicationDetails(Server, Port));
 
                         PublishMessage(message);
 
@@ -555,6 +557,7 @@ namespace MesSyStreaming.TestStandInterface
         }
     }
 
+#if MESSY_STANDALONE // repeats 003's copy, which the build uses
     /// <summary>
     /// Registers subscribers and creates one publisher per device address with the shared manager.
     /// </summary>
@@ -669,6 +672,7 @@ namespace MesSyStreaming.TestStandInterface
         }
         #endregion
     }
+#endif
 
     /// <summary>
     /// Fluent builder. Any part that is never set is passed to SubscriberComposite as null.
@@ -728,7 +732,7 @@ namespace MesSyStreaming.TestStandInterface
             var builder = new SubscriberBuilder();
 
             return builder.AddIdentifier(streamIdentifier)
-                          .AddSubscriber(new MesSyEventTracer(eventAggregator, AnalogMessageSubscription, TracingTimeInSeconds, new GenericSubscriber.TdmsFileTypeStrategy(AnalogMessageSubscription, tdmsFile.fileDescription), null))
+                          .AddSubscriber(new MesSyEventTracer(eventAggregator, AnalogMessageSubscription, TracingTimeInSeconds, null))
                           .AddSubscription(AnalogMessageSubscription)
                           .Build();
         }

@@ -6,6 +6,7 @@ using System.Text;
 using System.Threading;
 using RENDANOR.EventMessaging;
 using RENDANOR.EventMessaging.GenericSubscriber;
+using RENDANOR.Helper;
 using NLog;
 
 namespace MesSyStreaming.TestStandInterface

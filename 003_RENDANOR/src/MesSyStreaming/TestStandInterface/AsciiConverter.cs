@@ -1,5 +1,6 @@
 using System;
 using RENDANOR.EventMessaging;
+using MyReadabilityExtensions;
 using RENDANOR.EventMessaging.GenericSubscriber;
 
 namespace MesSyStreaming.TestStandInterface

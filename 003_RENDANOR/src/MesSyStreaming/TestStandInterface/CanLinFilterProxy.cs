@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using RENDANOR.EventMessaging;
+using MyReadabilityExtensions;
 using RENDANOR.EventMessaging.GenericSubscriber;
 
 namespace MesSyStreaming.TestStandInterface

@@ -1,4 +1,5 @@
 using RENDANOR.EventMessaging.GenericSubscriber;
+using MyReadabilityExtensions;
 
 namespace MesSyStreaming.TestStandInterface
 {

@@ -1,6 +1,6 @@
 using RENDANOR.EventMessaging;
+using MyReadabilityExtensions;
 using RENDANOR.EventMessaging.GenericSubscriber;
-using RENDANOR.EventMessaging.GenericSubscriber.CustomTypes;
 using RENDANOR.EventMessaging.SubscriberManagement;
 using System;
 

@@ -136,8 +136,8 @@ namespace MesSyStreaming.TestStandInterface
                 if (aggregatSub.subscriptions[0] is MesSyCanLinSubscriptionDetails)
                 {
 
-                    MesSyCanLinSubscriptionDetails canSub = (aggregatSub.subscriptions[0] as MesSyCanLinSubscriptionDetails);
-                    var ip = canSub.SubscribedDevices[0].IpAddress;
+                    MesSyCanLinSubscriptionDetails canLinSub = (aggregatSub.subscriptions[0] as MesSyCanLinSubscriptionDetails);
+                    var ip = canLinSub.SubscribedDevices[0].IpAddress;
                     return ip + "_CanLin";
                 }
 

@@ -1,4 +1,5 @@
 using RENDANOR.EventMessaging;
+using MyReadabilityExtensions;
 using RENDANOR.EventMessaging.GenericSubscriber;
 using System;
 using System.Collections.Generic;
@@ -32,7 +33,7 @@ namespace MesSyStreaming.TestStandInterface
 
             builder.Append($"{timeString,-16}");
             builder.Append("\t");
-            builder.Append(RawBytes.ToArray().ByteArrayToHexString());
+            builder.Append(GenericMessageCommons.ByteArrayToHexString(RawBytes.ToArray()));
             builder.Append(Environment.NewLine);
 
             // In past there was a big bottleneck using ASCIIEncoding.
@@ -143,7 +144,7 @@ namespace MesSyStreaming.TestStandInterface
                 stringBuilder.Append(builder.ToString());
 
 
-                stringBuilder.Append("Raw data: " + msg.Payload.ByteArrayToHexString() + Environment.NewLine);
+                stringBuilder.Append("Raw data: " + GenericMessageCommons.ByteArrayToHexString(msg.Payload) + Environment.NewLine);
                 foreach (var entry in signals)
                 {
                     stringBuilder.Append(entry.Key.ToString() + ": ");

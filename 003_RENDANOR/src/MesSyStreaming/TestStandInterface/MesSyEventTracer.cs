@@ -92,7 +92,7 @@ namespace MesSyStreaming.TestStandInterface
                         // and its timestamp stay at the same index.
                         IEnumerable<CanLinMessageBundle.SingleCanLinMessage> messagesOfFrame = filterdData.Where(s => (s.InternalMessage.Id == selection.FrameID));
 
-                        double[] timeStamps = messagesOfFrame.Select(s => s.InternalMessage.TimeStamp.GetFractionalTimestamp()).ToArray();
+                        double[] timeStamps = messagesOfFrame.Select(s => MesSyCanLinMessageSupport.GetFractionalTimestamp(s.InternalMessage.TimeStamp)).ToArray();
 
                         foreach (string signalName in selection.SignalNames) {
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using RENDANOR.EventMessaging;
+using MyReadabilityExtensions;
 using RENDANOR.EventMessaging.SubscriberManagement;
 using RENDANOR.EventMessaging.GenericSubscriber;
 using System.Threading;

@@ -41,7 +41,7 @@ namespace RENDANOR.EventMessaging.GenericSubscriber
       if (messages != null && messages.Count > 0)
       {
         foreach (T obj in messages)
-          fileStreamer.WriteToFile((object) (obj as EventAggregatorMessage));
+          fileStreamer.WriteToFile(obj as EventAggregatorMessage);
       }
       fileStreamer.CloseFile();
     }

@@ -7,7 +7,6 @@ using System.Text;
 using System.Threading.Tasks;
 using System.Threading.Tasks.Dataflow;
 
-using RENDANOR.EventMessaging.GenericPublisher;
 
 using NLog;
 
@@ -295,7 +294,7 @@ namespace RENDANOR.EventMessaging.GenericSubscriber
                     int counter = 1;
                     while (fileExists)
                     {
-                        newFilename = Directory + "\\" + Path.GetFileNameWithoutExtension(path) + "(" + counter.ToString() + ")" + Path.GetExtension(path);
+                        newFilename = Path.Combine(Directory, Path.GetFileNameWithoutExtension(path) + "(" + counter.ToString() + ")" + Path.GetExtension(path));
                         fileExists = File.Exists(newFilename);
                         counter++;
                     }
@@ -1030,7 +1029,7 @@ namespace RENDANOR.EventMessaging.GenericSubscriber
 
                 while (fileExists)
                 {
-                    newFilename = Directory + "\\" + Path.GetFileNameWithoutExtension(filePath) + "(" + counter.ToString() + ")" + Path.GetExtension(filePath);
+                    newFilename = Path.Combine(Directory, Path.GetFileNameWithoutExtension(filePath) + "(" + counter.ToString() + ")" + Path.GetExtension(filePath));
                     fileExists = File.Exists(newFilename);
                     counter++;
                 }

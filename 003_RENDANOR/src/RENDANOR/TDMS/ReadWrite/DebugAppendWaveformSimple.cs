@@ -27,7 +27,7 @@ namespace RENDANOR.TDMS.ReadWrite
                 // Channel i gets linear scale factor i and offset -i, so channel 0 has factor 0
                 // and every scaled value becomes 0.
                 aw.ScaleMode = WaveformScaleMode.CreateLinearMode(i, -i);
-                TdmsAnalogWaveformWriteOptions waveformOption = new TdmsAnalogWaveformWriteOptions(TdmsSaveFile.Strict, true, "", TdmsWaveformTimingType.LinearTime);
+                TdmsAnalogWaveformWriteOptions waveformOption = new TdmsAnalogWaveformWriteOptions(TdmsSaveFile.Main, true, "", TdmsWaveformTimingType.Linear);
                 waveformOptions.Add(waveformOption);
                 aws.Add(aw);
             }
@@ -41,7 +41,7 @@ namespace RENDANOR.TDMS.ReadWrite
         private static TdmsFile CreateFile(AnalogWaveform<double>[] waveforms, TdmsAnalogWaveformWriteOptions[] writeOptions)
         {
             TdmsFileOptions NationalInstrumentsFileOptions = new TdmsFileOptions();
-            NationalInstrumentsFileOptions.FileFormat = TdmsFileFormat.Tdms2;
+            NationalInstrumentsFileOptions.FileFormat = TdmsFileFormat.Internal;
             // With buffering disabled and AutoSave on, every append goes straight to disk.
             NationalInstrumentsFileOptions.BufferingDisabled = true;
             NationalInstrumentsFileOptions.CreateIndexFile = true;
@@ -55,9 +55,9 @@ namespace RENDANOR.TDMS.ReadWrite
             TdmsChannel[] channels = new TdmsChannel[3];
             for (int i = 0; i < 3; i++)
             {
-                channels[i] = NationalInstrumentsChannelGroup.AddChannel("Channel " + i.ToString(), TdmsDataType.Double);
+                channels[i] = NationalInstrumentsChannelGroup.AddChannel("Channel " + i.ToString(), TdmsDataType.DoubleFloat);
             }
-            // First append carries the write options (LinearTime timing, strict save).
+            // First append carries the write options (linear timing, main file).
             NationalInstrumentsChannelGroup.AppendAnalogWaveforms(channels, waveforms, writeOptions);
 
             // Writes the same waveforms again, so each channel ends up holding the five samples

@@ -454,7 +454,7 @@ namespace RENDANOR.TDMS.ReadWrite
             {
                 // Per the layout notes above, the layout has to be set before any data is written
                 // to the group.
-                GetChannelGroup(ChannelGroupName).WaveformLayout = layout;
+                GetChannelGroup(ChannelGroupName).WaveformLayout = (TdmsWaveformLayout)layout;
             }
         }
 
