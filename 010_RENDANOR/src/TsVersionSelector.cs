@@ -235,7 +235,7 @@ namespace RENDANOR
                     cont = false;
                 }
 
-                Thread.Sleep(500);
+                System.Threading.Thread.Sleep(500);
 
                 IntPtr wnd = FindWindow(className, wndTitel);
                 if (wnd == IntPtr.Zero)
@@ -264,7 +264,7 @@ namespace RENDANOR
                     cont = false;
                 }
 
-                Thread.Sleep(500);
+                System.Threading.Thread.Sleep(500);
 
                 IntPtr wnd = FindWindow(className, wndTitel);
                 if (wnd != IntPtr.Zero)

@@ -125,7 +125,7 @@ namespace RENDANOR.LTT.TS
             if (!context.Step.StepType.Name.Contains("LttLimitTest"))
             {
                 //is not an ltt limit test -> release com object and return
-                Marshal.ReleaseComObject(context);
+                ReleaseComObject(context);
                 context = null;
                 return;
             }
@@ -219,12 +219,12 @@ namespace RENDANOR.LTT.TS
 
             // Every evaluated property object and the context are released explicitly so COM
             // references do not pile up over long runs.
-            Marshal.ReleaseComObject(dataSourcePropObj);
-            Marshal.ReleaseComObject(signalPropObj);
-            Marshal.ReleaseComObject(limitPropObj);
-            Marshal.ReleaseComObject(dutTypePropObj);
-            Marshal.ReleaseComObject(propertyObject);
-            Marshal.ReleaseComObject(context);
+            ReleaseComObject(dataSourcePropObj);
+            ReleaseComObject(signalPropObj);
+            ReleaseComObject(limitPropObj);
+            ReleaseComObject(dutTypePropObj);
+            ReleaseComObject(propertyObject);
+            ReleaseComObject(context);
 
             dataSourcePropObj = null;
             signalPropObj = null;
@@ -578,13 +578,14 @@ namespace RENDANOR.LTT.TS
         }
 
         /// <summary>
-        /// Releases the COM object comes passed.
+        /// Releases the COM object comes passed; an object that is no COM object has nothing to release.
         /// NOTE: Needed because the usual TestStand way to release the com object the process used is not working with a .NET-MDF dll in place.
         /// </summary>
         /// <param name="obj">The object</param>
         private void ReleaseComObject(object obj)
         {
-            Marshal.ReleaseComObject(obj);
+            if (Marshal.IsComObject(obj))
+                Marshal.ReleaseComObject(obj);
             // Only clears the local parameter; the caller's reference is unchanged.
             obj = null;
         }

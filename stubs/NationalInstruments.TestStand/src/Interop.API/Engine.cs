@@ -1,6 +1,8 @@
 // Stand-in for the NI TestStand engine (Interop.API Engine / EngineClass). The station's settings
 // (version, configuration folder, search directories, type palette files, loaded sequence files)
 // are held in memory for the whole process, as the installed TestStand holds them for the machine.
+// It makes new sequences and steps and passes UI messages posted by running code to the user
+// interface.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -117,6 +119,26 @@ namespace NationalInstruments.TestStand.Interop.API
                 sequenceFiles.Remove(file.Path);
                 sequenceFiles[newPath] = file;
             }
+        }
+
+        public Sequence NewSequence()
+        {
+            return new Sequence();
+        }
+
+        /// <summary>A step of the type; the stand-in knows no type definitions, so it has the result
+        /// properties every step has and its creator adds the type's own.</summary>
+        public Step NewStep(string adapterKeyName, string stepTypeName)
+        {
+            return new Step(adapterKeyName, stepTypeName);
+        }
+
+        /// <summary>Posted UI messages go to the user interface that listens to the engine.</summary>
+        internal static event Action<UIMessage> UIMessagePosted;
+
+        internal static void PostUIMessage(UIMessage message)
+        {
+            UIMessagePosted?.Invoke(message);
         }
 
         public void AbortAll()

@@ -13,12 +13,14 @@ namespace NationalInstruments.TestStand.Interop.API
 
     public enum ReleaseSeqFileOptions { ReleaseSeqFileOption_Default }
 
-    public enum PropertyOptions { PropOption_NoOptions }
+    public enum PropertyOptions { PropOption_NoOptions = 0, PropOption_InsertIfMissing = 1 }
+
+    public enum PropertyValueTypes { PropValType_Container, PropValType_Number, PropValType_String, PropValType_Boolean }
 
     public enum StepGroups { StepGroup_Setup, StepGroup_Main, StepGroup_Cleanup }
 
     public enum FindPathStatusValues { FindPathStatus_Success, FindPathStatus_NotFound, FindPathStatus_NotFoundButCreatable }
 
-    /// <summary>Codes of the UI messages the engine posts; the stand-in posts none so far.</summary>
-    public enum UIMessageCodes { }
+    /// <summary>Codes of UI messages; codes from UIMsg_UserMessageBase on are the sequences' own.</summary>
+    public enum UIMessageCodes { UIMsg_UserMessageBase = 10000 }
 }

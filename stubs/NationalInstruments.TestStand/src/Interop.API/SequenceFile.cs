@@ -1,5 +1,5 @@
-// Stand-in for NI TestStand's SequenceFile, Sequence, Step and Module (Interop.API): a sequence
-// file the engine holds in memory, with its sequences and their steps per step group.
+// Stand-in for NI TestStand's SequenceFile (Interop.API): a sequence file the engine holds in
+// memory, with its sequences.
 using System.Collections.Generic;
 
 namespace NationalInstruments.TestStand.Interop.API
@@ -33,53 +33,6 @@ namespace NationalInstruments.TestStand.Interop.API
         public void UnloadModules()
         {
             // The stand-in loads no code modules.
-        }
-    }
-
-    public class Sequence
-    {
-        readonly Dictionary<StepGroups, List<Step>> steps = new Dictionary<StepGroups, List<Step>>();
-
-        List<Step> Group(StepGroups group)
-        {
-            List<Step> list;
-            if (!steps.TryGetValue(group, out list))
-            {
-                steps[group] = list = new List<Step>();
-            }
-            return list;
-        }
-
-        public int GetNumSteps(StepGroups group)
-        {
-            return Group(group).Count;
-        }
-
-        public Step GetStep(int index, StepGroups group)
-        {
-            return Group(group)[index];
-        }
-    }
-
-    public class Step
-    {
-        readonly PropertyObject properties = new PropertyObject();
-
-        public string Name { get; internal set; }
-        public string AdapterKeyName { get; internal set; }
-        public Module Module { get; } = new Module();
-
-        public PropertyObject AsPropertyObject()
-        {
-            return properties;
-        }
-    }
-
-    public class Module
-    {
-        public void LoadPrototype(int options)
-        {
-            // The stand-in has no code module prototypes to read.
         }
     }
 }

@@ -1,16 +1,15 @@
-// Stand-in for NI TestStand's UIMessage and Execution (Interop.API) as the application manager's
-// events carry them.
+// Stand-in for NI TestStand's UIMessage (Interop.API) as the application manager's events carry it.
+using System;
+
 namespace NationalInstruments.TestStand.Interop.API
 {
-    public class UIMessage
+    public class UIMessage : MarshalByRefObject
     {
         public UIMessageCodes Event { get; internal set; }
         public double NumericData { get; internal set; }
         public string StringData { get; internal set; }
-    }
-
-    public class Execution
-    {
-        public string DisplayName { get; internal set; }
+        public object ActiveXData { get; internal set; }
+        public Execution Execution { get; internal set; }
+        public Thread Thread { get; internal set; }
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for NI TestStand's ApplicationMgr ActiveX control (Interop.UI.Ax AxApplicationMgr): a
-// plain control that starts an engine, opens and closes sequence files and shuts down.
+// plain control that starts an engine, opens and closes sequence files, raises the UI messages
+// posted to the engine and shuts down.
 using System;
 using System.Windows.Forms;
 using NationalInstruments.TestStand.Interop.API;
@@ -23,6 +24,12 @@ namespace NationalInstruments.TestStand.Interop.UI.Ax
         public void Start()
         {
             engine = new Engine();
+            Engine.UIMessagePosted += OnUIMessagePosted;
+        }
+
+        void OnUIMessagePosted(UIMessage uiMsg)
+        {
+            UIMessageEvent?.Invoke(this, new _ApplicationMgrEvents_UIMessageEventEvent(uiMsg));
         }
 
         public Engine GetEngine()
@@ -55,6 +62,7 @@ namespace NationalInstruments.TestStand.Interop.UI.Ax
         {
             BeginInvoke(new Action(() =>
             {
+                Engine.UIMessagePosted -= OnUIMessagePosted;
                 engine = null;
                 ExitApplication?.Invoke(this, EventArgs.Empty);
             }));
