@@ -26,7 +26,7 @@ namespace RENDANOR.Tests.Messaging
             for (int i = 0; i < 60; i++)
             {
                 // Pauses let the queued writes reach the disk, where the size is checked.
-                if (i % 10 == 9) System.Threading.Thread.Sleep(150);
+                if (i % 10 == 9) System.Threading.Thread.Sleep(500);
                 aggregator.Publish<EventAggregatorMessage>(new GenericCanMessage(new GenericCanMessageStruct { Interface = i == 2 ? "CAN2" : "CAN1", CanId = 0x100u + (uint)i, TimeStamp = time, IsRxMessage = i % 2 == 0, DLC = 9, Data = Enumerable.Range(0, 12).Select(b => (byte)b).ToArray() }));
             }
             aggregator.Publish<EventAggregatorMessage>(new GenericLinMessage(new GenericLinMessageStruct { Interface = "CAN1", TimeStamp = time, Data = new byte[] { 0x21, 0xAA } }));
