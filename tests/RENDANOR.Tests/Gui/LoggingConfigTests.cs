@@ -1,0 +1,46 @@
+using System;
+using System.IO;
+using NLog;
+using NLog.Config;
+using NLog.Targets;
+using RENDANOR.LTT.Config;
+using Xunit;
+
+namespace RENDANOR.Tests.Gui
+{
+    /// <summary>
+    /// The shipped NLog.config, put at GlobalConfig.LogConfigPath and loaded the way Bootstrap.Init
+    /// loads it.
+    /// </summary>
+    public class LoggingConfigTests
+    {
+        [Fact]
+        public void ShippedNLogConfigLoadsWithTheLoggersTheCodeNames()
+        {
+            var dir = new DirectoryInfo(GlobalConfig.ExePath);
+            while (!Directory.Exists(Path.Combine(dir.FullName, "001_RENDANORLTT", "LTT Config")))
+                dir = dir.Parent;
+            string shipped = Path.Combine(dir.FullName, "001_RENDANORLTT", "LTT Config");
+            Directory.CreateDirectory(GlobalConfig.ConfigPath);
+            File.Copy(Path.Combine(shipped, "NLog.config"), GlobalConfig.LogConfigPath, true);
+
+            var factory = new LogFactory { ThrowExceptions = true };
+            factory.Configuration = new XmlLoggingConfiguration(GlobalConfig.LogConfigPath, factory);
+            foreach (string name in new[] { "ltt.app", "ltt.error", "ltt.testexec", "ltt.station3", "ltt.memwatch" })
+                Assert.True(factory.GetLogger(name).IsInfoEnabled, name);
+
+            // ErrorService.LogFile renders the "ltt.error" file target; it lies in the system log
+            // folder the main configuration names.
+            var errorTarget = Assert.IsType<FileTarget>(factory.Configuration.FindTargetByName("ltt.error"));
+            string errorLog = Path.GetFullPath(errorTarget.FileName.Render(new LogEventInfo(LogLevel.Error, "ltt.error", "")));
+            var main = GlobalConfig.Load<LttMainConfig>(Path.Combine(shipped, GlobalConfig.MainConfigFileName), false);
+            string sysLogs = Path.GetFullPath(Path.Combine(GlobalConfig.ConfigPath, main.Paths.SysLogsBasePath));
+            Assert.Equal(sysLogs.TrimEnd(Path.DirectorySeparatorChar), Path.GetDirectoryName(errorLog));
+
+            // The skin the main configuration names is one of the GUI's skin dictionaries.
+            Assert.True(File.Exists(Path.Combine(dir.FullName, "001_RENDANORLTT", "src", "Resources", "Skins",
+                main.GuiSettings.Skin, main.GuiSettings.Skin + ".xaml")));
+            factory.Dispose();
+        }
+    }
+}
