@@ -1,8 +1,9 @@
 // Stand-in for the NI TestStand engine (Interop.API Engine / EngineClass). The station's settings
-// (version, configuration folder, search directories, type palette files, loaded sequence files)
-// are held in memory for the whole process, as the installed TestStand holds them for the machine.
-// It makes new sequences and steps and passes UI messages posted by running code to the user
-// interface.
+// (version, configuration folder, search directories, type palette files, station options, station
+// and temporary globals, loaded and saved sequence files) are held in memory for the whole process,
+// as the installed TestStand holds them for the machine. It makes new sequence files, sequences,
+// steps and property objects, starts executions that run the sequences' code modules, terminates
+// them, and passes the UI messages of running executions to the user interface.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -21,6 +22,11 @@ namespace NationalInstruments.TestStand.Interop.API
         static readonly SearchDirectories searchDirectories = new SearchDirectories();
         static List<PropertyObjectFile> typePaletteFiles = new List<PropertyObjectFile>();
         static readonly Dictionary<string, SequenceFile> sequenceFiles = new Dictionary<string, SequenceFile>();
+        static readonly Dictionary<string, SequenceFile> savedFiles = new Dictionary<string, SequenceFile>();
+        static readonly List<Execution> executions = new List<Execution>();
+        static readonly PropertyObject globals = new PropertyObject();
+        static readonly PropertyObject temporaryGlobals = new PropertyObject();
+        static readonly StationOptions stationOptions = new StationOptions();
 
         /// <summary>
         /// A new engine takes up a configuration folder set by SetConfigDirectory before it started.
@@ -48,6 +54,41 @@ namespace NationalInstruments.TestStand.Interop.API
 
         public SearchDirectories SearchDirectories { get { return searchDirectories; } }
 
+        /// <summary>The station globals.</summary>
+        public PropertyObject Globals { get { return globals; } }
+
+        /// <summary>Globals that live as long as the process.</summary>
+        public PropertyObject TemporaryGlobals { get { return temporaryGlobals; } }
+
+        public StationOptions StationOptions { get { return stationOptions; } }
+
+        public int DotNetGarbageCollectionInterval { get; set; }
+
+        // The stand-in carries no TestStand licence of its own.
+        public string LicenseType { get { return "None"; } }
+
+        public string ApplicationLicense { get { return "None"; } }
+
+        public string GetLicenseDescription(int options)
+        {
+            return "TestStand engine stand-in, no licence";
+        }
+
+        /// <summary>The station globals stay in memory for the process; there is no disk copy to write.</summary>
+        public void CommitGlobalsToDisk(bool promptOnSaveConflicts)
+        {
+        }
+
+        public PropertyObject NewPropertyObject(PropertyValueTypes valueType, bool asArray, string typeNameParam, int options)
+        {
+            return PropertyObject.New(valueType, asArray);
+        }
+
+        public SequenceFile NewSequenceFile()
+        {
+            return new SequenceFile(this, "");
+        }
+
         public string GetTestStandPath(TestStandPaths path)
         {
             lock (sync) { return configDirectory; }
@@ -69,7 +110,7 @@ namespace NationalInstruments.TestStand.Interop.API
             // Nothing is loaded beyond the palette list itself.
         }
 
-        public Array GetTypePaletteFileList()
+        public PropertyObjectFile[] GetTypePaletteFileList()
         {
             lock (sync) { return typePaletteFiles.ToArray(); }
         }
@@ -87,7 +128,8 @@ namespace NationalInstruments.TestStand.Interop.API
 
         /// <summary>
         /// Returns the sequence file already loaded from the path, or loads it: the file must exist;
-        /// its content is not read, the stand-in holds the sequence file in memory.
+        /// its content is not read, the stand-in holds the sequence file in memory: the one last
+        /// saved to the path, else an empty one.
         /// </summary>
         public SequenceFile GetSequenceFileEx(string path, int options, TypeConflictHandlerTypes handler)
         {
@@ -100,7 +142,10 @@ namespace NationalInstruments.TestStand.Interop.API
                     {
                         throw new FileNotFoundException("Sequence file not found.", path);
                     }
-                    file = new SequenceFile(this, path);
+                    if (!savedFiles.TryGetValue(path, out file))
+                    {
+                        file = new SequenceFile(this, path);
+                    }
                     sequenceFiles.Add(path, file);
                 }
                 return file;
@@ -112,13 +157,48 @@ namespace NationalInstruments.TestStand.Interop.API
             lock (sync) { return sequenceFiles.Remove(file.Path); }
         }
 
-        internal void Rename(SequenceFile file, string newPath)
+        internal void Save(SequenceFile file, string newPath)
         {
             lock (sync)
             {
                 sequenceFiles.Remove(file.Path);
                 sequenceFiles[newPath] = file;
+                savedFiles[newPath] = file;
             }
+        }
+
+        /// <summary>
+        /// Starts an execution of the sequence of the file, or of the process model's sequence when
+        /// a model is given, with the arguments as its parameters. It is named after the sequence.
+        /// </summary>
+        public Execution NewExecution(SequenceFile sequenceFileParam, string sequenceNameParam, SequenceFile processModelParam, bool breakAtFirstStep,
+            int executionTypeMaskParam, object sequenceArgsParam, object editArgsParam, object InteractiveArgsParam)
+        {
+            var sequence = FindSequence(processModelParam ?? sequenceFileParam, sequenceNameParam);
+            var execution = new Execution(sequenceNameParam) { Engine = this };
+            lock (sync) { executions.Add(execution); }
+            execution.Start(sequence, sequenceArgsParam as PropertyObject);
+            return execution;
+        }
+
+        internal static Sequence FindSequence(SequenceFile file, string name)
+        {
+            var sequence = file.GetSequenceByName(name);
+            if (sequence == null)
+            {
+                throw new ArgumentException("Sequence '" + name + "' not found in '" + file.Path + "'.");
+            }
+            return sequence;
+        }
+
+        internal static void ExecutionEnded(Execution execution)
+        {
+            lock (sync) { executions.Remove(execution); }
+        }
+
+        public void TerminateAll()
+        {
+            lock (sync) { executions.ForEach(e => e.Terminate()); }
         }
 
         public Sequence NewSequence()
@@ -143,7 +223,7 @@ namespace NationalInstruments.TestStand.Interop.API
 
         public void AbortAll()
         {
-            // The stand-in runs no executions.
+            lock (sync) { executions.ForEach(e => e.Abort()); }
         }
 
         public void UnloadAllModules()

@@ -11,6 +11,9 @@ namespace NationalInstruments.TestStand.Interop.API
 
         public string Path { get; set; }
 
+        /// <summary>The file's own properties (its comment).</summary>
+        public PropertyObject Data { get; } = new PropertyObject();
+
         /// <summary>The file must exist; the stand-in does not parse its types.</summary>
         public void ReadFile(TypeConflictHandlerTypes handler)
         {

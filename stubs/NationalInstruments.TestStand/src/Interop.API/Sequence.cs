@@ -1,6 +1,7 @@
 // Stand-in for NI TestStand's Sequence (Interop.API): a sequence with its steps per step group.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace NationalInstruments.TestStand.Interop.API
 {
@@ -13,6 +14,12 @@ namespace NationalInstruments.TestStand.Interop.API
         }
 
         public string Name { get; set; } = "";
+
+        /// <summary>
+        /// What the sequence's steps do, as one .NET method: the engine runs it on the thread that
+        /// runs the sequence; none does nothing. The stand-in loads no code modules of its own.
+        /// </summary>
+        public Action<SequenceContext> CodeModule { get; set; }
 
         List<Step> Group(StepGroups group)
         {
@@ -39,6 +46,24 @@ namespace NationalInstruments.TestStand.Interop.API
         {
             Group(stepGroupParam).Insert(index, stepToInsert);
             stepToInsert.Sequence = this;
+            stepToInsert.StepGroup = stepGroupParam;
+        }
+
+        public void RemoveStep(int index, StepGroups stepGroupParam)
+        {
+            Group(stepGroupParam)[index].Sequence = null;
+            Group(stepGroupParam).RemoveAt(index);
+        }
+
+        /// <summary>The step with the id in any step group; null if there is none.</summary>
+        public Step GetStepByUniqueId(string uniqueStepId)
+        {
+            return steps.Values.SelectMany(g => g).FirstOrDefault(s => s.UniqueStepId == uniqueStepId);
+        }
+
+        internal int IndexOf(Step step)
+        {
+            return Group(step.StepGroup).IndexOf(step);
         }
     }
 }

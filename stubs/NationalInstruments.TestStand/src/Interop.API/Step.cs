@@ -30,6 +30,11 @@ namespace NationalInstruments.TestStand.Interop.API
         /// <summary>The sequence the step was inserted in; null before.</summary>
         public Sequence Sequence { get; internal set; }
 
+        internal StepGroups StepGroup { get; set; }
+
+        /// <summary>The index of the step in its step group.</summary>
+        public int StepIndex { get { return Sequence.IndexOf(this); } }
+
         /// <summary>"Normal", "Skip", "ForcePass" or "ForceFail".</summary>
         public string RunMode { get; set; } = "Normal";
 

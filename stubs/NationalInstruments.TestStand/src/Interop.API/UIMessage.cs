@@ -11,5 +11,13 @@ namespace NationalInstruments.TestStand.Interop.API
         public object ActiveXData { get; internal set; }
         public Execution Execution { get; internal set; }
         public Thread Thread { get; internal set; }
+
+        /// <summary>
+        /// The user interface has handled the message before PostUIMessageEx returns, so a
+        /// synchronous poster waits for nothing further.
+        /// </summary>
+        public void Acknowledge()
+        {
+        }
     }
 }

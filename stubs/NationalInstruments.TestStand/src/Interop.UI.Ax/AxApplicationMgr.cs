@@ -20,6 +20,9 @@ namespace NationalInstruments.TestStand.Interop.UI.Ax
         public event EventHandler ExitApplication;
 
         public bool LoginOnStart { get; set; }
+        public bool BreakOnFirstStep { get; set; }
+        /// <summary>The stand-in's files change only through the engine, so there is nothing to reload.</summary>
+        public AutomaticallyReloadModifiedFilesOptions AutomaticallyReloadModifiedFiles { get; set; }
 
         public void Start()
         {
