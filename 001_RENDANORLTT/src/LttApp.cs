@@ -18,7 +18,6 @@ using RENDANOR.LTT.MesDat;
 using RENDANOR.DbService;
 using DevExpress.Xpf.Core;
 using RENDANOR.LTT.Config;
-using RENDANOR.LTT.ViewModels.Serial;
 using RENDANOR.LTT.Services.TestExecution;
 using RENDANOR.LTT.ViewModels.TestStation;
 using FileHelpers;

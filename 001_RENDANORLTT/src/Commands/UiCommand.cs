@@ -64,6 +64,13 @@ namespace RENDANOR.LTT.Commands
             : this(ID, displayText, command, null, (string)null, position)
         { }
 
+        /// <summary>
+        /// The display text doubles as the ID; with SingleInvoke the command can't run twice at once.
+        /// </summary>
+        public UiCommand(string displayText, ICommand command, UiCommandExecutionMode executionMode)
+            : this(displayText, displayText, executionMode == UiCommandExecutionMode.SingleInvoke ? new SingleInvokeCommand(command) : command, null, (string)null)
+        { }
+
         public UiCommand(string ID, string displayText, ICommand command, string keyGestureText, int position = RENDANOR.LTT.Commands.CommandPosition.DEFAULT)
             : this(ID, displayText, command, keyGestureText, (string)null, position)
         { }

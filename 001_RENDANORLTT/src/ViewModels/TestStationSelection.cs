@@ -101,7 +101,7 @@ namespace RENDANOR.LTT.ViewModels
             {
                 if (nextCommand == null)
                 {
-                    nextCommand = new UiCommand(Resources.Resources.TXT_NEXT, Resources.Resources.TXT_NEXT, new DelegateCommand((object param) => NextTestStation(), (object param) => CanSwitchNext()), Priority.Lowest);
+                    nextCommand = new UiCommand(Resources.Resources.TXT_NEXT, Resources.Resources.TXT_NEXT, new DelegateCommand((object param) => NextTestStation(), (object param) => CanSwitchNext()), CommandPosition.BOTTOM);
                 }
                 return nextCommand;
             }
@@ -139,7 +139,7 @@ namespace RENDANOR.LTT.ViewModels
             {
                 if (prevCommand == null)
                 {
-                    prevCommand = new UiCommand(Resources.Resources.TXT_PREV, Resources.Resources.TXT_PREV, new DelegateCommand((object param) => PreviousTestStation(), (object param) => CanSwitchPrev()), Priority.Lowest);
+                    prevCommand = new UiCommand(Resources.Resources.TXT_PREV, Resources.Resources.TXT_PREV, new DelegateCommand((object param) => PreviousTestStation(), (object param) => CanSwitchPrev()), CommandPosition.BOTTOM);
                 }
                 return prevCommand;
             }

@@ -1,6 +1,5 @@
 using RENDANOR.LTT.Model.EF;
 using RENDANOR.LTT.ViewModels.TestStation;
-using RENDANOR.LTT.ViewModels.Settings;
 using System;
 
 namespace RENDANOR.LTT.Services.ActionLogger

@@ -3,7 +3,6 @@ using RENDANOR.LTT.TS;
 using System;
 using System.Collections.Generic;
 using NationalInstruments.TestStand.Interop.API;
-using RENDANOR.Common.Utilities;
 using RENDANOR.LTT.ViewModels.TestGroup;
 using RENDANOR.LTT.Model;
 

@@ -5,11 +5,8 @@ using RENDANOR.LTT.Services.DialogService;
 using RENDANOR.LTT.Services.ErrorService;
 using RENDANOR.LTT.Services.HistoryData;
 using RENDANOR.LTT.Services.TestExecution;
-using RENDANOR.LTT.ViewModels.Adv.Base;
 using RENDANOR.LTT.ViewModels.Base;
 using RENDANOR.LTT.ViewModels.Main;
-using RENDANOR.LTT.ViewModels.Settings;
-using RENDANOR.LTT.ViewModels.TestConfiguration;
 using RENDANOR.LTT.ViewModels.TestGroup;
 using RENDANOR.LTT.ViewModels.TestStation;
 

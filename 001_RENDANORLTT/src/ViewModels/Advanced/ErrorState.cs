@@ -1,6 +1,5 @@
 using RENDANOR.LTT.Config;
 using RENDANOR.LTT.ViewModels.Base;
-using RENDANOR.LTT.ViewModels.Settings;
 
 namespace RENDANOR.LTT.ViewModels.Advanced
 {

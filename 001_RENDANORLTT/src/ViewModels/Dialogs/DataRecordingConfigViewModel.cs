@@ -1,7 +1,6 @@
 using RENDANOR.LTT.Commands;
 using RENDANOR.LTT.Config;
 using RENDANOR.LTT.Model.EF;
-using RENDANOR.LTT.MVVM;
 using RENDANOR.LTT.ViewModels.Base;
 using RENDANOR.LTT.ViewModels.Simple;
 using System.Collections.Generic;

@@ -2,7 +2,6 @@ using DevExpress.Xpf.Grid;
 using RENDANOR.Common;
 using RENDANOR.LTT.Commands;
 using RENDANOR.LTT.Config;
-using RENDANOR.LTT.Interfaces;
 using RENDANOR.LTT.Resources;
 using RENDANOR.LTT.Services;
 using RENDANOR.LTT.Services.DialogService;

@@ -1,15 +1,10 @@
 using RENDANOR.Common;
 using RENDANOR.LTT.Commands;
-using RENDANOR.LTT.Common;
-using RENDANOR.LTT.Common.Excentions;
 using RENDANOR.LTT.Config;
-using RENDANOR.LTT.Model.DTO;
 using RENDANOR.LTT.Model.EF;
 using RENDANOR.LTT.Services;
-using RENDANOR.LTT.Services.AuthentificationService;
 using RENDANOR.LTT.Services.AuthService;
 using RENDANOR.LTT.ViewModels.Base;
-using RENDANOR.LTT.ViewModels.DataSource;
 using RENDANOR.LTT.ViewModels.TestStation;
 using NationalInstruments.TestStand.Interop.API;
 using System;

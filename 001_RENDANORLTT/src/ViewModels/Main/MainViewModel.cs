@@ -45,7 +45,8 @@ using RENDANOR.LTT.ViewModels.TestStation;
 using RENDANOR.LTT.Views.Dialogs;
 using MySql.Data.MySqlClient;
 using RENDANOR.Common;
-using RENDANOR.Common.Utils;
+using static RENDANOR.Common.Utils;
+using RENDANOR.DbService;
 using System.Data.Entity;
 
 namespace RENDANOR.LTT.ViewModels.Main

@@ -1,4 +1,3 @@
-using RENDANOR.Common.Utilities;
 using RENDANOR.LTT.ViewModels.Base;
 using System.Windows.Controls;
 

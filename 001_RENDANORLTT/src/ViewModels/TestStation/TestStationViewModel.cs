@@ -21,7 +21,6 @@ using RENDANOR.LTT.Services.ActionLogger;
 using RENDANOR.LTT.Services.ErrorService;
 using RENDANOR.LTT.Services.HistoryData;
 using RENDANOR.LTT.Services.TestExecution;
-using RENDANOR.LTT.Services.UserService;
 using RENDANOR.LTT.TS;
 using RENDANOR.LTT.ViewModels.Advanced;
 using RENDANOR.LTT.ViewModels.Base;
@@ -935,7 +934,7 @@ namespace RENDANOR.LTT.ViewModels.TestStation
             CurrentErrMsg = e.Step.ErrorMsg;
 
             TestStationState = TestStationState.ERROR;
-            if (e.ErrorType != ExecutionErrorType.TESTPLAN)
+            if (e.ErrorType != TestExecErrorType.TS_ERROR)
             {
                 StationStatus = "GUI ERROR";
                 ToolTip = e.Step.ErrorMsg;

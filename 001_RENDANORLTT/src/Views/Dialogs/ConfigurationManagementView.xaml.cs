@@ -1,14 +1,10 @@
 using System.Windows;
 using DevExpress.Xpf.Editors;
-using RENDANOR.LTT.Common.Configurations;
 using RENDANOR.LTT.ViewModels.Dialogs;
 using RENDANOR.LTT.UI;
 using System;
-using RENDANOR.LTT.ViewModels.Dialogs.ConfigurationManager.Fields;
 using DevExpress.Xpf.Grid;
-using RENDANOR.LTT.Common.Configurations.Hash;
 using RENDANOR.LTT.ViewModels.Dialogs.ConfigurationManager;
-using RENDANOR.LTT.ViewModels.Dialogs.ConfigurationManager.SystemHealthCheck;
 using NLog;
 using RENDANOR.LTT.Services;
 using RENDANOR.LTT.Services.AuthService;

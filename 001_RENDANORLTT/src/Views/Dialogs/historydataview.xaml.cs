@@ -13,7 +13,6 @@ using System.Windows.Input;
 using System.Collections.Generic;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using RENDANOR.LTT.Common;
 using System.Collections.Specialized;
 using System.Diagnostics;
 

@@ -1,6 +1,5 @@
 using RENDANOR.Common;
 using RENDANOR.LTT.Commands;
-using RENDANOR.LTT.Services.Contracts;
 using RENDANOR.LTT.ViewModels.Base;
 using System;
 using System.Collections.Generic;

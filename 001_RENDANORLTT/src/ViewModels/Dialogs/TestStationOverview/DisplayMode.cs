@@ -1,7 +1,6 @@
 using RENDANOR.LTT.ViewModels;
 using RENDANOR.LTT.ViewModels.Base;
 using RENDANOR.LTT.ViewModels.Main;
-using RENDANOR.LTT.ViewModels.TestConfiguration;
 using RENDANOR.LTT.ViewModels.TestGroup;
 using RENDANOR.LTT.ViewModels.TestStation;
 using System.Windows.Threading;

@@ -1,7 +1,5 @@
 using RENDANOR.LTT.Config;
 using RENDANOR.LTT.ViewModels.Base;
-using RENDANOR.LTT.ViewModels.Dialogs.FPA;
-using RENDANOR.LTT.ViewModels.Dialogs.FPA.Data;
 
 namespace RENDANOR.LTT.ViewModels.Dialogs.TestStationConfig.GenericList
 {    

@@ -1,7 +1,6 @@
 using RENDANOR.LTT.ViewModels.Dialogs.TestStationConfig.ItemList;
 using System.Collections.Generic;
 using System.Linq;
-using static RENDANOR.LTT.Model.EF.Config;
 
 namespace RENDANOR.LTT.ViewModels.Dialogs.TestStationConfig.ItemContainer
 {

@@ -1,4 +1,3 @@
-using static RENDANOR.LTT.Model.EF.Config;
 
 namespace RENDANOR.LTT.ViewModels.Dialogs.TestStationConfig.ItemList
 {

@@ -1,5 +1,4 @@
 using RENDANOR.LTT.Model.EF;
-using static RENDANOR.LTT.Model.EF.Config;
 
 namespace RENDANOR.LTT.ViewModels.Dialogs.TestStationConfig.ItemList
 {
