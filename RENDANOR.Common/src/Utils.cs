@@ -108,7 +108,7 @@ namespace RENDANOR.Common
             var dispatcher = Application.Current?.Dispatcher;
             if (dispatcher == null || dispatcher.CheckAccess())
                 return false;
-            dispatcher.Invoke(action);
+            dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Send, action);
             return true;
         }
 
