@@ -15,6 +15,7 @@ namespace RENDANOR.LTT.Services.AuthService
         public WindowsLoginView()
         {
             InitializeComponent();
+            PwdBox.PasswordChanged += (sender, e) => ((WindowsLoginViewModel)DataContext).PasswordChanged(sender, e);
         }
     }
 }

@@ -1,6 +1,5 @@
 using System.Windows;
 using RENDANOR.LTT.UI;
-using RENDANOR.LTT.ViewModels.Dialogs.Documentation;
 using System.Windows.Controls;
 using RENDANOR.LTT.Services;
 using RENDANOR.LTT.Services.AuthService;

@@ -87,8 +87,27 @@ namespace DevExpress.Xpf.Grid
             {
                 Content = new EditGridCellData(dataItem, fieldName),
                 ContentTemplate = CellTemplate,
-                ContentTemplateSelector = CellTemplateSelector
+                ContentTemplateSelector = new ValueTemplateFallback(CellTemplateSelector)
             };
+        }
+
+        /// <summary>Where the selector picks no template, the cell shows its value as text.</summary>
+        class ValueTemplateFallback : DataTemplateSelector
+        {
+            static readonly DataTemplate valueTemplate = CreateValueTemplate();
+            readonly DataTemplateSelector selector;
+
+            public ValueTemplateFallback(DataTemplateSelector selector) { this.selector = selector; }
+
+            public override DataTemplate SelectTemplate(object item, DependencyObject container)
+                => selector?.SelectTemplate(item, container) ?? valueTemplate;
+
+            static DataTemplate CreateValueTemplate()
+            {
+                var text = new FrameworkElementFactory(typeof(TextBlock));
+                text.SetBinding(TextBlock.TextProperty, new Binding(nameof(GridCellData.Value)));
+                return new DataTemplate { VisualTree = text };
+            }
         }
 
         protected override FrameworkElement GenerateEditingElement(DataGridCell cell, object dataItem)

@@ -56,6 +56,8 @@ namespace DevExpress.Xpf.Grid
             new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, (d, e) => ((DataControlBase)d).ApplyFilter()));
         public static readonly DependencyProperty ViewProperty = DependencyProperty.Register(nameof(View), typeof(DataViewBase), typeof(DataControlBase),
             new PropertyMetadata(null, (d, e) => ((DataControlBase)d).OnViewChanged((DataViewBase)e.OldValue, (DataViewBase)e.NewValue)));
+        /// <summary>A list (bound in XAML) kept equal to the rows selected in the grid.</summary>
+        public static readonly DependencyProperty SelectedItemsProperty = DependencyProperty.Register(nameof(SelectedItems), typeof(IList), typeof(DataControlBase));
         /// <summary>Expanded state of a group row, kept on its GroupItem and bound to the group's expander.</summary>
         public static readonly DependencyProperty IsGroupExpandedProperty = DependencyProperty.RegisterAttached("IsGroupExpanded", typeof(bool), typeof(DataControlBase),
             new FrameworkPropertyMetadata(true, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
@@ -76,8 +78,16 @@ namespace DevExpress.Xpf.Grid
             Inner.SetBinding(DataGrid.CurrentItemProperty, new Binding(nameof(CurrentItem)) { Source = this, Mode = BindingMode.TwoWay });
             Inner.SelectionChanged += (s, e) =>
             {
-                if (e.OriginalSource == Inner)
-                    SelectionChanged?.Invoke(this, new GridSelectionChangedEventArgs());
+                if (e.OriginalSource != Inner)
+                    return;
+                if (GetValue(SelectedItemsProperty) is IList bound)
+                {
+                    bound.Clear();
+                    foreach (var item in Inner.SelectedItems)
+                        if (item != CollectionView.NewItemPlaceholder)
+                            bound.Add(item);
+                }
+                SelectionChanged?.Invoke(this, new GridSelectionChangedEventArgs());
             };
             Inner.PreviewKeyDown += (s, e) =>
             {
@@ -104,7 +114,8 @@ namespace DevExpress.Xpf.Grid
         public static void SetIsGroupExpanded(DependencyObject d, bool value) => d.SetValue(IsGroupExpandedProperty, value);
 
         public ObservableCollection<ColumnBase> Columns { get; } = new ObservableCollection<ColumnBase>();
-        public IList SelectedItems => Inner.SelectedItems;
+        /// <summary>The rows selected in the grid; changing the list changes the selection.</summary>
+        public IList SelectedItems { get => Inner.SelectedItems; set => SetValue(SelectedItemsProperty, value); }
         public bool SelectAllOnCtrlA { get; set; } = true;
         public bool EnableSmartColumnsGeneration { get; set; }
         public DataTemplateSelector ColumnGeneratorTemplateSelector { get; set; }
