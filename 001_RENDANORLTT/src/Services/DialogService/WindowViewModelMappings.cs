@@ -29,7 +29,7 @@ namespace RENDANOR.LTT.Services.DialogService
             // constructed.
             this.mappings = new Dictionary<Type, Type>
             {
-                {typeof(ViewModels.Main.MainViewModel), typeof(string)},
+                {typeof(ViewModels.Main.MainViewModel), typeof(Views.MainWindow)},
                 {typeof(ViewModels.Dialogs.DataRecordingConfigViewModel), typeof(Views.Dialogs.DataRecordingConfigView)},
                 {typeof(ViewModels.Dialogs.ErrorConfigViewModel), typeof(Views.Dialogs.ErrorConfigView)},
                 {typeof(ViewModels.Dialogs.ErrorLiveDisplayViewModel), typeof(Views.Dialogs.ErrorLiveDisplayView)},
