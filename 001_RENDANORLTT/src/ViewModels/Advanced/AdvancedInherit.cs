@@ -425,13 +425,13 @@ namespace RENDANOR.LTT.ViewModels.Advanced
             if (DutError == null)
                 return;
 
-            if (type == ErrorCounterType.ALL || type == ErrorCounterType.TEMP)
+            if (type == ErrorCounterType.BOTH || type == ErrorCounterType.TEMP)
             {
                 DutError.ErrorTempCount = 0;
                 OnPropertyChanged("ErrorTempCount");
             }
 
-            if (type == ErrorCounterType.ALL || type == ErrorCounterType.TOTAL)
+            if (type == ErrorCounterType.BOTH || type == ErrorCounterType.TOTAL)
             {
                 DutError.ErrorTotalCount = 0;
                 OnPropertyChanged("ErrorTotalCount");

@@ -62,7 +62,7 @@ namespace RENDANOR.LTT.ViewModels.Dialogs
             // Change tracking and proxy creation are switched off for speed while many limits are
             // added, and switched back on after the loop; an exception in between leaves them off
             // and the connection open.
-            ServiceLocator.Resolve<DialogService.IDialogService>().SetBusyState();
+            ServiceLocator.Resolve<Services.DialogService.IDialogService>().SetBusyState();
 
             Stopwatch swTotal = new Stopwatch();
             Stopwatch swPerLimit = new Stopwatch();
@@ -142,7 +142,7 @@ namespace RENDANOR.LTT.ViewModels.Dialogs
                         limit.NumVal2 = DefaultMax;
                         limit.Type = "NUMERIC";
                         limit.Unit = "";
-                        Model.AddLimit(limit, suppressStatistics: true);
+                        Model.AddLimit(limit, createDutErrors: false);
                         swPerLimit.Stop();
                         perLimitTiming.Add(swPerLimit.ElapsedMilliseconds);
                     }

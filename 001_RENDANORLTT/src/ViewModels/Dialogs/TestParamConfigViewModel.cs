@@ -16,6 +16,7 @@ using System.Linq;
 
 namespace RENDANOR.LTT.ViewModels.Dialogs
 {
+    using TestGroup = Model.EF.TestGroup;
     public class TestParamConfigViewModel : DialogViewModelBase
     {
         #region View Properties

@@ -2007,7 +2007,7 @@ namespace RENDANOR.LTT.ViewModels.Main
 
         private void SaveFinalErrorOverview()
         {
-            var overview = new TestStationOverviewData(EnabledTestStations, GlobalConfig.MainConfig.LttSettings.ProjectName);
+            var overview = new TestStationOverviewData(EnabledTestStations, GlobalConfig.MainConfig.LttSettings.ProjectName, false);
             var fileManager = new TestStationOverviewFileManager(overview.ProjectName);
 
             var pattern = GlobalConfig.MainConfig.Paths.TemporaryErrorOverviewFinalFilePattern;
@@ -2145,7 +2145,7 @@ namespace RENDANOR.LTT.ViewModels.Main
         {
             try
             {
-                var overview = new TestStationOverviewData(EnabledTestStations, GlobalConfig.MainConfig.LttSettings.ProjectName);
+                var overview = new TestStationOverviewData(EnabledTestStations, GlobalConfig.MainConfig.LttSettings.ProjectName, false);
                 var fileManager = new TestStationOverviewFileManager(overview.ProjectName);
 
                 fileManager.Export(overview.TestStations, overview.Errors, GlobalConfig.MainConfig.Paths.LttReportingOverviewFile);

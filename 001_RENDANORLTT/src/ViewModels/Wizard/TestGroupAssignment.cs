@@ -6,6 +6,7 @@ using System.Linq;
 
 namespace RENDANOR.LTT.ViewModels.Wizard
 {
+    using TestGroup = Model.EF.TestGroup;
     /// <summary>
     /// One checkbox cell linking a test group to either a temperature sensor or a power supply;
     /// only one of the two is set by each constructor.

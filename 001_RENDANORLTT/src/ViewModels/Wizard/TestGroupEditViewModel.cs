@@ -7,6 +7,7 @@ using RENDANOR.LTT.ViewModels.Dialogs;
 
 namespace RENDANOR.LTT.ViewModels.Wizard
 {
+    using TestGroup = Model.EF.TestGroup;
 	/// <summary>
 	/// Wraps one TestGroup entity for a wizard grid row, validating its name against the other rows
 	/// of DataContext.Groups.

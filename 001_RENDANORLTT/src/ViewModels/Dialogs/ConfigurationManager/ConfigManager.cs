@@ -304,7 +304,7 @@ namespace RENDANOR.LTT.ViewModels.Dialogs.ConfigurationManager
             {
                 var otherHash = _otherHashes.Where(x => x.Name.Equals(hash.Name)).FirstOrDefault();
 
-                HashResultStatus status = otherHash == null ? HashResultStatus.New :
+                HashResultStatus status = otherHash == null ? HashResultStatus.Missing :
                    hash.Hash.Equals(otherHash.Hash) ? HashResultStatus.Equal :
                    HashResultStatus.NotEqual;
 

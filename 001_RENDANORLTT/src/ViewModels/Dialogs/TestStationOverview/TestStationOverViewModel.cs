@@ -9,6 +9,7 @@ using RENDANOR.LTT.Config;
 using RENDANOR.LTT.Config.VariableResolver;
 using RENDANOR.LTT.Resources;
 using RENDANOR.LTT.Services;
+using RENDANOR.LTT.Services.DialogService;
 using RENDANOR.LTT.Services.DialogService.FrameworkDialogs;
 using RENDANOR.LTT.ViewModels.Advanced;
 using RENDANOR.LTT.ViewModels.Base;
@@ -287,7 +288,7 @@ namespace RENDANOR.LTT.ViewModels.Dialogs.TestStationOverview
             DisplayName = Resources.Resources.TXT_TEST_STATION_OVERVIEW;
             overViewFileManager = new TestStationOverviewFileManager(GlobalConfig.MainConfig.LttSettings.ProjectName);
 
-            actualOverViewData = new TestStationOverviewData(enabledStations, GlobalConfig.MainConfig.LttSettings.ProjectName);
+            actualOverViewData = new TestStationOverviewData(enabledStations, GlobalConfig.MainConfig.LttSettings.ProjectName, true);
             loadedOverViewData = new TestStationOverviewData(GlobalConfig.MainConfig.LttSettings.ProjectName);
             RefreshErrorFilters();
             InitializeUpdateTimer();
@@ -480,7 +481,7 @@ namespace RENDANOR.LTT.ViewModels.Dialogs.TestStationOverview
             int rowIndex = 0;
             for (; rowIndex < actualOverViewData.Errors.Count; rowIndex++)
             {
-                if (Convert.ToInt32(actualOverViewData.Errors[rowIndex]["Error No."])== Convert.ToInt32(dutErrorViewModel.ErrorNumber))
+                if (Convert.ToInt32(actualOverViewData.Errors[rowIndex].GetExpandoValue("Error No."))== Convert.ToInt32(dutErrorViewModel.ErrorNumber))
                 {
                     break;
                 }
@@ -499,7 +500,7 @@ namespace RENDANOR.LTT.ViewModels.Dialogs.TestStationOverview
             for (; stationIndex < TestStations.Count; stationIndex++)
             {
                 if (
-                    ((DutErrorViewModel)actualOverViewData.Errors[selectedRowIndex]["TestStation_" + stationIndex])
+                    ((DutErrorViewModel)actualOverViewData.Errors[selectedRowIndex].GetExpandoValue("TestStation_" + stationIndex))
                     .ErrorCount > 0)
                 {
                     break;
@@ -526,7 +527,7 @@ namespace RENDANOR.LTT.ViewModels.Dialogs.TestStationOverview
             {
                 for (int stationIndex = 0; stationIndex < TestStations.Count; stationIndex++)
                 {
-                    ((DutErrorViewModel)actualOverViewData.Errors[rowIndex]["TestStation_" + stationIndex]).ErrorCounterChangedToOne += ErrorCounterChangedToOne;
+                    ((DutErrorViewModel)actualOverViewData.Errors[rowIndex].GetExpandoValue("TestStation_" + stationIndex)).ErrorCounterChangedToOne += ErrorCounterChangedToOne;
                 }
             }
         }
@@ -543,7 +544,7 @@ namespace RENDANOR.LTT.ViewModels.Dialogs.TestStationOverview
         {
             for (int stationIndex = 0; stationIndex < TestStations.Count; stationIndex++)
             {
-                ((DutErrorViewModel)actualOverViewData.Errors[i]["TestStation_" + stationIndex]).ErrorCounterChangedToOne -= ErrorCounterChangedToOne;
+                ((DutErrorViewModel)actualOverViewData.Errors[i].GetExpandoValue("TestStation_" + stationIndex)).ErrorCounterChangedToOne -= ErrorCounterChangedToOne;
             }
         }
 
