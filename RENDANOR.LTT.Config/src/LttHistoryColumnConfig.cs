@@ -94,6 +94,11 @@ namespace RENDANOR.LTT.Config
         /// </summary>
         [XmlAttribute("Type")]
         public string TypeName { get; set; }
+        /// <summary>
+        /// Whether the station panel shows the runtime value of a Step column.
+        /// </summary>
+        [XmlAttribute]
+        public bool ShowInStationPanel { get; set; }
 
         [XmlIgnore]
         public Type Type

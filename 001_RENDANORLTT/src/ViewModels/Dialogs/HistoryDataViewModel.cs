@@ -91,9 +91,9 @@ namespace RENDANOR.LTT.ViewModels.Dialogs
                 if (showAllCommand == null)
                 {
                     showAllCommand = new UiCommand(
-                    uiText: Resources.Resources.TXT_SHOW_ALL,
-                    toolTip: Resources.Resources.TXT_SHOW_ALL,
-                    delegateCommand: new DelegateCommand(param => ClearFilter()));
+                    Resources.Resources.TXT_SHOW_ALL,
+                    Resources.Resources.TXT_SHOW_ALL,
+                    new DelegateCommand(param => ClearFilter()));
                 }
                 return showAllCommand;
             }
@@ -112,9 +112,9 @@ namespace RENDANOR.LTT.ViewModels.Dialogs
                 if (showResultsCommand == null)
                 {
                     showResultsCommand = new UiCommand(
-                    uiText: Resources.Resources.TXT_SHOW_ONLY_RESULTS,
-                    toolTip: Resources.Resources.TXT_SHOW_ONLY_RESULTS,
-                    delegateCommand: new DelegateCommand(param => ShowOnlyTestResults()));
+                    Resources.Resources.TXT_SHOW_ONLY_RESULTS,
+                    Resources.Resources.TXT_SHOW_ONLY_RESULTS,
+                    new DelegateCommand(param => ShowOnlyTestResults()));
                 }
                 return showResultsCommand;
             }
@@ -133,9 +133,9 @@ namespace RENDANOR.LTT.ViewModels.Dialogs
                 if (loadHistoryDataCommand == null)
                 {
                     loadHistoryDataCommand = new UiCommand(
-                    uiText: Resources.Resources.TXT_LOAD,
-                    toolTip: Resources.Resources.TXT_LOAD,
-                    delegateCommand: new DelegateCommand(param => LoadHistoryData()));
+                    Resources.Resources.TXT_LOAD,
+                    Resources.Resources.TXT_LOAD,
+                    new DelegateCommand(param => LoadHistoryData()));
                 }
                 return loadHistoryDataCommand;
             }
@@ -190,9 +190,9 @@ namespace RENDANOR.LTT.ViewModels.Dialogs
                 if (openHistoryDataFileCommand == null)
                 {
                     openHistoryDataFileCommand = new UiCommand(
-                    uiText: Resources.Resources.TXT_OPEN + " " + Resources.Resources.TXT_FILE,
-                    toolTip: Resources.Resources.TXT_OPEN + " " + Resources.Resources.TXT_FILE,
-                    delegateCommand: new DelegateCommand(param => OpenHistoryDataFile()));
+                    Resources.Resources.TXT_OPEN + " " + Resources.Resources.TXT_FILE,
+                    Resources.Resources.TXT_OPEN + " " + Resources.Resources.TXT_FILE,
+                    new DelegateCommand(param => OpenHistoryDataFile()));
                 }
                 return openHistoryDataFileCommand;
             }
@@ -222,9 +222,9 @@ namespace RENDANOR.LTT.ViewModels.Dialogs
                 if (openHistoryDataFolderCommand == null)
                 {
                     openHistoryDataFolderCommand = new UiCommand(
-                    uiText: Resources.Resources.TXT_OPEN + " " + Resources.Resources.TXT_FOLDER,
-                    toolTip: Resources.Resources.TXT_OPEN + " " + Resources.Resources.TXT_FOLDER,
-                    delegateCommand: new DelegateCommand(param => OpenHistoryDataFolder()));
+                    Resources.Resources.TXT_OPEN + " " + Resources.Resources.TXT_FOLDER,
+                    Resources.Resources.TXT_OPEN + " " + Resources.Resources.TXT_FOLDER,
+                    new DelegateCommand(param => OpenHistoryDataFolder()));
                 }
                 return openHistoryDataFolderCommand;
             }
@@ -253,9 +253,9 @@ namespace RENDANOR.LTT.ViewModels.Dialogs
                 if (archiveHistoryDataCommand == null)
                 {
                     archiveHistoryDataCommand = new UiCommand(
-                    uiText: Resources.Resources.TXT_ARCHIVE,
-                    toolTip: Resources.Resources.TXT_ARCHIVE,
-                    delegateCommand: new DelegateCommand(param => ArchiveHistoryData()));
+                    Resources.Resources.TXT_ARCHIVE,
+                    Resources.Resources.TXT_ARCHIVE,
+                    new DelegateCommand(param => ArchiveHistoryData()));
                 }
                 return archiveHistoryDataCommand;
             }
@@ -274,9 +274,9 @@ namespace RENDANOR.LTT.ViewModels.Dialogs
                 if (saveHistoryDataCommand == null)
                 {
                     saveHistoryDataCommand = new UiCommand(
-                    uiText: Resources.Resources.TXT_SAVE,
-                    toolTip: Resources.Resources.TXT_SAVE,
-                    delegateCommand: new DelegateCommand(param => SaveHistoryData()));
+                    Resources.Resources.TXT_SAVE,
+                    Resources.Resources.TXT_SAVE,
+                    new DelegateCommand(param => SaveHistoryData()));
                 }
                 return saveHistoryDataCommand;
             }
@@ -322,9 +322,9 @@ namespace RENDANOR.LTT.ViewModels.Dialogs
                 if (commentHistoryDataCommand == null)
                 {
                     commentHistoryDataCommand = new UiCommand(
-                    uiText: Resources.Resources.TXT_INS_COMMENT,
-                    toolTip: Resources.Resources.TXT_INS_COMMENT,
-                    delegateCommand: new DelegateCommand(param => CommentHistoryData()));
+                    Resources.Resources.TXT_INS_COMMENT,
+                    Resources.Resources.TXT_INS_COMMENT,
+                    new DelegateCommand(param => CommentHistoryData()));
                 }
                 return commentHistoryDataCommand;
             }
@@ -342,9 +342,9 @@ namespace RENDANOR.LTT.ViewModels.Dialogs
                 if (commentHistoryDataSaveCommand == null)
                 {
                     commentHistoryDataSaveCommand = new UiCommand(
-                    uiText: Resources.Resources.TXT_SAVE,
-                    toolTip: Resources.Resources.TXT_SAVE,
-                    delegateCommand: new DelegateCommand(param => CommentHistoryDataSave()));
+                    Resources.Resources.TXT_SAVE,
+                    Resources.Resources.TXT_SAVE,
+                    new DelegateCommand(param => CommentHistoryDataSave()));
                 }
                 return commentHistoryDataSaveCommand;
             }
@@ -385,9 +385,9 @@ namespace RENDANOR.LTT.ViewModels.Dialogs
                 if (commentHistoryDataCancelCommand == null)
                 {
                     commentHistoryDataCancelCommand = new UiCommand(
-                    uiText: Resources.Resources.TXT_CANCEL,
-                    toolTip: Resources.Resources.TXT_CANCEL,
-                    delegateCommand: new DelegateCommand(param => CommentHistoryDataCancel()));
+                    Resources.Resources.TXT_CANCEL,
+                    Resources.Resources.TXT_CANCEL,
+                    new DelegateCommand(param => CommentHistoryDataCancel()));
                 }
                 return commentHistoryDataCancelCommand;
             }

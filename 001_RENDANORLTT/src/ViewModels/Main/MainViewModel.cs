@@ -456,8 +456,8 @@ namespace RENDANOR.LTT.ViewModels.Main
 
             registry.Add(new UiCommand(CMD_RESET_ERROR_COUNTERS, Resources.Resources.TXT_RESET_ERROR_COUNTERS,
                 new DelegateCommand(param => ShowSelectTestStation(GlobalConfig.MainConfig.Flags.SpecialMode
-                        ? TestStationSelectViewModelType.RESET_SPECIAL
-                        : TestStationSelectViewModelType.RESET_ERROR_COUNTER),
+                        ? TestStationSelectViewModelType.RESET_TEMP_ERROR_COUNTERS
+                        : TestStationSelectViewModelType.RESET_ERROR_COUNTERS),
                     param => ResetErrorCounterEnabled),
                 "F2", Resources.Resources.IMG_F2), true, false);
 
@@ -1584,7 +1584,7 @@ namespace RENDANOR.LTT.ViewModels.Main
                 parameter[1] = LttModulesConfig.GetModuleIndex(mod);
                 parameter[2] = true;
 
-                TestExec.Execute("LTT Mod Show/Hide", parameter);
+                TestExec.Execute("LTT Mod Show/Hide", parameter, -1);
             }
         }
 
@@ -1704,7 +1704,7 @@ namespace RENDANOR.LTT.ViewModels.Main
             {
                 parameter[0] = SelectedTestStation.Bus;
                 parameter[1] = SelectedTestStation.Slot;
-                TestExec.Execute("LTT MesSy Show Live Values", parameter);
+                TestExec.Execute("LTT MesSy Show Live Values", parameter, -1);
                 return;
             }
 
@@ -1712,7 +1712,7 @@ namespace RENDANOR.LTT.ViewModels.Main
             {
                 parameter[0] = EnabledTestStations[0].Bus;
                 parameter[1] = EnabledTestStations[0].Slot;
-                TestExec.Execute("LTT MesSy Show Live Values", parameter);
+                TestExec.Execute("LTT MesSy Show Live Values", parameter, -1);
             }
         }
 
@@ -2741,7 +2741,7 @@ namespace RENDANOR.LTT.ViewModels.Main
                 parameter[0] = 0;
                 parameter[1] = modNo;
                 parameter[2] = voltValue;
-                TestExec.Execute("LTT PS Control", parameter);
+                TestExec.Execute("LTT PS Control", parameter, -1);
 
                 voltValue = Convert.ToDouble(GlobalConfig.ModulesConfig.GetModuleParamValue(name, PS_MIN_VOLT_PARAM), CultureInfo.InvariantCulture.NumberFormat);
                 voltLowerLimitValue = Convert.ToDouble(GlobalConfig.ModulesConfig.GetModuleParamValue(name, PS_MAX_VOLT_PARAM), CultureInfo.InvariantCulture.NumberFormat);
@@ -2750,7 +2750,7 @@ namespace RENDANOR.LTT.ViewModels.Main
                 parameter[1] = modNo;
                 parameter[2] = voltValue;
                 parameter[3] = voltLowerLimitValue;
-                TestExec.Execute("LTT PS Control", parameter);
+                TestExec.Execute("LTT PS Control", parameter, -1);
             }
 
             // temperature sim
@@ -2768,7 +2768,7 @@ namespace RENDANOR.LTT.ViewModels.Main
                 parameter[1] = modNo;
                 parameter[2] = voltValue;
                 parameter[3] = voltLowerLimitValue;
-                TestExec.Execute("LTT TS Control", parameter);
+                TestExec.Execute("LTT TS Control", parameter, -1);
             }
         }
 

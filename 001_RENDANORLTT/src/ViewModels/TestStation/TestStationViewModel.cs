@@ -197,7 +197,7 @@ namespace RENDANOR.LTT.ViewModels.TestStation
         {
             var runtimeValue = item as TestStationRuntimeValue;
             if (runtimeValue != null && _histDataService.Configuration.ColumnDefinitions
-                    .Where(x => x.ID.ToString() == "CUSTOM" && x.ColumnName == runtimeValue.Name && !x.ShowInStationPanel)
+                    .Where(x => x.ID == HistoryColumnID.Step && x.ColumnName == runtimeValue.Name && !x.ShowInStationPanel)
                     .FirstOrDefault() == null)
             {
                 return true;
@@ -367,7 +367,7 @@ namespace RENDANOR.LTT.ViewModels.TestStation
                         {
                             Name = "LTT.OM[\"" + opMode + "\"]." + x.Name,
                             Value = x.Value,
-                            Type = x.Type
+                            Type = (TestExecParamType)x.Type
                         }).ToArray();
                         TestExec.SetParameters(testExecParams, TestStationIndex, ParameterLocation.FG);
                     }
@@ -657,7 +657,7 @@ namespace RENDANOR.LTT.ViewModels.TestStation
         {
             _logger.Info("Set trigger {0} because of error {1}", triggerIndex, resultId);
 
-            TestExec.Execute("LTT MesSy Raise Trigger", new object[] { Bus, Slot, triggerIndex });
+            TestExec.Execute("LTT MesSy Raise Trigger", new object[] { Bus, Slot, triggerIndex }, -1);
         }
 
         public void LogDisabledDutErrors()
@@ -1088,7 +1088,7 @@ namespace RENDANOR.LTT.ViewModels.TestStation
         {
             _logger.Info("Set Red Lamp");
 
-            TestExec.Execute("LTT MesSy Set Red Lamp", new object[] { Bus, Slot });
+            TestExec.Execute("LTT MesSy Set Red Lamp", new object[] { Bus, Slot }, -1);
         }
 
         #endregion RefreshErrorStatus
@@ -1982,7 +1982,7 @@ namespace RENDANOR.LTT.ViewModels.TestStation
                     return;
                 if (!testOrderId.TestOrderName.Equals(value))
                 {
-                    CheckTestOrderChanged(DataContext.ChangeTestOrderProperty(testOrderId, value, TestOrderProperty.TestOrderName));
+                    CheckTestOrderChanged(DataContext.ChangeTestOrderProperty(testOrderId, value, TestOrderProperty.TestOrderId));
                 }
             }
         }
