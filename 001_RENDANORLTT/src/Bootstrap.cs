@@ -144,6 +144,7 @@ namespace RENDANOR.LTT
                     try
                     {
                         GlobalConfig.LoadMainConfig(true);
+                        break;
                     }
                     catch (Exception e) 
                     {
@@ -189,24 +190,24 @@ namespace RENDANOR.LTT
                 }
                 // initialize database model
                 LttConfigModel.Localization.Clear();
-                LttConfigModel.Localization.Add(LttConfigModel.ResourceId.ValidationDutAssign,
+                LttConfigModel.Localization.Add(LttConfigModel.ResourceId.TXT_VALIDATION_DUT_ASSIGN,
                     Resources.Resources.TXT_VALIDATION_DUT_ASSIGN);
-                LttConfigModel.Localization.Add(LttConfigModel.ResourceId.ValidationMultiplOrders,
+                LttConfigModel.Localization.Add(LttConfigModel.ResourceId.TXT_VALIDATION_MULTIPL_ORDERS,
                     Resources.Resources.TXT_VALIDATION_MULTIPL_ORDERS);
-                LttConfigModel.Localization.Add(LttConfigModel.ResourceId.ValidationNoOpMode,
+                LttConfigModel.Localization.Add(LttConfigModel.ResourceId.TXT_VALIDATION_NO_OPMODE,
                     Resources.Resources.TXT_VALIDATION_NO_OPMODE);
-                LttConfigModel.Localization.Add(LttConfigModel.ResourceId.ValidationNoOrder, 
+                LttConfigModel.Localization.Add(LttConfigModel.ResourceId.TXT_VALIDATION_NO_ORDER, 
                     Resources.Resources.TXT_VALIDATION_NO_ORDER);
-                LttConfigModel.Localization.Add(LttConfigModel.ResourceId.ValidationNumDt,
+                LttConfigModel.Localization.Add(LttConfigModel.ResourceId.TXT_VALIDATION_NUM_DT,
                     Resources.Resources.TXT_VALIDATION_NUM_DT);
-                LttConfigModel.Localization.Add(LttConfigModel.ResourceId.ValidationNumGrp, 
+                LttConfigModel.Localization.Add(LttConfigModel.ResourceId.TXT_VALIDATION_NUM_GRP, 
                     Resources.Resources.TXT_VALIDATION_NUM_GRP);
-                LttConfigModel.Localization.Add(LttConfigModel.ResourceId.ValidationNumSta,
+                LttConfigModel.Localization.Add(LttConfigModel.ResourceId.TXT_VALIDATION_NUM_STA,
                     Resources.Resources.TXT_VALIDATION_NUM_STA);
-                LttConfigModel.Localization.Add(LttConfigModel.ResourceId.ValidationOpModeNonExist,
+                LttConfigModel.Localization.Add(LttConfigModel.ResourceId.TXT_VALIDATION_OPMODE_NON_EXIST,
                     Resources.Resources.TXT_VALIDATION_OPMODE_NON_EXIST);
                 // Built from two resources, with the second lowered to fit mid-sentence.
-                LttConfigModel.Localization.Add(LttConfigModel.ResourceId.ValidationDuplLimits,
+                LttConfigModel.Localization.Add(LttConfigModel.ResourceId.TXT_VALIDATION_DUP_LIMITS,
                     Resources.Resources.TXT_DUPLICATE + " " + Resources.Resources.TXT_LIMITS.ToLower());
                 // Needs the loaded configuration, so it must stay after the load loop.
                 InitLttConfigModelDb();

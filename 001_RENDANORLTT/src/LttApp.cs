@@ -289,7 +289,8 @@ namespace RENDANOR.LTT
 			Bootstrap.AppLog.Info("done");
 
 			// Check license
-			CheckLicense();
+			if (!CheckLicense())
+				return;
 
 			//Auto Login
 			Authenticate();
@@ -390,10 +391,9 @@ namespace RENDANOR.LTT
 			// isRestarting and the new instance reads the file.
 			isRestarting = true;
 			CreateRestartFile();
-			StartTermination();
 
-			// StartTermination is called a second time here. Only a true result shuts down at
-			// once; otherwise AsyncTerminationCompleted shuts down later.
+			// Only a true result shuts down at once; otherwise AsyncTerminationCompleted shuts
+			// down later.
 			if (StartTermination())
 			{
 				Application.Current.Shutdown(0);
@@ -547,8 +547,6 @@ namespace RENDANOR.LTT
 		{
 			Bootstrap.AppLog.Info("exit by menu command");
 
-			StartTermination();
-
 			if (StartTermination())
 			{
 				Application.Current.Shutdown(0);
@@ -630,7 +628,7 @@ namespace RENDANOR.LTT
 
 		static RENDANOR.Licensing.LicenseManager licMan;
 
-		private void CheckLicense()
+		private bool CheckLicense()
 		{
 			// Explicit shutdown mode keeps WPF from exiting if a license dialog is closed while
 			// the check runs.
@@ -660,6 +658,7 @@ namespace RENDANOR.LTT
 			{
 				// don't start the application
 				Application.Current.Shutdown(-2);
+				return false;
 			}
 
 			if (null != licMan)
@@ -673,6 +672,7 @@ namespace RENDANOR.LTT
 				Bootstrap.AppLog.Info("license fingerprint (short): " + licMan.EncryptedFingerprint);
 				Bootstrap.AppLog.Info("license fingerprint (full): " + licMan.FullFingerprint);
 			}
+			return true;
 		}
 
 		//

@@ -45,7 +45,8 @@ namespace RENDANOR.LTT
             {
                 // The loop runs synchronously inside this task, so the returned task finishes only
                 // when logging stops.
-                await Task.Run(() => { RunAsync(intervalInSeconds); }, _cancelToken.Token);
+                _task = Task.Run(() => { RunAsync(intervalInSeconds); }, _cancelToken.Token);
+                await _task;
             }
             else
             {

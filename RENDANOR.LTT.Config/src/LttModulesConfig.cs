@@ -32,6 +32,8 @@ namespace RENDANOR.LTT.Config
         public string Name { get; set; }
         [XmlAttribute]
         public string Path { get; set; }
+        [XmlAttribute]
+        public string UseGlobalLock { get; set; }
         [XmlArrayItem("Param")]
         public List<ModParam> Parameters { get; set; } = new List<ModParam>();
     }

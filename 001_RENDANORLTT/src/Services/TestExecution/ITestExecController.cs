@@ -205,9 +205,9 @@ namespace RENDANOR.LTT.Services.TestExecution
         /// </summary>
         void Terminate(int index, bool abort=false);
         /// <summary>
-        /// By default this writes to station 0 at location FG.
+        /// By default this writes to station 1 (the first) at location FG.
         /// </summary>
-        void SetParameters(TestExecParam[] parameters, int index=0, ParameterLocation loc= ParameterLocation.FG);
+        void SetParameters(TestExecParam[] parameters, int index=1, ParameterLocation loc= ParameterLocation.FG);
         /// <summary>
         /// Only the parameter's name needs to be filled in; the result comes back as a new
         /// TestExecParam.

@@ -1247,7 +1247,7 @@ namespace RENDANOR.LTT.Services.TestExecution
         // sets reference to COM object to null if counter is zero
         private void ReleaseComObject(object o)
         {
-            if (o != null)
+            if (o != null && Marshal.IsComObject(o))
             {
                 Marshal.ReleaseComObject(o);
                 o = null;
@@ -2557,7 +2557,7 @@ namespace RENDANOR.LTT.Services.TestExecution
 
         // sets values of sequence parameters in TestStand group specfied by the loc argument
         // parameter names are used as keys, missing parameters are ignored
-        public void SetParameters(TestExecParam[] parameters, int index = 0, ParameterLocation loc = ParameterLocation.FG)
+        public void SetParameters(TestExecParam[] parameters, int index = 1, ParameterLocation loc = ParameterLocation.FG)
         {
             index--; // TsController addresses socket index from 0
 
