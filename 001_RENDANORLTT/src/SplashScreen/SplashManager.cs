@@ -45,7 +45,7 @@ namespace RENDANOR.LTT.SplashScreen
                 {
                     // Errors are swallowed because the window may shut down between the check and
                     // the call.
-                    if (splashWindow.Dispatcher.Thread.IsAlive) splashWindow.Dispatcher.Invoke((Action) (() => { splashVM.Close(); }));
+                    if (splashWindow.Dispatcher.Thread.IsAlive) splashWindow.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Send, (Action) (() => { splashVM.Close(); }));
                 }
                 catch (Exception){ }
             }
@@ -57,7 +57,7 @@ namespace RENDANOR.LTT.SplashScreen
             {
                 // Property changes must run on the splash thread that owns the window; Invoke
                 // blocks the caller until it is done.
-                splashWindow.Dispatcher.Invoke((Action)(() => { splashVM.Message = msg; }));
+                splashWindow.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Send, (Action)(() => { splashVM.Message = msg; }));
             }
 
         }
