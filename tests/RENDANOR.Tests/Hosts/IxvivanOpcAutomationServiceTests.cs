@@ -7,16 +7,19 @@ using RENDANOR.LTT.Commands;
 using RENDANOR.LTT.Config;
 using RENDANOR.LTT.Services;
 using RENDANOR.LTT.Services.AutomationService;
+using RENDANOR.Tests.HistoryConverter;
 using Xunit;
 
 namespace RENDANOR.Tests.Hosts
 {
     /// <summary>
-    /// Needs WPF (the service names LttApp and the command registry's WPF types), so it runs on
-    /// Windows .NET only.
+    /// The service names LttApp and the command registry's WPF types: under Mono the WPF shell
+    /// stands in for them.
     /// </summary>
     public class IxvivanOpcAutomationServiceTests
     {
+        public IxvivanOpcAutomationServiceTests() => WpfShell.Register();
+
         [Fact]
         public void BenchTagsStartStopAndExitAndCurrentStateIsWritten()
         {

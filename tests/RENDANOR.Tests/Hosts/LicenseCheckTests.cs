@@ -14,10 +14,12 @@ namespace RENDANOR.Tests.Hosts
     [Collection("WpfApplication")]
     public class LicenseCheckTests
     {
+        // Before the test method is compiled, which names LttApp.
+        public LicenseCheckTests() => WpfShell.Register();
+
         [Fact]
         public void LicenseIsRefusedAndTheProgramShutsDown()
         {
-            WpfShell.Register();
             Bootstrap.AppLog = LogManager.GetLogger("ltt.app");
             try
             {
