@@ -1,0 +1,172 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using RENDANOR.DbService;
+using RENDANOR.LTT;
+using RENDANOR.LTT.Config;
+using RENDANOR.LTT.Model.EF;
+using RENDANOR.LTT.Services;
+using RENDANOR.LTT.Services.ActionLogger;
+using RENDANOR.LTT.Services.DeleteDataService;
+using RENDANOR.LTT.Services.HistoryData;
+using RENDANOR.LTT.Services.LttReporting;
+using RENDANOR.LTT.ViewModels.Base;
+using RENDANOR.LTT.ViewModels.Main;
+using RENDANOR.LTT.ViewModels.TestGroup;
+using RENDANOR.LTT.ViewModels.TestStation;
+using RENDANOR.Tests.HistoryConverter;
+using RENDANOR.Tests.ModelEF;
+using Xunit;
+
+namespace RENDANOR.Tests.Gui
+{
+    /// <summary>
+    /// 001's services as Bootstrap.Init(NonUI) registers them (DialogServiceMock, TsControllerMock), on
+    /// the shipped configuration and a fresh configuration database with station 1 (DUT D1 of type T1,
+    /// order O1 of project Q1). Data goes to the Data folder beside the configuration folder.
+    /// </summary>
+    [Collection("LttConfigDb")]
+    public sealed class ServiceJobTests : IDisposable
+    {
+        readonly ConfigDb db;
+        readonly TestStationCollection stations = new TestStationCollection();
+        static string DataPath => Path.GetFullPath(Path.Combine(GlobalConfig.ConfigPath, "..", "Data"));
+
+        // The WPF shell is registered before a test method naming 001's view models is compiled.
+        public ServiceJobTests()
+        {
+            WpfShell.Register();
+            // ViewModelBase reads the designer flag through DependencyPropertyDescriptor, which Mono lacks.
+            typeof(ViewModelBase).GetField("_isInDesignMode", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, (bool?)false);
+            var dir = new DirectoryInfo(GlobalConfig.ExePath);
+            while (!Directory.Exists(Path.Combine(dir.FullName, "001_RENDANORLTT", "LTT Config")))
+                dir = dir.Parent;
+            Directory.CreateDirectory(GlobalConfig.ConfigPath);
+            foreach (string file in Directory.GetFiles(Path.Combine(dir.FullName, "001_RENDANORLTT", "LTT Config")))
+                File.Copy(file, Path.Combine(GlobalConfig.ConfigPath, Path.GetFileName(file)), true);
+            var main = GlobalConfig.Load<LttMainConfig>(GlobalConfig.MainConfigFile, false);
+            main.DbSettings.ConfigDbServer = ConfigDb.Server;
+            main.DbSettings.ConfigDbUser = ConfigDb.User;
+            main.DbSettings.ConfigDbPass = ConfigDb.Password;
+            GlobalConfig.Save(GlobalConfig.MainConfigFile, main);
+            if (Directory.Exists(DataPath))
+                Directory.Delete(DataPath, true);
+
+            Assert.True(Bootstrap.Init(Bootstrap.InitFlags.NonUI));
+            db = new ConfigDb();
+            using (var m = new LttConfigModel())
+                ConfigDb.Seed(m);
+        }
+
+        public void Dispose()
+        {
+            foreach (var station in stations)
+                station.Dispose();
+            ServiceLocator.Resolve<IHistoryDataService>().Dispose();
+            db.Dispose();
+        }
+
+        TestStationViewModel Station1()
+        {
+            var station = new TestStationViewModel(1);
+            ServiceLocator.Resolve<IHistoryDataService>().TestStations = stations;
+            stations.Add(station);
+            return station;
+        }
+
+        string[] HistoryFiles(string pattern = "*.his") =>
+            Directory.GetFiles(Path.Combine(DataPath, "History", "Q1", "O1"), pattern).OrderBy(x => x).ToArray();
+
+        [Fact]
+        public void HistoryIsWrittenToHisFilesReadBackRotatedArchivedAndCleared()
+        {
+            var config = GlobalConfig.LoadHistoryConfig();
+            config.FileSizeLimit = 1;
+            GlobalConfig.Save(GlobalConfig.MainConfig.Paths.HistoryConfigFile, config);
+            var history = ServiceLocator.Resolve<IHistoryDataService>();
+            Station1();
+            // A file name carries its start second; rotation within one second would append to the same file.
+            Thread.Sleep(1100);
+            history.AddData(1, new HistoryDataContainer("first;line", HistoryInfoCategory.INFO));
+            Thread.Sleep(1100);
+            history.AddData(1, new HistoryDataContainer("second", HistoryInfoCategory.INFO));
+
+            string[] files = HistoryFiles();
+            Assert.Equal(3, files.Length);
+            Assert.Equal(history.GetFullPath(1), files[2]);
+            Assert.Equal("Q1_O1_T1_D1_", Path.GetFileName(files[0]).Substring(0, 12));
+            var first = history.GetDataFromFile(files[1]).Records.Single();
+            Assert.Equal("first@line", RENDANOR.Common.Extensions.GetExpandoValue(first, "Info"));
+            Assert.Equal("D1", RENDANOR.Common.Extensions.GetExpandoValue(first, "SerialNo"));
+            Assert.Equal("second", RENDANOR.Common.Extensions.GetExpandoValue(history.GetDataFromFile(files[2]).Records.Single(), "Info"));
+
+            history.ArchiveData(1);
+            Assert.Equal(files.Select(x => "arch_" + Path.GetFileName(x)), HistoryFiles("arch_*").Select(Path.GetFileName));
+            Assert.Empty(history.GetDataFromFile(history.GetFullPath(1)).Records);
+            history.ClearAllData(1);
+            Assert.Equal(new[] { history.GetFullPath(1) }, HistoryFiles());
+        }
+
+        [Fact]
+        public void ActionLogRecordsCreationConfigChangesAndCounterResets()
+        {
+            var station = Station1();
+            var logger = ServiceLocator.Resolve<IActionLogger>();
+            logger.UpdateActionLog(station, new DateTime(2024, 3, 5, 14, 7, 9));
+            var test = GlobalConfig.Load<LttTestConfig>(GlobalConfig.MainConfig.Paths.TestConfigFile, true);
+            GlobalConfig.Save(GlobalConfig.MainConfig.Paths.TestConfigFile, test);
+            logger.UpdateActionLog(station, new DateTime(2024, 3, 5, 15, 0, 0));
+            logger.ErrorCounterReset(station, 2, 21);
+
+            string[] lines = File.ReadAllLines(Path.Combine(DataPath, "ActionLogs", "Q1", "O1", "T1_D1_actions.csv"));
+            Assert.Equal("Date;Time;Action;OldValue;NewValue", lines[0]);
+            Assert.EndsWith(";Logfile created;;T1_D1_actions.csv", lines[1]);
+            Assert.Contains(";LTT SW Version;;V", lines[2]);
+            Assert.Contains(lines, x => x.Contains("ltt_test_config_20240305_140709.xml"));
+            Assert.EndsWith(";" + LTT.Resources.Resources.TXT_RESET_TMP_ERROR_COUNTERS + " " + LTT.Resources.Resources.TXT_STATION + " 11 (21);;", lines.Last());
+        }
+
+        [Fact]
+        public void StatusReportListsGroupsAndTheirStations()
+        {
+            var station = Station1();
+            var groups = new TestGroupCollection { new TestGroupViewModel(0, station.TestGroup.TestGroupId, stations, null) };
+            ServiceLocator.Resolve<ILttReportingService>().CreateReport(groups, stations);
+
+            var report = GlobalConfig.Load<CReport>(GlobalConfig.MainConfig.Paths.LttReportingStatusFile, false);
+            Assert.Equal("LTT", report.LttReporting.LttInfo.LttBase.Single().LttName);
+            var place = report.LttReporting.GroupInfo.Groups.Single().TestPlaces.TestPlace.Single();
+            Assert.Equal(new object[] { 1, "Q1", "O1", "T1", "D1", "C1", "Off" },
+                new object[] { place.Number, place.RLPN, place.RTON, place.SampleType, place.SampleNumber, place.Cable, place.StatusInfo });
+        }
+
+        [Fact]
+        public void DeleteDataRemovesHistoryCsvAndTheMeasurementTable()
+        {
+            Station1();
+            string csvDir = Path.Combine(DataPath, "Meas", "Q1", "O1");
+            Directory.CreateDirectory(csvDir);
+            File.WriteAllText(Path.Combine(csvDir, "T1_D1_1.csv"), "x");
+            string measDb = GlobalConfig.DbName.Replace("LttConfig", "LttMeas");
+            var dbService = new MySqlDbService();
+            dbService.Connect(ConfigDb.Server, ConfigDb.User, ConfigDb.Password);
+            dbService.ExecuteNonQuery("CREATE DATABASE IF NOT EXISTS `" + measDb + "`; CREATE TABLE IF NOT EXISTS `" + measDb + "`.`Q1@O1@T1@D1` (x INT); CREATE TABLE IF NOT EXISTS `" + measDb + "`.`Q1@O1@T1@D2` (x INT)");
+            try
+            {
+                ServiceLocator.Resolve<IDeleteDataService>().DeleteAllData("Q1", "O1", "T1", "D1", 1);
+
+                Assert.False(Directory.Exists(Path.Combine(DataPath, "History", "Q1", "O1")));
+                Assert.False(Directory.Exists(csvDir));
+                Assert.Equal(1L, Convert.ToInt64(dbService.ExecuteScalar("SELECT COUNT(*) FROM information_schema.tables WHERE table_schema = '" + measDb + "'")));
+                Assert.Equal(0L, Convert.ToInt64(dbService.ExecuteScalar("SELECT COUNT(*) FROM information_schema.tables WHERE table_name = 'Q1@O1@T1@D1'")));
+            }
+            finally
+            {
+                dbService.ExecuteNonQuery("DROP DATABASE IF EXISTS `" + measDb + "`");
+                dbService.Disconnect();
+            }
+        }
+    }
+}
