@@ -10,8 +10,11 @@ using RENDANOR.LTT.Model.EF;
 using RENDANOR.LTT.Services;
 using RENDANOR.LTT.Services.ActionLogger;
 using RENDANOR.LTT.Services.DeleteDataService;
+using RENDANOR.LTT.Services.DialogService;
 using RENDANOR.LTT.Services.HistoryData;
 using RENDANOR.LTT.Services.LttReporting;
+using RENDANOR.LTT.Services.ModelTransfer;
+using OfficeOpenXml;
 using RENDANOR.LTT.ViewModels.Base;
 using RENDANOR.LTT.ViewModels.Main;
 using RENDANOR.LTT.ViewModels.TestGroup;
@@ -55,6 +58,9 @@ namespace RENDANOR.Tests.Gui
                 Directory.Delete(DataPath, true);
 
             Assert.True(Bootstrap.Init(Bootstrap.InitFlags.NonUI));
+            // The mappings name every view, whose WPF and DevExpress controls Mono cannot load; the
+            // dialog service mock shows no view and ignores them.
+            ServiceLocator.RegisterSingleton<IWindowViewModelMappings, NoViews>();
             db = new ConfigDb();
             using (var m = new LttConfigModel())
                 ConfigDb.Seed(m);
@@ -62,10 +68,16 @@ namespace RENDANOR.Tests.Gui
 
         public void Dispose()
         {
+            if (stations.Count == 0) { db.Dispose(); return; }
             foreach (var station in stations)
                 station.Dispose();
             ServiceLocator.Resolve<IHistoryDataService>().Dispose();
             db.Dispose();
+        }
+
+        public class NoViews : IWindowViewModelMappings
+        {
+            public Type GetWindowTypeFromViewModelType(Type viewModelType) => null;
         }
 
         TestStationViewModel Station1()
@@ -167,6 +179,65 @@ namespace RENDANOR.Tests.Gui
                 dbService.ExecuteNonQuery("DROP DATABASE IF EXISTS `" + measDb + "`");
                 dbService.Disconnect();
             }
+        }
+
+        [Fact]
+        public void LimitsExportedToExcelAndImportedBackUpdateAddAndDelete()
+        {
+            using (var m = new LttConfigModel())
+            {
+                var map = new Signal2DutType { DutType = m.DutTypes.Single(), Signal = new Signal { Name = "SIG" } };
+                foreach (int id in new[] { 10, 60, 70 })
+                    map.Limits.Add(new Limit { DutTypeId = map.DutType.DutTypeId, Name = "L" + id, ErrorNumber = id, NumVal1 = 1, NumVal2 = 2, Type = "GELE" });
+                m.Signal2DutType.Add(map);
+                m.SaveChanges();
+            }
+            string path = Path.Combine(DataPath, "limits.xlsx");
+            Directory.CreateDirectory(DataPath);
+            var transfer = ServiceLocator.Resolve<IModelTransferService>();
+            transfer.ExportLimitDataToExcel(path);
+            using (var package = new ExcelPackage(new FileInfo(path)))
+            {
+                var sheet = package.Workbook.Worksheets["T1"];
+                // System limits (below 50) stay out of the export.
+                Assert.Equal(3, sheet.Dimension.End.Row);
+                Assert.Equal(new object[] { "SIG", 60.0, "L60", 1.0, 2.0 }, Enumerable.Range(1, 5).Select(c => sheet.Cells[2, c].Value));
+                sheet.Cells[2, 5].Value = 3.0;
+                sheet.DeleteRow(3);
+                sheet.Cells[3, 1].Value = "SIG2";
+                sheet.Cells[3, 2].Value = 80;
+                sheet.Cells[3, 3].Value = "L80";
+                sheet.Cells[3, 4].Value = 0.0;
+                sheet.Cells[3, 5].Value = 5.0;
+                package.Save();
+            }
+            using (var m = new LttConfigModel())
+            {
+                transfer.ImportLimitData(m, path);
+                m.SaveChanges();
+            }
+            using (var m = new LttConfigModel())
+                Assert.Equal(new[] { "L10 1-2 SIG", "L60 1-3 SIG", "L80 0-5 SIG2" },
+                    m.Limits.Include("Signal2DutType.Signal").OrderBy(x => x.ErrorNumber).ToList()
+                     .Select(x => x.Name + " " + x.NumVal1 + "-" + x.NumVal2 + " " + x.Signal2DutType.Signal.Name));
+        }
+    }
+
+    public class ScannerTests
+    {
+        [Fact]
+        public void ScansPairStationsAndDutsWithCablesAndMoveThemBetweenCables()
+        {
+            var scanner = new LTT.ViewModels.Dialogs.TestStationScanner.Scanner("S_", "C_", "D_");
+            foreach (var code in new[] { "S_1", "C_1", "C_2", "D_7", "S_1", "C_2", "X", "S_2" })
+                scanner.AddItem(code);
+            // After a station a cable must follow.
+            Assert.Throws<LTT.ViewModels.Dialogs.TestStationScanner.InvalidScannerInputException>(() => scanner.AddItem("D_9"));
+
+            Assert.Equal(new[] { "|C_1|", "S_1|C_2|D_7", "S_2||" }, scanner.GetResults().Select(x => x.Station.Name + "|" + x.Cable.Name + "|" + x.DUT.Name));
+            Assert.Equal(1, scanner.GetResults()[1].StationId);
+            scanner.AbortCurrentScan();
+            Assert.Equal(2, scanner.GetResults().Count);
         }
     }
 }
