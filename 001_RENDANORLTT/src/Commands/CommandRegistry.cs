@@ -231,6 +231,7 @@ namespace RENDANOR.LTT.Commands
         {
             commands.Clear();
             toolbarCommands.Clear();
+            contextMenuCommands.Clear();
             menuCommands.Clear();
             inputBindings.Clear();
         }

@@ -2833,7 +2833,7 @@ namespace RENDANOR.LTT.ViewModels.Main
 
             using (Model)
             {
-                Model.Validate(out infoMessages, out storageInfoMessages, out errorMessages);
+                Model.Validate(out infoMessages, out errorMessages, out storageInfoMessages);
 
                 // MESSY
                 if (Model.Signals.Where(x => !x.Name.StartsWith(SYS_ERR_PREFIX)).Count() > 0) //we have none-system signals from mesSy signals

@@ -295,7 +295,7 @@ namespace RENDANOR.LTT.ViewModels.Dialogs.ConfigurationManager
         
         /// <summary>
         /// Rows are numbered from 1 in _hashes order. A config found only in the archive gets no
-        /// row. One missing from the archive is marked New, with an empty other hash.
+        /// row. One missing from the archive is marked Missing, with an empty other hash.
         /// </summary>
         private void GetHashResults(List<HashItem> hashItems)
         {

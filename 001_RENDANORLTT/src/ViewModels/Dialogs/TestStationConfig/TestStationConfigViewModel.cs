@@ -943,7 +943,7 @@ namespace RENDANOR.LTT.ViewModels.Dialogs.TestStationConfig
 					// not treated as errors.
 					actualDut = Model.CreateNewDut(station.DutName, dutType, testGroup);
 				}
-				Model.AssignDut(actualDut, station.DisplayIndex);
+				Model.AssignDut(actualDut, actualStation.TestStationIndex);
 				TestStations[actualStationIndex].DUT = actualDut;
 				TestStations[actualStationIndex].TestGroup = testGroup;
 				TestStations[actualStationIndex].DutType = dutType;

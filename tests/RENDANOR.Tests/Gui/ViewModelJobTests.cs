@@ -1,0 +1,147 @@
+using System;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Reflection;
+using NLog;
+using RENDANOR.LTT;
+using RENDANOR.LTT.Config;
+using RENDANOR.LTT.Model.EF;
+using RENDANOR.LTT.ViewModels.Base;
+using RENDANOR.LTT.ViewModels.Dialogs.ConfigurationManager;
+using RENDANOR.LTT.ViewModels.Dialogs.TestStationOverview;
+using RENDANOR.Tests.HistoryConverter;
+using RENDANOR.Tests.ModelEF;
+using Xunit;
+
+namespace RENDANOR.Tests.Gui
+{
+    /// <summary>
+    /// Jobs of 001's view models on the shipped configuration (copied to GlobalConfig.ConfigPath)
+    /// and, where they need it, a fresh configuration database named as GlobalConfig names it.
+    /// </summary>
+    [Collection("LttConfigDb")]
+    public class ViewModelJobTests
+    {
+        static ConfigDb ShippedConfig()
+        {
+            var dir = new DirectoryInfo(GlobalConfig.ExePath);
+            while (!Directory.Exists(Path.Combine(dir.FullName, "001_RENDANORLTT")))
+                dir = dir.Parent;
+            Directory.CreateDirectory(GlobalConfig.ConfigPath);
+            foreach (string file in Directory.GetFiles(Path.Combine(dir.FullName, "001_RENDANORLTT", "LTT Config")))
+                File.Copy(file, Path.Combine(GlobalConfig.ConfigPath, Path.GetFileName(file)), true);
+            GlobalConfig.LoadMainConfig(true);
+            Bootstrap.AppLog = LogManager.GetLogger("ltt.app");
+            var db = new ConfigDb(false);
+            GlobalConfig.MainConfig.DbSettings.ConfigDbServer = ConfigDb.Server;
+            GlobalConfig.MainConfig.DbSettings.ConfigDbUser = ConfigDb.User;
+            GlobalConfig.MainConfig.DbSettings.ConfigDbPass = ConfigDb.Password;
+            GlobalConfig.MainConfig.LttSettings.ProjectName = LttConfigModel.DbName;
+            LttConfigModel.DbName = GlobalConfig.DbName;
+            db.CreateFromScript();
+            return db;
+        }
+
+        /// <summary>
+        /// A backup compares equal to the station it came from; an archive of another station
+        /// (own LttNumber, other history columns, no test data) differs only where it should.
+        /// </summary>
+        [Fact]
+        public void ConfigurationHashesCompareWithBackup()
+        {
+            using (ShippedConfig())
+            {
+                string ini = GlobalConfig.MainConfig.Paths.LttStationGlobalsIniFile;
+                Directory.CreateDirectory(Path.GetDirectoryName(ini));
+                File.WriteAllText(ini, "[StationGlobals]\r\n");
+                string work = Path.Combine(Path.GetTempPath(), "cm_" + Guid.NewGuid().ToString("N"));
+                Directory.CreateDirectory(work);
+                try
+                {
+                    var manager = new ConfigManager();
+                    manager.CalculateHashes();
+                    string backup = manager.CreateBackup(Path.Combine(work, "backup.zip"));
+
+                    var same = manager.CompareConfigWith(backup);
+                    Assert.Equal(10, same.Count);
+                    Assert.All(same, x => Assert.Equal(HashResultStatus.Equal, x.Status));
+                    Assert.Equal(manager.GlobalHash, manager.OtherGlobalHash);
+                    Assert.NotEqual(manager.GlobalHash, manager.GlobalHashNoTestData);
+
+                    string other = Path.Combine(work, "other");
+                    ZipFile.ExtractToDirectory(backup, other);
+                    string main = Path.Combine(other, GlobalConfig.MainConfigFileName);
+                    var mainConfig = GlobalConfig.Load<LttMainConfig>(main, false);
+                    mainConfig.LttSettings.LttNumber = 99;
+                    GlobalConfig.Save(main, mainConfig);
+                    string history = Path.Combine(other, GlobalConfig.MainConfig.Paths.HistoryConfigFileName);
+                    File.WriteAllText(history, File.ReadAllText(history).Replace("ColumnName=\"Comment\"", "ColumnName=\"Remark\""));
+                    File.Delete(Path.Combine(other, "db_runtime_config.sql"));
+                    ZipFile.CreateFromDirectory(other, Path.Combine(work, "other.zip"));
+
+                    var diff = manager.CompareConfigWith(Path.Combine(work, "other.zip"));
+                    Assert.Equal(HashResultStatus.Equal, diff.Single(x => x.Name == "Main configuration").Status);
+                    Assert.Equal(HashResultStatus.NotEqual, diff.Single(x => x.Name == "History configuration").Status);
+                    Assert.Equal(HashResultStatus.Missing, diff.Single(x => x.Name == "Test data").Status);
+                    Assert.Equal(8, diff.Count(x => x.Status == HashResultStatus.Equal));
+                    Assert.NotEqual(manager.GlobalHashNoTestData, manager.OtherGlobalHashNoTestData);
+                }
+                finally
+                {
+                    Directory.Delete(work, true);
+                }
+            }
+        }
+
+        /// <summary>
+        /// An overview file read back into stations and written again from the overview data
+        /// built on them gives the same file: header rows per station, error rows with counts only (the
+        /// error text written as "text @ description").
+        /// The stations read their orders from the configuration database.
+        /// </summary>
+        [Fact]
+        public void StationOverviewCsvReadsBackAndWritesTheSame()
+        {
+            WpfShell.Register();
+            // Not in a designer; the designer property it is read from is WPF's.
+            typeof(ViewModelBase).GetField("_isInDesignMode", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, (bool?)false);
+            string file = Path.GetTempFileName();
+            using (ShippedConfig())
+            try
+            {
+                var r = RENDANOR.LTT.Resources.Resources.ResourceManager;
+                string text = string.Join("\r\n",
+                    "P1; ; ; ; ",
+                    r.GetString("TXT_TEST_STATION") + "; ; 11; 12; ",
+                    r.GetString("TXT_PROJECT_ID") + "; ; P1; P1; ",
+                    r.GetString("TXT_TESTORDER_ID") + "; ; O1; O2; ",
+                    r.GetString("TXT_CABLE_ID") + "; ; C1; C2; ",
+                    r.GetString("TXT_VIBRATION_AXIS") + "; ; X; Y; ",
+                    r.GetString("TXT_DUT_TYPE") + "; ; T1; T2; ",
+                    r.GetString("TXT_DUT_NAME") + "; ; D1; D2; ",
+                    r.GetString("TXT_RUNTIME_CYCLE_COUNTER") + "; ; 01:02:03 h | 7; 00:00:05 h | 1; ",
+                    r.GetString("TXT_TEMP_ERR_COUNT_LAST_RESET") + "; ; 05.01.24 10:20:30; 06.01.24 11:00:00; ",
+                    r.GetString("TXT_ERROR_NUMBER") + "; " + r.GetString("TXT_ERROR_TEXT") + "; ; ; ",
+                    "60; Overheat@Too hot; 3; ; ",
+                    "70; Undervoltage@Too low; ; 2; ");
+                File.WriteAllText(file, text);
+
+                var manager = new TestStationOverviewFileManager("");
+                manager.Import(file);
+                Assert.Equal("P1", manager.ProjectName);
+                Assert.Equal(new[] { 11, 12 }, manager.TestStations.Select(x => x.TestStationDisplayIndex));
+                Assert.Equal(3, manager.TestStations[0].DutErrorDataLookup[60].ErrorCount);
+
+                var data = new TestStationOverviewData(manager.TestStations, manager.ProjectName, false);
+                data.ShowTotalErrorCounters();
+                manager.Export(data.TestStations, data.Errors, file);
+                Assert.Equal(text.Replace("@", " @ "), File.ReadAllText(file).Replace(Environment.NewLine, "\r\n"));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+    }
+}
