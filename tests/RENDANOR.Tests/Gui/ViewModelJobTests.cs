@@ -5,11 +5,16 @@ using System.Linq;
 using System.Reflection;
 using NLog;
 using RENDANOR.LTT;
+using RENDANOR.Common;
+using RENDANOR.LTT.Commands;
 using RENDANOR.LTT.Config;
 using RENDANOR.LTT.Model.EF;
+using RENDANOR.LTT.Services;
+using RENDANOR.LTT.Services.TestExecution;
 using RENDANOR.LTT.ViewModels.Base;
 using RENDANOR.LTT.ViewModels.Dialogs.ConfigurationManager;
 using RENDANOR.LTT.ViewModels.Dialogs.TestStationOverview;
+using RENDANOR.LTT.ViewModels.Main;
 using RENDANOR.Tests.HistoryConverter;
 using RENDANOR.Tests.ModelEF;
 using Xunit;
@@ -23,6 +28,9 @@ namespace RENDANOR.Tests.Gui
     [Collection("LttConfigDb")]
     public class ViewModelJobTests
     {
+        // Before the test methods are compiled: they name classes whose fields are WPF types.
+        public ViewModelJobTests() => WpfShell.Register();
+
         static ConfigDb ShippedConfig()
         {
             var dir = new DirectoryInfo(GlobalConfig.ExePath);
@@ -103,7 +111,6 @@ namespace RENDANOR.Tests.Gui
         [Fact]
         public void StationOverviewCsvReadsBackAndWritesTheSame()
         {
-            WpfShell.Register();
             // Not in a designer; the designer property it is read from is WPF's.
             typeof(ViewModelBase).GetField("_isInDesignMode", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, (bool?)false);
             string file = Path.GetTempFileName();
@@ -142,6 +149,42 @@ namespace RENDANOR.Tests.Gui
             {
                 File.Delete(file);
             }
+        }
+
+        /// <summary>
+        /// Errors of 012's Validate (two limits of a DUT type with one error number) stop
+        /// MainViewModel.Validate with the configuration error.
+        /// </summary>
+        [Fact]
+        public void ValidateThrowsTheModelsErrors()
+        {
+            typeof(ViewModelBase).GetField("_isInDesignMode", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, (bool?)false);
+            using (ShippedConfig())
+            {
+                ServiceLocator.RegisterSingleton<ITestExecController, TsControllerMock>();
+                ServiceLocator.RegisterSingleton<ICommandRegistry, CommandRegistry>();
+                using (var m = new LttConfigModel())
+                {
+                    var map = new Signal2DutType { DutType = ConfigDb.Seed(m).DUT.DutType, Signal = new Signal { Name = "S1" } };
+                    foreach (var name in new[] { "L1", "L2" })
+                        m.Limits.Add(new Limit { Signal2DutType = map, ErrorNumber = 5, Name = name });
+                    m.SaveChanges();
+                }
+                var vm = (MainViewModel)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(MainViewModel));
+                var e = Assert.Throws<CustomException>(() => vm.Validate());
+                Assert.Contains("TXT_VALIDATION_DUP_LIMITS {0}: 5", e.Message);
+            }
+        }
+
+        [Fact]
+        public void CommandRegistryClearEmptiesTheContextMenu()
+        {
+            var registry = new CommandRegistry();
+            registry.Add(new UiCommand("CMD_A", "A", new DelegateCommand(p => { })), true, true);
+            registry.Clear();
+            Assert.Empty(registry.ContextMenuCommands);
+            registry.Add(new UiCommand("CMD_A", "A", new DelegateCommand(p => { })), false, true);
+            Assert.Single(registry.ContextMenuCommands);
         }
     }
 }
