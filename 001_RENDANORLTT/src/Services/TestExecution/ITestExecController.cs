@@ -227,7 +227,7 @@ namespace RENDANOR.LTT.Services.TestExecution
         /// <param name="seqName"></param>
         /// <param name="seqParams"></param>
         /// <param name="msTimeout"></param>
-        void Execute(string seqName, object[] seqParams, int msTimeout);
+        void Execute(string seqName, object[] seqParams, int msTimeout = 0);
 
         /// <summary>
         /// Renames the applied step name.

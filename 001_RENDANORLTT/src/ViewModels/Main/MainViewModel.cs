@@ -1584,7 +1584,7 @@ namespace RENDANOR.LTT.ViewModels.Main
                 parameter[1] = LttModulesConfig.GetModuleIndex(mod);
                 parameter[2] = true;
 
-                TestExec.Execute("LTT Mod Show/Hide", parameter, -1);
+                TestExec.Execute("LTT Mod Show/Hide", parameter);
             }
         }
 
@@ -1704,7 +1704,7 @@ namespace RENDANOR.LTT.ViewModels.Main
             {
                 parameter[0] = SelectedTestStation.Bus;
                 parameter[1] = SelectedTestStation.Slot;
-                TestExec.Execute("LTT MesSy Show Live Values", parameter, -1);
+                TestExec.Execute("LTT MesSy Show Live Values", parameter);
                 return;
             }
 
@@ -1712,7 +1712,7 @@ namespace RENDANOR.LTT.ViewModels.Main
             {
                 parameter[0] = EnabledTestStations[0].Bus;
                 parameter[1] = EnabledTestStations[0].Slot;
-                TestExec.Execute("LTT MesSy Show Live Values", parameter, -1);
+                TestExec.Execute("LTT MesSy Show Live Values", parameter);
             }
         }
 
@@ -2741,7 +2741,7 @@ namespace RENDANOR.LTT.ViewModels.Main
                 parameter[0] = 0;
                 parameter[1] = modNo;
                 parameter[2] = voltValue;
-                TestExec.Execute("LTT PS Control", parameter, -1);
+                TestExec.Execute("LTT PS Control", parameter);
 
                 voltValue = Convert.ToDouble(GlobalConfig.ModulesConfig.GetModuleParamValue(name, PS_MIN_VOLT_PARAM), CultureInfo.InvariantCulture.NumberFormat);
                 voltLowerLimitValue = Convert.ToDouble(GlobalConfig.ModulesConfig.GetModuleParamValue(name, PS_MAX_VOLT_PARAM), CultureInfo.InvariantCulture.NumberFormat);
@@ -2750,7 +2750,7 @@ namespace RENDANOR.LTT.ViewModels.Main
                 parameter[1] = modNo;
                 parameter[2] = voltValue;
                 parameter[3] = voltLowerLimitValue;
-                TestExec.Execute("LTT PS Control", parameter, -1);
+                TestExec.Execute("LTT PS Control", parameter);
             }
 
             // temperature sim
@@ -2768,7 +2768,7 @@ namespace RENDANOR.LTT.ViewModels.Main
                 parameter[1] = modNo;
                 parameter[2] = voltValue;
                 parameter[3] = voltLowerLimitValue;
-                TestExec.Execute("LTT TS Control", parameter, -1);
+                TestExec.Execute("LTT TS Control", parameter);
             }
         }
 

@@ -657,7 +657,7 @@ namespace RENDANOR.LTT.ViewModels.TestStation
         {
             _logger.Info("Set trigger {0} because of error {1}", triggerIndex, resultId);
 
-            TestExec.Execute("LTT MesSy Raise Trigger", new object[] { Bus, Slot, triggerIndex }, -1);
+            TestExec.Execute("LTT MesSy Raise Trigger", new object[] { Bus, Slot, triggerIndex });
         }
 
         public void LogDisabledDutErrors()
@@ -1088,7 +1088,7 @@ namespace RENDANOR.LTT.ViewModels.TestStation
         {
             _logger.Info("Set Red Lamp");
 
-            TestExec.Execute("LTT MesSy Set Red Lamp", new object[] { Bus, Slot }, -1);
+            TestExec.Execute("LTT MesSy Set Red Lamp", new object[] { Bus, Slot });
         }
 
         #endregion RefreshErrorStatus
