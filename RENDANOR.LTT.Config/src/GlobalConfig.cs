@@ -71,7 +71,7 @@ namespace RENDANOR.LTT.Config
                 if (!createIfMissing)
                     throw new FileNotFoundException("Configuration file not found", path);
                 T config = new T();
-                Save(path, config, false);
+                Save(path, config, true);
                 return config;
             }
             using (var stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))

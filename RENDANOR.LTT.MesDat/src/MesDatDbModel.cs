@@ -100,7 +100,7 @@ namespace RENDANOR.LTT.MesDat
         /// </summary>
         public void WriteMeasurement(TestContainerSpec spec, MeasurementRecordSet record)
         {
-            var cmd = Command("INSERT INTO " + Quote(GetTableName(spec)) + " (" + Columns + ") VALUES (" +
+            using (var cmd = Command("INSERT INTO " + Quote(GetTableName(spec)) + " (" + Columns + ") VALUES (" +
                 "@TimeStamp, @Station, @Cycles, @Runtime, @ElectricRuntime, @OpMode, @Voltage, @Temperature, @Humidity, " +
                 "@MeasID, @MeasName, @MeasVal, @LimitMin, @LimitMax, @Unit, @Status, @DynAttributes)",
                 "@TimeStamp", record.TimeStamp, "@Station", record.Station, "@Cycles", record.Cycles, "@Runtime", record.Runtime,
@@ -108,8 +108,8 @@ namespace RENDANOR.LTT.MesDat
                 "@Temperature", Number(record.Temperature), "@Humidity", Number(record.Humidity), "@MeasID", record.MeasID,
                 "@MeasName", record.MeasName, "@MeasVal", Number(record.MeasVal), "@LimitMin", Number(record.LimitMin),
                 "@LimitMax", Number(record.LimitMax), "@Unit", record.Unit, "@Status", record.Status,
-                "@DynAttributes", record.DynMeasurementAttributeValues == null ? null : string.Join("\n", record.DynMeasurementAttributeValues.Select(x => x.Key + "=" + x.Value)));
-            cmd.ExecuteNonQuery();
+                "@DynAttributes", record.DynMeasurementAttributeValues == null ? null : string.Join("\n", record.DynMeasurementAttributeValues.Select(x => x.Key + "=" + x.Value))))
+                cmd.ExecuteNonQuery();
         }
 
         public void GetFirstAndLastDateOfMeasurements(TestContainerSpec spec)

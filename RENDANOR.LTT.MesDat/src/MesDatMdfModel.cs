@@ -154,7 +154,11 @@ namespace RENDANOR.LTT.MesDat
             if (!Directory.Exists(directory))
                 return;
             var files = new List<MdfFileInfo>();
-            foreach (string file in Directory.GetFiles(directory, $"{spec.DutType}_{spec.DutName}_*{MDFLib.FINISHED_FILENAME_POSTFIX}.mf4"))
+            // The pattern alone would also take the files of a DUT whose name starts with this one's
+            // followed by "_" (DUT "A" and DUT "A_2"), so the name is checked as a whole.
+            var ownFile = new System.Text.RegularExpressions.Regex("^" + System.Text.RegularExpressions.Regex.Escape($"{spec.DutType}_{spec.DutName}_")
+                                                                   + @"\d{8}_\d{6}" + System.Text.RegularExpressions.Regex.Escape(MDFLib.FINISHED_FILENAME_POSTFIX) + @"\.mf4$");
+            foreach (string file in Directory.GetFiles(directory, $"{spec.DutType}_{spec.DutName}_*{MDFLib.FINISHED_FILENAME_POSTFIX}.mf4").Where(x => ownFile.IsMatch(Path.GetFileName(x))))
             {
                 _mdfLib.MdfReader.GetFileInfo(file, out ITimeStamp startTime, out MdfHeaderData header);
                 files.Add(new MdfFileInfo { FilePath = file, MdfCreationDate = MDFLib.ToDateTime(startTime), SizeInBytes = new FileInfo(file).Length });

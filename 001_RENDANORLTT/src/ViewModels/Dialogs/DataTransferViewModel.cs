@@ -447,7 +447,7 @@ namespace RENDANOR.LTT.ViewModels.Dialogs
             DirectoriesSelection = new ObservableCollection<String>();
             ExecutablePath = AppDomain.CurrentDomain.BaseDirectory + "\\WinSCP.exe";
 
-            CryptoHelper cryptoHelper = new CryptoHelper("<crypto-key>");
+            CryptoHelper cryptoHelper = new CryptoHelper("<ENCRYPTION_KEY>");
             _password = cryptoHelper.DecryptAes(GlobalConfig.MainConfig.BackupSettings.FtpPassword);
 
             var projects = Directory.GetDirectories(GlobalConfig.MainConfig.Paths.HistoryBasePath).ToList();
