@@ -160,8 +160,8 @@ namespace RENDANOR.LTT.HistoryConverter.Converter
                 {
                     if (cols[index] != column.ColumnName)
                     {
-                        // The manufacturer column may appear at any position, as long as its name
-                        // exists somewhere in the header.
+                        // A Step column may appear at any position, as long as its name exists
+                        // somewhere in the header (several Step columns share one id).
                         if (column.ID == HistoryColumnID.Step)
                         {
                             if (!cols.Any(e => e == column.ColumnName.ToString()))

@@ -392,7 +392,7 @@ namespace RENDANOR.LTT.HistoryConverter.Converter
 
             // When the Info column is empty the Action field is written blank; otherwise Action
             // already holds the Info text copied in ProcessInfoCatColumns.
-            if (string.IsNullOrEmpty(columns[ColumnConfig.GetIndex(HistoryColumnID.Category)]))
+            if (string.IsNullOrEmpty(columns[ColumnConfig.GetIndex(HistoryColumnID.Info)]))
             {
                 sqlQuery += "(' '),";
             }
@@ -420,9 +420,10 @@ namespace RENDANOR.LTT.HistoryConverter.Converter
                 sqlQuery += (HasColumn(HistoryColumnID.Temp)) ? "('" + columns[ColumnConfig.GetIndex(HistoryColumnID.Temp)] + "')," : "('0'),";
                 sqlQuery += (HasColumn(HistoryColumnID.Confail)) ? "('" + columns[ColumnConfig.GetIndex(HistoryColumnID.Confail)] + "')," : "('0'),";
                 sqlQuery += (HasColumn(HistoryColumnID.Cycle)) ? "('" + columns[ColumnConfig.GetIndex(HistoryColumnID.Cycle)] + "')," : "('0'),";
-                // Errortext and Extra_Text are exclusive: with Info text present the error text
-                // goes to Errortext, otherwise it goes to Extra_Text and Errortext stays blank.
-                if (string.IsNullOrWhiteSpace(columns[ColumnConfig.GetIndex(HistoryColumnID.Category)]))
+                // Errortext and Extra_Text are exclusive: with Info text present it goes to
+                // Errortext, otherwise the blank Info value goes to Extra_Text and Errortext
+                // stays blank (the .his layout has no error text apart from Info).
+                if (string.IsNullOrWhiteSpace(columns[ColumnConfig.GetIndex(HistoryColumnID.Info)]))
                 {
                     sqlQuery += "(' '),";
                 }
@@ -442,7 +443,7 @@ namespace RENDANOR.LTT.HistoryConverter.Converter
                 sqlQuery += (HasColumn(HistoryColumnID.VibrationAxis)) ? "('" + columns[ColumnConfig.GetIndex(HistoryColumnID.VibrationAxis)] + "')," : "(' '),";
                 sqlQuery += (HasColumn(HistoryColumnID.OpMode)) ? "('" + columns[ColumnConfig.GetIndex(HistoryColumnID.OpMode)] + "')," : "(' '),";
                 sqlQuery += (HasColumn(HistoryColumnID.Preload)) ? "('" + columns[ColumnConfig.GetIndex(HistoryColumnID.Preload)] + "')," : "(' '),";
-                if (string.IsNullOrWhiteSpace(columns[ColumnConfig.GetIndex(HistoryColumnID.Category)]))
+                if (string.IsNullOrWhiteSpace(columns[ColumnConfig.GetIndex(HistoryColumnID.Info)]))
                 {
                     sqlQuery += "('" + columns[ColumnConfig.GetIndex(HistoryColumnID.Info)] + "'))";
                 }
@@ -526,11 +527,11 @@ namespace RENDANOR.LTT.HistoryConverter.Converter
 
         private static void ProcessInfoCatColumns(string[] columns, string col, int index)
         {
-            // The Info text, when present, replaces the Action value; otherwise an empty Action
-            // becomes a single space.
-            if (!(string.IsNullOrEmpty(columns[ColumnConfig.GetIndex(HistoryColumnID.Category)])))
+            // The Info text, when present, replaces the Category value written to [Action];
+            // otherwise an empty Category becomes a single space.
+            if (!(string.IsNullOrEmpty(columns[ColumnConfig.GetIndex(HistoryColumnID.Info)])))
             {
-                columns[ColumnConfig.GetIndex(HistoryColumnID.Category)] = columns[ColumnConfig.GetIndex(HistoryColumnID.Category)];
+                columns[ColumnConfig.GetIndex(HistoryColumnID.Category)] = columns[ColumnConfig.GetIndex(HistoryColumnID.Info)];
             }
             else if (string.IsNullOrEmpty(col))
             {
@@ -544,8 +545,8 @@ namespace RENDANOR.LTT.HistoryConverter.Converter
         }
 
         /// <summary>
-        /// Errortext needs its own branch so it is not handled as a string column; its value is
-        /// placed later when the SQL is built.
+        /// The Info column (Errortext) needs its own branch so it is not handled as a string
+        /// column; its value is placed later when the SQL is built.
         /// </summary>
         private static void ProcessInfoColumn(string[] columns)
         {

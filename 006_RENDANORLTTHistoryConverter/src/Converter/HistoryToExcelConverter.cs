@@ -446,27 +446,28 @@ namespace RENDANOR.LTT.HistoryConverter.Converter
 
             //Integer columns
             int[] intColIndizes = new int[] {   Get1BasedColumnIndex(HistoryColumnID.Cycle),
-                                                Get1BasedColumnIndex(HistoryColumnID.Confail),
-                                                Get1BasedColumnIndex(HistoryColumnID.Preload),
+                                                Get1BasedColumnIndex(HistoryColumnID.ActualValue),
+                                                Get1BasedColumnIndex(HistoryColumnID.Max),
                                                 Get1BasedColumnIndex(HistoryColumnID.Station),
                                                 Get1BasedColumnIndex(HistoryColumnID.MeasId)
                                             };
 
-            //Double columns
-            int[] doubleColIndizes = new int[] { Get1BasedColumnIndex(HistoryColumnID.ActualValue),
-                                                 Get1BasedColumnIndex(HistoryColumnID.Min),
-                                                 Get1BasedColumnIndex(HistoryColumnID.Max),
-                                                 Get1BasedColumnIndex(HistoryColumnID.Voltage),
-                                                 Get1BasedColumnIndex(HistoryColumnID.Temp)
+            //Double columns (load profile and device position columns have no counterpart in
+            //the LTT history layout; undefined matches no column)
+            int[] doubleColIndizes = new int[] { Get1BasedColumnIndex(HistoryColumnID.undefined),
+                                                 Get1BasedColumnIndex(HistoryColumnID.undefined),
+                                                 Get1BasedColumnIndex(HistoryColumnID.undefined),
+                                                 Get1BasedColumnIndex(HistoryColumnID.undefined),
+                                                 Get1BasedColumnIndex(HistoryColumnID.undefined)
                                                };
 
-            //Seconds columns
+            //Seconds columns (the panel open time has no counterpart in the LTT history layout)
             int[] timeInSecondsbasedColIndizes = new int[] { Get1BasedColumnIndex(HistoryColumnID.SwTime),
-                                                             Get1BasedColumnIndex(HistoryColumnID.StTime)
+                                                             Get1BasedColumnIndex(HistoryColumnID.undefined)
                                                            };
 
-            // Every column configured as barcode scan prefix is a custom column, found by its
-            // 1-based position in the definitions.
+            // Every Step column (the layout's only repeatable, custom-named column) is a custom
+            // column, found by its 1-based position in the definitions.
             int[] customColIndizes = HistoryConversionBase.ColumnConfig.ColumnDefinitions.Where(x => x.ID == HistoryColumnID.Step).Select(x => HistoryConversionBase.ColumnConfig.ColumnDefinitions.IndexOf(x) + 1).ToArray();
 
             //Convert Info indizes (if not changed within the configuration this will just be ascending)

@@ -109,7 +109,8 @@ namespace RENDANOR.Tests.HistoryConverter
                 Assert.Equal(new[] { "Date", "Time", "Date & Time", "Station", "SerialNo" }, Enumerable.Range(1, 5).Select(c => history.Cells[1, c].Text));
                 Assert.Equal(8, history.Dimension.Rows);
                 Assert.Equal(new DateTime(2021, 2, 1, 10, 0, 1, 500), history.Cells[3, 3].GetValue<DateTime>());
-                Assert.Equal(new object[] { 5d, "Undervoltage again", 11.5 }, Enumerable.Range(10, 3).Select(c => history.Cells[3, c].Value));
+                // ActualValue is an integer column (the measured value); a decimal stays text.
+                Assert.Equal(new object[] { 5d, "Undervoltage again", "11.5" }, Enumerable.Range(10, 3).Select(c => history.Cells[3, c].Value));
                 Assert.Equal("SYS-133", history.Cells[7, 11].Value);
 
                 var total = book.Worksheets["Error Overview (Total)"];
@@ -193,7 +194,8 @@ namespace RENDANOR.Tests.HistoryConverter
             var history = database.Tables["History"];
             Assert.Equal(24, history.Columns.Count);
             Assert.Equal(2, history.Rows.Count);
-            Assert.Equal(new object[] { 1, "ERROR", new DateTime(2021, 2, 1, 10, 0, 0), "DUT1", 3, 12.34, 12.5, "Undervoltage", "0000 0101" },
+            // [Action] gets the Info text, copied over the Category value.
+            Assert.Equal(new object[] { 1, "Undervoltage", new DateTime(2021, 2, 1, 10, 0, 0), "DUT1", 3, 12.34, 12.5, "Undervoltage", "0000 0101" },
                          new[] { "ID", "Action", "Date_Time", "DUT_Number", "Testplace", "Hourmeter_total__h", "Actual_Value", "Errortext", "TCC1_8" }.Select(c => history.Value(0, c)));
             Assert.Equal(new object[] { 2, "Overvoltage" }, new[] { "ID", "Errortext" }.Select(c => history.Value(1, c)));
             Assert.StartsWith("SELECT HISTORY.Errortext", database.Views["Create Error List"]);
