@@ -96,20 +96,8 @@ namespace Mdf4Native
         /// </summary>
         public ErrorCode SortFile(string srcFilePath, string dstFilePath)
         {
-            ErrorCode errorCode = ErrorCode.eOK;
-            var source = (MdfFile)OpenFile(srcFilePath, ref errorCode, OpenFileMode.eReadShare, true);
-            if (source == null)
-            {
-                return errorCode;
-            }
-            var sorted = (MdfFile)CreateFile(dstFilePath, source.Version, ref errorCode, CreateFileOptionFlags.eCreateFileOptionUnspecified, true);
-            if (sorted == null)
-            {
-                return errorCode;
-            }
-            sorted.CopyFrom(source);
-            sorted.Dispose();
-            return ErrorCode.eOK;
+            // Sorting writes a new file; the demo licence this replacement grants does not cover that.
+            return ErrorCode.eLibraryNotLicensed;
         }
 
         public ErrorCode RegisterLogSink(ILogSink logSink, LogSinkLevel minimumLevel)

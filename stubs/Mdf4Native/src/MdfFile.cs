@@ -33,17 +33,6 @@ namespace Mdf4Native
             get { return m_WriteStream == null; }
         }
 
-        internal void CopyFrom(MdfFile source)
-        {
-            StartTime = source.StartTime;
-            Comment = source.Comment;
-            Author = source.Author;
-            Department = source.Department;
-            Project = source.Project;
-            Subject = source.Subject;
-            Groups.AddRange(source.Groups);
-        }
-
         public string GetFileName()
         {
             return Path.GetFileName(FilePath);

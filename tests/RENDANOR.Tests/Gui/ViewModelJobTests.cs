@@ -100,6 +100,10 @@ namespace RENDANOR.Tests.Gui
                 finally
                 {
                     Directory.Delete(work, true);
+                    // What the configuration manager leaves in the temp folder.
+                    Directory.Delete(Path.Combine(Path.GetTempPath(), "RendanorLttBackupFiles"), true);
+                    foreach (var file in Directory.GetFiles(Path.GetTempPath(), "hashltt_*.xml"))
+                        File.Delete(file);
                 }
             }
         }

@@ -33,8 +33,8 @@ namespace RENDANOR.Tests.HistoryConverter
 
         public void Dispose()
         {
-            Directory.Delete(_dir, true);
             File.Delete(_dir + "\\\\" + "Converted.xlsx");
+            Directory.Delete(_dir, true);
         }
 
         LttHistoryColumnConfig WriteLayout(string name = "layout.xml")

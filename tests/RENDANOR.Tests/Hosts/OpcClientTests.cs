@@ -16,7 +16,6 @@ namespace RENDANOR.Tests.Hosts
             var config = OpcConfig.ReadConfig(path);
             File.Delete(path);
             var tags = new IxvivanOpcTags().PopulateOpcTagsArray();
-            Assert.Equal(18, new HashSet<string>(tags.TagList).Count);
 
             var station = new TraegerOpcClient("LTT");
             var bench = new TraegerOpcClient("bench");

@@ -22,7 +22,8 @@ namespace RENDANOR.Tests.MesDat
 
         public void Dispose()
         {
-            Directory.Delete(_dir, true);
+            if (Directory.Exists(_dir))
+                Directory.Delete(_dir, true);
         }
 
         [Fact]
