@@ -14,6 +14,9 @@ using RENDANOR.LTT.Services.DialogService;
 using RENDANOR.LTT.Services.HistoryData;
 using RENDANOR.LTT.Services.LttReporting;
 using RENDANOR.LTT.Services.ModelTransfer;
+using RENDANOR.LTT.Services.TestExecution;
+using NationalInstruments.TestStand.Interop.API;
+using Thread = System.Threading.Thread;
 using OfficeOpenXml;
 using RENDANOR.LTT.ViewModels.Base;
 using RENDANOR.LTT.ViewModels.Main;
@@ -138,6 +141,94 @@ namespace RENDANOR.Tests.Gui
             Assert.Contains(";LTT SW Version;;V", lines[2]);
             Assert.Contains(lines, x => x.Contains("ltt_test_config_20240305_140709.xml"));
             Assert.EndsWith(";" + LTT.Resources.Resources.TXT_RESET_TMP_ERROR_COUNTERS + " " + LTT.Resources.Resources.TXT_STATION + " 11 (21);;", lines.Last());
+        }
+
+        [Fact]
+        public void TsControllerLoadsTheTestplanAndStartsAndStopsAStation()
+        {
+            // The LTT sequence file with an opmode and the process model whose controller starts one
+            // socket execution per station; a socket runs as the LTT sequences do through the station states.
+            string dir = GlobalConfig.TestStandBasePath, path = Path.Combine(dir, "LTT.seq");
+            Directory.CreateDirectory(Path.Combine(dir, "config"));
+            File.WriteAllText(Path.Combine(dir, "config", "RENDANOR.LTT.Types.ini"), "");
+            var engine = new Engine();
+            var file = engine.NewSequenceFile();
+            var model = engine.NewSequenceFile();
+            file.ModelPath = "LTT Model.seq";
+            file.FileGlobalsDefaultValues.NewSubProperty(TsController.PROP_FG_OM_PREFIX, PropertyValueTypes.PropValType_Container, false, "", 0);
+            file.FileGlobalsDefaultValues.NewSubProperty(TsController.PROP_FG_DutName, PropertyValueTypes.PropValType_String, false, "", 0);
+            Action<string, Action<SequenceContext>, SequenceFile> add = (name, code, f) =>
+            {
+                var seq = engine.NewSequence();
+                seq.Name = name;
+                seq.CodeModule = code;
+                f.InsertSequenceEx(f.NumSequences, seq);
+            };
+            Func<SequenceContext, bool> running = c => { c.Execution.GetStates(out _, out var term); Thread.Sleep(5); return term == ExecutionTerminationStates.ExecTermState_Normal; };
+            add("OPMODE Run", null, file);
+            add("LTT Main", c =>
+            {
+                for (int i = 0; i < c.Engine.TemporaryGlobals.GetValNumber("LTT.NumStations", 0); i++)
+                {
+                    var args = c.Engine.NewPropertyObject(PropertyValueTypes.PropValType_Container, false, "", 0);
+                    args.SetValNumber("Socket", 1, i);
+                    c.Engine.NewExecution(file, "LTT Test Socket", model, false, 0, args, null, null);
+                }
+                while (running(c)) { }
+            }, model);
+            add("LTT Test Socket", c =>
+            {
+                int socket = (int)c.AsPropertyObject().GetValNumber("Parameters.Socket", 0);
+                var states = c.Engine.TemporaryGlobals.GetPropertyObject("LTT.StationStates", 0);
+                c.Thread.PostUIMessageEx((UIMessageCodes)TsController.UserMsgCodes.UIMsg_StationReady, socket, "", null, true);
+                while (running(c))
+                    if (states.GetValNumberByOffset(socket, 0) == 2)
+                    {
+                        states.SetValNumberByOffset(socket, 0, 3);
+                        c.Thread.PostUIMessageEx((UIMessageCodes)TsController.UserMsgCodes.UIMsg_StationStarted, 0, "", null, true);
+                        c.Thread.PostUIMessageEx((UIMessageCodes)TsController.UserMsgCodes.UIMsg_Status, 0,
+                            c.Execution.GetFileGlobals(file).GetValString(TsController.PROP_FG_DutName, 0), null, true);
+                    }
+                    else if (c.Execution.RunTimeVariables.Exists("LTT.Station.Stop", 0) && c.Execution.RunTimeVariables.GetValBoolean("LTT.Station.Stop", 0))
+                    {
+                        c.Execution.RunTimeVariables.SetValBoolean("LTT.Station.Stop", 0, false);
+                        states.SetValNumberByOffset(socket, 0, 1);
+                        c.Thread.PostUIMessageEx((UIMessageCodes)TsController.UserMsgCodes.UIMsg_StationStopped, 0, "", null, true);
+                    }
+            }, model);
+            model.Save(Path.Combine(dir, "LTT Model.seq"));
+            file.Save(path);
+
+            var ts = new TsController();
+            // The background load reports its end to the caller's synchronisation context, the UI
+            // thread's (the application manager control set it); the test thread waits, so the pool's.
+            SynchronizationContext.SetSynchronizationContext(null);
+            var events = new System.Collections.Concurrent.BlockingCollection<string>();
+            ts.LoadUnloadFinished += (s, e) => events.Add("loaded " + e.IsLoaded + " " + e.Error?.Message);
+            ts.StationReady += (s, e) => events.Add("ready " + e.SocketIndex);
+            ts.StationStarted += (s, e) => events.Add("started " + e.SocketIndex);
+            ts.StationStatusMessage += (s, e) => events.Add("status " + e.StatusMessage);
+            ts.StationStopped += (s, e) => events.Add("stopped " + e.SocketIndex);
+            ts.ExecutionTerminated += (s, e) => events.Add("terminated " + e.Execution.SocketIndex);
+            Func<string> next = () => { Assert.True(events.TryTake(out string x, 10000)); return x; };
+
+            ts.Load(path);
+            // The load finishes once every station is ready.
+            Assert.Equal(new[] { "loaded True ", "ready 0" }, new[] { next(), next() }.OrderBy(x => x));
+            Assert.True(ts.IsReady);
+            Assert.Equal(new[] { "OPMODE Run" }, ts.AvailableOpModes);
+            Assert.Equal(new[] { "OPMODE Run" }, ts.OperationModesForGroup.Values.Single());
+            Assert.Equal("LTT", engine.StationOptions.StationID);
+            ts.SetParameters(new[] { new TestExecParam { Name = TsController.PROP_FG_DutName, Value = "D1", Type = TestExecParamType.STRING } });
+            ts.Start(1);
+            Assert.Equal("started 0", next());
+            Assert.Equal("status D1", next());
+            ts.Stop(1);
+            Assert.Equal("stopped 0", next());
+            ts.Unload();
+            Assert.Equal("terminated 0", next());
+            Assert.Equal("loaded False ", next());
+            Assert.False(ts.IsSequenceLoaded);
         }
 
         [Fact]
