@@ -13,15 +13,9 @@ namespace RENDANOR.Tests.MesDat
 {
     public class MesDatDbModelTests
     {
-        private static string Setting(string name, string fallback)
-        {
-            string value = Environment.GetEnvironmentVariable(name);
-            return string.IsNullOrEmpty(value) ? fallback : value;
-        }
-
-        private static readonly string Server = Setting("LTT_TEST_DB_SERVER", "127.0.0.1");
-        private static readonly string User = Setting("LTT_TEST_DB_USER", "ltt_test");
-        private static readonly string Password = Setting("LTT_TEST_DB_PASSWORD", "ltt_test");
+        private static readonly string Server = ModelEF.ConfigDb.Server;
+        private static readonly string User = ModelEF.ConfigDb.User;
+        private static readonly string Password = ModelEF.ConfigDb.Password;
 
         [Fact]
         public void RecordsIntoOneTablePerDut_ReadBackByQuery_ListedAndExported()
