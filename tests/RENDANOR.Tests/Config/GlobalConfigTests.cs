@@ -13,13 +13,20 @@ namespace RENDANOR.Tests.Config
     /// </summary>
     public class GlobalConfigTests
     {
-        private static void InstallShippedConfig()
+        /// <summary>The configuration folder that ships with 001, found above the test assembly.</summary>
+        internal static string ShippedConfigFolder()
         {
             var dir = new DirectoryInfo(GlobalConfig.ExePath);
             while (!Directory.Exists(Path.Combine(dir.FullName, "001_RENDANORLTT", "LTT Config")))
                 dir = dir.Parent;
+            return Path.Combine(dir.FullName, "001_RENDANORLTT", "LTT Config");
+        }
+
+        /// <summary>Copies the shipped configuration to where GlobalConfig looks for it.</summary>
+        internal static void InstallShippedConfig()
+        {
             Directory.CreateDirectory(GlobalConfig.ConfigPath);
-            foreach (string file in Directory.GetFiles(Path.Combine(dir.FullName, "001_RENDANORLTT", "LTT Config")))
+            foreach (string file in Directory.GetFiles(ShippedConfigFolder()))
                 File.Copy(file, Path.Combine(GlobalConfig.ConfigPath, Path.GetFileName(file)), true);
         }
 

@@ -17,10 +17,7 @@ namespace RENDANOR.Tests.Gui
         [Fact]
         public void ShippedNLogConfigLoadsWithTheLoggersTheCodeNames()
         {
-            var dir = new DirectoryInfo(GlobalConfig.ExePath);
-            while (!Directory.Exists(Path.Combine(dir.FullName, "001_RENDANORLTT", "LTT Config")))
-                dir = dir.Parent;
-            string shipped = Path.Combine(dir.FullName, "001_RENDANORLTT", "LTT Config");
+            string shipped = Config.GlobalConfigTests.ShippedConfigFolder();
             Directory.CreateDirectory(GlobalConfig.ConfigPath);
             File.Copy(Path.Combine(shipped, "NLog.config"), GlobalConfig.LogConfigPath, true);
 
@@ -38,7 +35,7 @@ namespace RENDANOR.Tests.Gui
             Assert.Equal(sysLogs.TrimEnd(Path.DirectorySeparatorChar), Path.GetDirectoryName(errorLog));
 
             // The skin the main configuration names is one of the GUI's skin dictionaries.
-            Assert.True(File.Exists(Path.Combine(dir.FullName, "001_RENDANORLTT", "src", "Resources", "Skins",
+            Assert.True(File.Exists(Path.Combine(shipped, "..", "src", "Resources", "Skins",
                 main.GuiSettings.Skin, main.GuiSettings.Skin + ".xaml")));
             factory.Dispose();
         }

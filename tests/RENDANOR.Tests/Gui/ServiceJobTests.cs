@@ -46,12 +46,7 @@ namespace RENDANOR.Tests.Gui
             WpfShell.Register();
             // ViewModelBase reads the designer flag through DependencyPropertyDescriptor, which Mono lacks.
             typeof(ViewModelBase).GetField("_isInDesignMode", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, (bool?)false);
-            var dir = new DirectoryInfo(GlobalConfig.ExePath);
-            while (!Directory.Exists(Path.Combine(dir.FullName, "001_RENDANORLTT", "LTT Config")))
-                dir = dir.Parent;
-            Directory.CreateDirectory(GlobalConfig.ConfigPath);
-            foreach (string file in Directory.GetFiles(Path.Combine(dir.FullName, "001_RENDANORLTT", "LTT Config")))
-                File.Copy(file, Path.Combine(GlobalConfig.ConfigPath, Path.GetFileName(file)), true);
+            Config.GlobalConfigTests.InstallShippedConfig();
             var main = GlobalConfig.Load<LttMainConfig>(GlobalConfig.MainConfigFile, false);
             main.DbSettings.ConfigDbServer = ConfigDb.Server;
             main.DbSettings.ConfigDbUser = ConfigDb.User;

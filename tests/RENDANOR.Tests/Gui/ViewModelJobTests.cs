@@ -33,14 +33,7 @@ namespace RENDANOR.Tests.Gui
 
         static ConfigDb ShippedConfig()
         {
-            var dir = new DirectoryInfo(GlobalConfig.ExePath);
-            while (!Directory.Exists(Path.Combine(dir.FullName, "001_RENDANORLTT")))
-                dir = dir.Parent;
-            Directory.CreateDirectory(GlobalConfig.ConfigPath);
-            // Other test classes install the same files at the same time; only missing ones are copied.
-            foreach (string file in Directory.GetFiles(Path.Combine(dir.FullName, "001_RENDANORLTT", "LTT Config")))
-                if (!File.Exists(Path.Combine(GlobalConfig.ConfigPath, Path.GetFileName(file))))
-                    File.Copy(file, Path.Combine(GlobalConfig.ConfigPath, Path.GetFileName(file)));
+            Config.GlobalConfigTests.InstallShippedConfig();
             GlobalConfig.LoadMainConfig(true);
             Bootstrap.AppLog = LogManager.GetLogger("ltt.app");
             var db = new ConfigDb(false);

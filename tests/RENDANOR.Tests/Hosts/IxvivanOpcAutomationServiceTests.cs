@@ -23,12 +23,7 @@ namespace RENDANOR.Tests.Hosts
         [Fact]
         public void BenchTagsStartStopAndExitAndCurrentStateIsWritten()
         {
-            var dir = new DirectoryInfo(GlobalConfig.ExePath);
-            while (!Directory.Exists(Path.Combine(dir.FullName, "001_RENDANORLTT", "LTT Config")))
-                dir = dir.Parent;
-            Directory.CreateDirectory(GlobalConfig.ConfigPath);
-            foreach (string file in Directory.GetFiles(Path.Combine(dir.FullName, "001_RENDANORLTT", "LTT Config")))
-                File.Copy(file, Path.Combine(GlobalConfig.ConfigPath, Path.GetFileName(file)), true);
+            Config.GlobalConfigTests.InstallShippedConfig();
             GlobalConfig.LoadMainConfig(true);
             GlobalConfig.MainConfig.OpcSettings.OpcConfigFile = "opc_test_config.xml";
             File.WriteAllText(Path.Combine(GlobalConfig.ConfigPath, "opc_test_config.xml"),
