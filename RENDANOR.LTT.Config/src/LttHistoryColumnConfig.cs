@@ -192,7 +192,7 @@ namespace RENDANOR.LTT.Config
                 if (id == HistoryColumnID.Date || id == HistoryColumnID.Time)
                 {
                     column.Type = typeof(DateTime);
-                    column.Format = id == HistoryColumnID.Date ? "dd.MM.yyyy" : "HH:mm:ss";
+                    column.Format = id == HistoryColumnID.Date ? "dd.MM.yyyy" : "HH:mm:ss.fff";
                 }
                 ColumnDefinitions.Add(column);
             }

@@ -88,7 +88,7 @@ namespace RENDANOR.LTT.HistoryConverter.Converter
                     DirectoryInfo parentDirectory = Directory.GetParent(file);
                     foreach (var item in fileList)
                     {
-                        if (item.Contains(parentDirectory.FullName))
+                        if (Directory.GetParent(item).FullName == parentDirectory.FullName)
                         {
                             // A file opens a new database only when no earlier file in the list
                             // shares its parent folder, so one database is made per folder and
@@ -640,7 +640,7 @@ namespace RENDANOR.LTT.HistoryConverter.Converter
             {
                 columns[index] = "0";
             }
-            else if (int.TryParse(col, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out used))
+            else if (int.TryParse(col, NumberStyles.Integer, CultureInfo.InvariantCulture, out used))
             {
                 columns[index] = System.Convert.ToString(used);
             }

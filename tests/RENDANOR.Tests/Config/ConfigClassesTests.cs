@@ -73,7 +73,7 @@ namespace RENDANOR.Tests.Config
             Assert.Equal("Heater", config.GetName(HistoryColumnID.Step));
             Assert.Equal(2, config.GetIndex(HistoryColumnID.Time));
             Assert.Equal(typeof(DateTime), config.ColumnDefinitions[2].Type);
-            Assert.Equal("HH:mm:ss", config.ColumnDefinitions[2].Format);
+            Assert.Equal("HH:mm:ss.fff", config.ColumnDefinitions[2].Format);
             Assert.Equal(typeof(string), config.ColumnDefinitions[3].Type);
             Assert.Equal(-1, config.GetIndex(HistoryColumnID.undefined));
             Assert.Null(config.GetName(HistoryColumnID.undefined));

@@ -70,24 +70,36 @@ namespace RENDANOR.Tests.HistoryConverter
             }
         }
 
+        // A history row as 001's HistoryDataService writes it: the time in the layout's formats, the
+        // values (in Layout order after Date and Time) in their columns, the rest empty.
+        static string Row(LttHistoryColumnConfig config, DateTime time, string values)
+        {
+            string[] v = values.Split(';');
+            return string.Join(config.Separator, config.ColumnDefinitions.Select(c => c.Format != null
+                ? string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:" + c.Format + "}", time)
+                : Array.IndexOf(Layout, c.ID) < 2 ? "" : v[Array.IndexOf(Layout, c.ID) - 2]));
+        }
+
         [Fact, MethodImpl(MethodImplOptions.NoInlining)]
         public void ExcelConversion_WritesOverviewsChartAndHistoryOfTheChosenRange()
         {
-            var config = WriteLayout();
-            string header = string.Join(";", Layout);
+            string shipped = Path.Combine(Config.GlobalConfigTests.ShippedConfigFolder(), "ltt_history_config.xml");
+            HistoryConversionBase.LoadColumnConfiguration(shipped);
+            var config = ConfigFile.Load<LttHistoryColumnConfig>(shipped);
+            string header = string.Join(config.Separator, config.ColumnDefinitions.Select(c => c.ColumnName));
             string system = config.GetCategoryName(HistoryInfoCategory.System);
             var files = new List<string>
             {
                 WriteHis("P1__O7__a.his", header,
-                    "01.02.2021;10:00:00.000;3;DUT1;T1;C1;X;ERROR;5;Undervoltage;12.5;1:00:00;10",
-                    "01.02.2021;10:00:01.500;3;DUT1;T1;C1;X;ERROR;5;Undervoltage again;11.5;1:00:01;11",
-                    "01.02.2021;10:00:02.000;4;DUT2;T2;C2;Y;ERROR;7;Overcurrent;3;2:00:00;20",
-                    "01.02.2021;10:00:03.000;3;DUT1;T1;C1;X;ERROR;9;Disabled: voltage;0;1:00:03;12",
-                    "01.02.2021;10:00:04.000;3;DUT1;T1;C1;X;INFO;;Test started;;1:00:04;13"),
+                    Row(config, new DateTime(2021, 2, 1, 10, 0, 0), "3;DUT1;T1;C1;X;ERROR;5;Undervoltage;12.5;1:00:00 h;10"),
+                    Row(config, new DateTime(2021, 2, 1, 10, 0, 1, 500), "3;DUT1;T1;C1;X;ERROR;5;Undervoltage again;11.5;1:00:01 h;11"),
+                    Row(config, new DateTime(2021, 2, 1, 10, 0, 2), "4;DUT2;T2;C2;Y;ERROR;7;Overcurrent;3;2:00:00 h;20"),
+                    Row(config, new DateTime(2021, 2, 1, 10, 0, 3), "3;DUT1;T1;C1;X;ERROR;9;Disabled: voltage;0;1:00:03 h;12"),
+                    Row(config, new DateTime(2021, 2, 1, 10, 0, 4), "3;DUT1;T1;C1;X;INFO;;Test started;;1:00:04 h;13")),
                 WriteHis("P1__O7__b.his", header,
-                    "02.02.2021;08:00:00.000;4;DUT2;T2;C2;Y;" + system + ";1;SYS-133;;2:00:05;21",
-                    "02.02.2021;08:30:00.000;4;DUT2;T2;C2;Y;ERROR;5;Undervoltage;10;2:30:00;22",
-                    "03.02.2021;09:00:00.000;3;DUT1;T1;C1;X;ERROR;7;Overcurrent;4;1:30:00;14")
+                    Row(config, new DateTime(2021, 2, 2, 8, 0, 0), "4;DUT2;T2;C2;Y;" + system + ";1;SYS-133;;2:00:05 h;21"),
+                    Row(config, new DateTime(2021, 2, 2, 8, 30, 0), "4;DUT2;T2;C2;Y;ERROR;5;Undervoltage;10;2:30:00 h;22"),
+                    Row(config, new DateTime(2021, 2, 3, 9, 0, 0), "3;DUT1;T1;C1;X;ERROR;7;Overcurrent;4;1:30:00 h;14"))
             };
             var converter = new HistoryToExcelConverter(_dir);
             Call(converter, "CheckColumnConfiguration", files);
@@ -110,8 +122,8 @@ namespace RENDANOR.Tests.HistoryConverter
                 Assert.Equal(8, history.Dimension.Rows);
                 Assert.Equal(new DateTime(2021, 2, 1, 10, 0, 1, 500), history.Cells[3, 3].GetValue<DateTime>());
                 // ActualValue is an integer column (the measured value); a decimal stays text.
-                Assert.Equal(new object[] { 5d, "Undervoltage again", "11.5" }, Enumerable.Range(10, 3).Select(c => history.Cells[3, c].Value));
-                Assert.Equal("SYS-133", history.Cells[7, 11].Value);
+                Assert.Equal(new object[] { 5d, "Undervoltage again", "11.5" }, Enumerable.Range(8, 3).Select(c => history.Cells[3, c].Value));
+                Assert.Equal("SYS-133", history.Cells[7, 9].Value);
 
                 var total = book.Worksheets["Error Overview (Total)"];
                 Assert.Equal(new object[] { 5d, "Undervoltage", 3d }, Enumerable.Range(2, 3).Select(c => total.Cells[3, c].Value));
@@ -121,7 +133,7 @@ namespace RENDANOR.Tests.HistoryConverter
 
                 var perDut = book.Worksheets["Error Overview (per DUT)"];
                 Assert.Equal(new object[] { "DUT1", "DUT2" }, new[] { perDut.Cells[7, 3].Value, perDut.Cells[7, 4].Value });
-                Assert.Equal(new object[] { "P1", "O7", "1:00:04 / 13" }, new[] { perDut.Cells[2, 3].Value, perDut.Cells[3, 3].Value, perDut.Cells[8, 3].Value });
+                Assert.Equal(new object[] { "P1", "O7", "1:00:04 h / 13" }, new[] { perDut.Cells[2, 3].Value, perDut.Cells[3, 3].Value, perDut.Cells[8, 3].Value });
                 Assert.Equal(new object[] { 2d, null, null }, Enumerable.Range(10, 3).Select(r => perDut.Cells[r, 3].Value));
                 Assert.Equal(new object[] { 1d, 1d, 1d }, Enumerable.Range(10, 3).Select(r => perDut.Cells[r, 4].Value));
 
@@ -164,7 +176,7 @@ namespace RENDANOR.Tests.HistoryConverter
                 [HistoryColumnID.Date] = "01.02.2021", [HistoryColumnID.Time] = "10:00:00.250", [HistoryColumnID.Station] = "3",
                 [HistoryColumnID.SerialNo] = "DUT1", [HistoryColumnID.Category] = "ERROR", [HistoryColumnID.Info] = "Undervoltage",
                 [HistoryColumnID.ActualValue] = "12.5", [HistoryColumnID.SwTime] = "1234h", [HistoryColumnID.StTime] = "0",
-                [HistoryColumnID.Preload] = "5"
+                [HistoryColumnID.Preload] = "5", [HistoryColumnID.Cycle] = "20", [HistoryColumnID.Max] = "0x1F"
             };
             Func<string, string> row = info => string.Join(";", config.ColumnDefinitions.Select(c => c.ID == HistoryColumnID.Info ? info : values.TryGetValue(c.ID, out var v) ? v : ""));
             string file = WriteHis("P1__O7__S3__DUT1__T1__a.his", string.Join(";", config.ColumnDefinitions.Select(c => c.ColumnName)),
@@ -197,6 +209,8 @@ namespace RENDANOR.Tests.HistoryConverter
             // [Action] gets the Info text, copied over the Category value.
             Assert.Equal(new object[] { 1, "Undervoltage", new DateTime(2021, 2, 1, 10, 0, 0), "DUT1", 3, 12.34, 12.5, "Undervoltage", "0000 0101" },
                          new[] { "ID", "Action", "Date_Time", "DUT_Number", "Testplace", "Hourmeter_total__h", "Actual_Value", "Errortext", "TCC1_8" }.Select(c => history.Value(0, c)));
+            // Numbers are decimal; only a "0x" value is hexadecimal.
+            Assert.Equal(new object[] { 20d, 31d }, new[] { "Cycles", "Upper_Nominal_Value" }.Select(c => history.Value(0, c)));
             Assert.Equal(new object[] { 2, "Overvoltage" }, new[] { "ID", "Errortext" }.Select(c => history.Value(1, c)));
             Assert.StartsWith("SELECT HISTORY.Errortext", database.Views["Create Error List"]);
         }
