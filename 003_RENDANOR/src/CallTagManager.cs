@@ -1,5 +1,5 @@
-namespace LogicFactory.Modules.Common;
-
+namespace LogicFactory.Modules.Common
+{
 /// <summary>
 /// Keeps the current and the previous tag; each new tag moves the old current one into previous
 /// under the lock.
@@ -40,4 +40,5 @@ class CallTagManager
 
 
     readonly object Lock = new object();
+}
 }

@@ -1,7 +1,7 @@
 using System;
 
-namespace LogicFactory.Modules.Common;
-
+namespace LogicFactory.Modules.Common
+{
 internal struct MessageItem
 {
 
@@ -20,4 +20,5 @@ internal struct MessageItem
         this.CallTag = CallTag;
     }
 
+}
 }

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using RENDANOR.EventMessaging;
 using RENDANOR.EventMessaging.GenericSubscriber;
+using TdmsSupportedDataTypes = RENDANOR.TDMS.ReadWrite.TdmsSupportedDataTypes;
 
 namespace TdmsStreaming
 {
@@ -17,7 +18,7 @@ namespace TdmsStreaming
         static void Main(string[] args)
         {
             string directory = Path.GetFullPath(args.Length > 0 ? args[0] : "TdmsStreamingOutput");
-            const string device = "192.168.0.10";
+            const string device = "127.0.0.10";
             const int port = 5000;
 
             var eventAggregator = new EventAggregator();

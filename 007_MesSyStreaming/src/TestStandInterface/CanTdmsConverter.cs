@@ -97,7 +97,7 @@ namespace MesSyStreaming.TestStandInterface
                         container.AddWaveform(frameDestination.ChannelGroupName,
                                               frameDestination.GetSignalDestination(signal.Key),
                                               signal.Value.ToArray(),
-                                              RENDANOR.EventMessaging.TdmsSupportedDataTypes.Double);
+                                              TdmsSupportedDataTypes.Double);
                     }
                 }  
             }

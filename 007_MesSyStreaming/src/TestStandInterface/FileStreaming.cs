@@ -282,7 +282,7 @@ namespace MesSyStreaming.TestStandInterface
                         // frames. Example: 2 frames give 260 shorts, and 260 / 129 = 2.
                         var Datasets = (analogChannels.Count() / numberOfAnalogChannel);
 
-                        EventAggregatorMessage message = new GenericSubscriber.AnalogDeviceMessage<short>(analogChannels, TdmsSupportedDataTypes.Int16, Datasets, numberOfAnalogChannel, Timestamps, new TcpIpDevicePublicationDetails(Server, Port));
+                        EventAggregatorMessage message = new GenericSubscriber.AnalogDeviceMessage<short>(analogChannels, RENDANOR.TDMS.ReadWrite.TdmsSupportedDataTypes.Int16, Datasets, numberOfAnalogChannel, Timestamps, new TcpIpDevicePublicationDetails(Server, Port));
 
                         PublishMessage(message);
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using RENDANOR.EventMessaging;
 using RENDANOR.EventMessaging.GenericSubscriber;
 using Xunit;
+using TdmsSupportedDataTypes = RENDANOR.TDMS.ReadWrite.TdmsSupportedDataTypes;
 
 namespace RENDANOR.Tests.Messaging
 {
@@ -22,14 +23,14 @@ namespace RENDANOR.Tests.Messaging
             var can1Subscription = aggregator.Subscribe<EventAggregatorMessage>(can1.Add, new SubscriptionList(new List<string> { "CAN1" }));
             aggregator.Subscribe<EventAggregatorMessage>(analog.Add, new AnalogChannelSubscription(new List<SubscribedAnalogChannel>
             {
-                new SubscribedAnalogChannel("10.0.0.1", 5000, 3, new TdmsFileDestination("G", "C")),
+                new SubscribedAnalogChannel("127.0.0.1", 5000, 3, new TdmsFileDestination("G", "C")),
             }));
             aggregator.Subscribe<string>(plain.Add, new SubscriptionList(new List<string>()));
 
             publisher.PublishMessage<EventAggregatorMessage>(Can("CAN1"));
             publisher.PublishMessage<EventAggregatorMessage>(Can("CAN2"));
-            publisher.PublishMessage<EventAggregatorMessage>(new AnalogChannelMessage(new short[] { 1 }, TdmsSupportedDataTypes.Int16, new AnalogChannelPublicationDetails("10.0.0.1", 5000, 3)));
-            publisher.PublishMessage<EventAggregatorMessage>(new AnalogChannelMessage(new short[] { 1 }, TdmsSupportedDataTypes.Int16, new AnalogChannelPublicationDetails("10.0.0.1", 5000, 4)));
+            publisher.PublishMessage<EventAggregatorMessage>(new AnalogChannelMessage(new short[] { 1 }, TdmsSupportedDataTypes.Int16, new AnalogChannelPublicationDetails("127.0.0.1", 5000, 3)));
+            publisher.PublishMessage<EventAggregatorMessage>(new AnalogChannelMessage(new short[] { 1 }, TdmsSupportedDataTypes.Int16, new AnalogChannelPublicationDetails("127.0.0.1", 5000, 4)));
             // Only EventAggregatorMessages are filtered; anything else reaches every subscriber of its type.
             publisher.PublishMessage("not filtered");
             // Published under its runtime type, not EventAggregatorMessage: nobody subscribed to it.
@@ -45,21 +46,21 @@ namespace RENDANOR.Tests.Messaging
         }
 
         [Theory]
-        [InlineData("10.0.0.1", 5000, -1, true)]   // device publication: address only
-        [InlineData("10.0.0.2", 5000, -1, false)]
-        [InlineData("10.0.0.1", 9999, 7, true)]    // channel publication: address and channel number, port not compared
-        [InlineData("10.0.0.1", 5000, 8, false)]
-        [InlineData("10.0.0.2", 5000, 7, false)]
+        [InlineData("127.0.0.1", 5000, -1, true)]   // device publication: address only
+        [InlineData("127.0.0.2", 5000, -1, false)]
+        [InlineData("127.0.0.1", 9999, 7, true)]    // channel publication: address and channel number, port not compared
+        [InlineData("127.0.0.1", 5000, 8, false)]
+        [InlineData("127.0.0.2", 5000, 7, false)]
         public void AnalogChannelSubscription_MatchesByAddressAndChannel(string ip, int port, int channel, bool expected)
         {
             var subscription = new AnalogChannelSubscription(new List<SubscribedAnalogChannel>
             {
-                new SubscribedAnalogChannel("10.0.0.1", 5000, 7, new TdmsFileDestination("G", "C")),
+                new SubscribedAnalogChannel("127.0.0.1", 5000, 7, new TdmsFileDestination("G", "C")),
             });
             IPublicationDetails publication = channel < 0 ? (IPublicationDetails)new TcpIpDevicePublicationDetails(ip, port) : new AnalogChannelPublicationDetails(ip, port, channel);
 
             Assert.Equal(expected, subscription.SubscriptionMatches(publication));
-            Assert.False(subscription.SubscriptionMatches(new PublicationString("10.0.0.1")));
+            Assert.False(subscription.SubscriptionMatches(new PublicationString("127.0.0.1")));
         }
 
         [Fact]
@@ -67,12 +68,12 @@ namespace RENDANOR.Tests.Messaging
         {
             var composite = new SubscriptionComposite();
             composite.Add(new SubscriptionString("A"));
-            composite.Add(new TcpIpDeviceSubscriptionDetails("10.0.0.1", 5000));
+            composite.Add(new TcpIpDeviceSubscriptionDetails("127.0.0.1", 5000));
             var publication = new PublicationComposite();
             publication.Add(new PublicationString("A"));
-            publication.Add(new TcpIpDevicePublicationDetails("10.0.0.1", 5000));
+            publication.Add(new TcpIpDevicePublicationDetails("127.0.0.1", 5000));
             var swapped = new PublicationComposite();
-            swapped.Add(new TcpIpDevicePublicationDetails("10.0.0.1", 5000));
+            swapped.Add(new TcpIpDevicePublicationDetails("127.0.0.1", 5000));
             swapped.Add(new PublicationString("A"));
 
             Assert.True(composite.SubscriptionMatches(publication));

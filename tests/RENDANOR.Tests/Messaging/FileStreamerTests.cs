@@ -5,6 +5,7 @@ using System.Linq;
 using RENDANOR.EventMessaging;
 using RENDANOR.EventMessaging.GenericSubscriber;
 using Xunit;
+using TdmsSupportedDataTypes = RENDANOR.TDMS.ReadWrite.TdmsSupportedDataTypes;
 
 namespace RENDANOR.Tests.Messaging
 {
@@ -52,8 +53,8 @@ namespace RENDANOR.Tests.Messaging
             var aggregator = new EventAggregator();
             var subscription = new AnalogChannelSubscription(new List<SubscribedAnalogChannel>
             {
-                new SubscribedAnalogChannel("10.0.0.1", 5000, 1, new TdmsFileDestination("Analog", "Scaled")),
-                new SubscribedAnalogChannel("10.0.0.1", 5000, 0, new TdmsFileDestination("Analog", "Raw")),
+                new SubscribedAnalogChannel("127.0.0.1", 5000, 1, new TdmsFileDestination("Analog", "Scaled")),
+                new SubscribedAnalogChannel("127.0.0.1", 5000, 0, new TdmsFileDestination("Analog", "Raw")),
             });
             var description = new TdmsFileDescription();
             description.AddFileProperties(Path.Combine(directory, "analog.tdms"), "tdms", "N", "D", "T", "A", 1);
@@ -69,9 +70,9 @@ namespace RENDANOR.Tests.Messaging
             for (int block = 0; block < 2; block++)
             {
                 // Two data sets of channels 0 and 1, interleaved.
-                aggregator.Publish<EventAggregatorMessage>(new AnalogDeviceMessage<short>(new short[] { 10, 20, 30, 40 }, TdmsSupportedDataTypes.Int16, 2, 2, new List<DateTime> { start.AddSeconds(block), start }, new TcpIpDevicePublicationDetails("10.0.0.1", 5000)));
+                aggregator.Publish<EventAggregatorMessage>(new AnalogDeviceMessage<short>(new short[] { 10, 20, 30, 40 }, TdmsSupportedDataTypes.Int16, 2, 2, new List<DateTime> { start.AddSeconds(block), start }, new TcpIpDevicePublicationDetails("127.0.0.1", 5000)));
             }
-            aggregator.Publish<EventAggregatorMessage>(new AnalogDeviceMessage<short>(new short[] { 99, 99 }, TdmsSupportedDataTypes.Int16, 1, 2, new List<DateTime> { start }, new TcpIpDevicePublicationDetails("10.0.0.9", 5000)));
+            aggregator.Publish<EventAggregatorMessage>(new AnalogDeviceMessage<short>(new short[] { 99, 99 }, TdmsSupportedDataTypes.Int16, 1, 2, new List<DateTime> { start }, new TcpIpDevicePublicationDetails("127.0.0.9", 5000)));
             streamer.Unsubscribe<EventAggregatorMessage>();
 
             var reader = new RENDANOR.TDMS.ReadWrite.TdmsReaderWriter();

@@ -8,6 +8,7 @@ using RENDANOR.EventMessaging;
 using RENDANOR.EventMessaging.GenericSubscriber;
 using RENDANOR.Helper;
 using NLog;
+using TdmsSupportedDataTypes = RENDANOR.TDMS.ReadWrite.TdmsSupportedDataTypes;
 
 namespace MesSyStreaming.TestStandInterface
 {

@@ -3,6 +3,7 @@ using RENDANOR.EventMessaging;
 using RENDANOR.EventMessaging.GenericSubscriber;
 using System.Linq;
 using MyReadabilityExtensions;
+using TdmsSupportedDataTypes = RENDANOR.TDMS.ReadWrite.TdmsSupportedDataTypes;
 
 
 namespace MesSyStreaming.TestStandInterface

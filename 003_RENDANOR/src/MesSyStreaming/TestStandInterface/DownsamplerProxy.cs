@@ -4,6 +4,7 @@ using System.Linq;
 using RENDANOR.EventMessaging;
 using RENDANOR.EventMessaging.GenericSubscriber;
 using MyReadabilityExtensions;
+using TdmsSupportedDataTypes = RENDANOR.TDMS.ReadWrite.TdmsSupportedDataTypes;
 
 namespace MesSyStreaming.TestStandInterface
 {

@@ -1,6 +1,7 @@
 using NationalInstruments.Tdms;
 using System.Collections.Generic;
 using System.Numerics;
+using TdmsSupportedDataTypes = RENDANOR.TDMS.ReadWrite.TdmsSupportedDataTypes;
 
 namespace RENDANOR.EventMessaging
 {

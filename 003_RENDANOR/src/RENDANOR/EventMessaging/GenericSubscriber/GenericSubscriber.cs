@@ -9,6 +9,7 @@ using System.Threading.Tasks.Dataflow;
 
 
 using NLog;
+using TdmsSupportedDataTypes = RENDANOR.TDMS.ReadWrite.TdmsSupportedDataTypes;
 
 namespace RENDANOR.EventMessaging.GenericSubscriber
 {

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using TdmsSupportedDataTypes = RENDANOR.TDMS.ReadWrite.TdmsSupportedDataTypes;
 
 namespace RENDANOR.EventMessaging.GenericSubscriber
 {

@@ -1,4 +1,5 @@
 using System;
+using TdmsSupportedDataTypes = RENDANOR.TDMS.ReadWrite.TdmsSupportedDataTypes;
 
 namespace RENDANOR.EventMessaging.GenericSubscriber
 {
