@@ -191,7 +191,7 @@ namespace RENDANOR.LTT.Config
         private static string RunDump(string path, string[] tables)
         {
             var args = new System.Text.StringBuilder();
-            args.AppendFormat("--host=\"{0}\" --user=\"{1}\" --result-file=\"{2}\" \"{3}\"",
+            args.AppendFormat("--skip-dump-date --host=\"{0}\" --user=\"{1}\" --result-file=\"{2}\" \"{3}\"",
                 MainConfig.DbSettings.ConfigDbServer, MainConfig.DbSettings.ConfigDbUser, path, DbName);
             foreach (string table in tables)
                 args.AppendFormat(" \"{0}\"", table);

@@ -10,6 +10,7 @@ using RENDANOR.LTT.Commands;
 using RENDANOR.LTT.Config;
 using RENDANOR.LTT.Model.EF;
 using RENDANOR.LTT.Services;
+using RENDANOR.LTT.Services.DialogService;
 using RENDANOR.LTT.Services.TestExecution;
 using RENDANOR.LTT.ViewModels.Base;
 using RENDANOR.LTT.ViewModels.Dialogs.ConfigurationManager;
@@ -64,6 +65,7 @@ namespace RENDANOR.Tests.Gui
                 {
                     var manager = new ConfigManager();
                     manager.CalculateHashes();
+                    manager.CalculateHashes();
                     string backup = manager.CreateBackup(Path.Combine(work, "backup.zip"));
 
                     var same = manager.CompareConfigWith(backup);
@@ -89,12 +91,35 @@ namespace RENDANOR.Tests.Gui
                     Assert.Equal(HashResultStatus.Missing, diff.Single(x => x.Name == "Test data").Status);
                     Assert.Equal(8, diff.Count(x => x.Status == HashResultStatus.Equal));
                     Assert.NotEqual(manager.GlobalHashNoTestData, manager.OtherGlobalHashNoTestData);
+
+                    // A fresh dump of the unchanged database, a second later, still equals the backup.
+                    System.Threading.Thread.Sleep(1000);
+                    var fresh = new ConfigManager();
+                    fresh.CalculateHashes();
+                    Assert.All(fresh.CompareConfigWith(backup), x => Assert.Equal(HashResultStatus.Equal, x.Status));
+
+                    // Import on a new installation (no backup folder beside the program yet), confirmed
+                    // by the dialog service mock: the changed file is restored and a restart asked for.
+                    string safety = Path.Combine(GlobalConfig.ExePath, "backup");
+                    if (Directory.Exists(safety))
+                        Directory.Delete(safety, true);
+                    File.WriteAllText(ini, "[Changed]\r\n");
+                    typeof(ViewModelBase).GetField("_isInDesignMode", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, (bool?)false);
+                    ServiceLocator.RegisterSingleton<IDialogService, DialogServiceMock>();
+                    var restart = new System.Threading.ManualResetEventSlim();
+                    var vm = new ConfigManagerViewModel { ImportPath = backup };
+                    vm.RequestRestartApplication += restart.Set;
+                    vm.ImportCommand.Execute(null);
+                    Assert.True(restart.Wait(60000));
+                    Assert.Equal("[StationGlobals]\r\n", File.ReadAllText(ini));
+                    Assert.Single(Directory.GetFiles(safety, "*_ImportBackup_*.zip"));
                 }
                 finally
                 {
                     Directory.Delete(work, true);
                     // What the configuration manager leaves in the temp folder.
-                    Directory.Delete(Path.Combine(Path.GetTempPath(), "RendanorLttBackupFiles"), true);
+                    if (Directory.Exists(Path.Combine(Path.GetTempPath(), "RendanorLttBackupFiles")))
+                        Directory.Delete(Path.Combine(Path.GetTempPath(), "RendanorLttBackupFiles"), true);
                     foreach (var file in Directory.GetFiles(Path.GetTempPath(), "hashltt_*.xml"))
                         File.Delete(file);
                 }
@@ -105,7 +130,8 @@ namespace RENDANOR.Tests.Gui
         /// An overview file read back into stations and written again from the overview data
         /// built on them gives the same file: header rows per station, error rows with counts only (the
         /// error text written as "text @ description").
-        /// The stations read their orders from the configuration database.
+        /// The stations read their orders from the configuration database. It is saved where F4 saves it,
+        /// into the project's and order's folder, which does not exist yet.
         /// </summary>
         [Fact]
         public void StationOverviewCsvReadsBackAndWritesTheSame()
@@ -113,9 +139,11 @@ namespace RENDANOR.Tests.Gui
             // Not in a designer; the designer property it is read from is WPF's.
             typeof(ViewModelBase).GetField("_isInDesignMode", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, (bool?)false);
             string file = Path.GetTempFileName();
+            string dir = Path.Combine(Path.GetTempPath(), "ov_" + Guid.NewGuid().ToString("N"));
             using (ShippedConfig())
             try
             {
+                GlobalConfig.MainConfig.Paths.ErrorOverviewBasePath = Path.Combine(dir, "{PROJECT_ID}", "{TEST_ORDER_ID}");
                 var r = RENDANOR.LTT.Resources.Resources.ResourceManager;
                 string text = string.Join("\r\n",
                     "P1; ; ; ; ",
@@ -141,12 +169,15 @@ namespace RENDANOR.Tests.Gui
 
                 var data = new TestStationOverviewData(manager.TestStations, manager.ProjectName, false);
                 data.ShowTotalErrorCounters();
-                manager.Export(data.TestStations, data.Errors, file);
-                Assert.Equal(text.Replace("@", " @ "), File.ReadAllText(file).Replace(Environment.NewLine, "\r\n"));
+                string saved = manager.GetSavePathsForGlobalOverview(manager.TestStations)[0];
+                manager.Export(data.TestStations, data.Errors, saved);
+                Assert.Equal(text.Replace("@", " @ "), File.ReadAllText(saved).Replace(Environment.NewLine, "\r\n"));
             }
             finally
             {
                 File.Delete(file);
+                if (Directory.Exists(dir))
+                    Directory.Delete(dir, true);
             }
         }
 

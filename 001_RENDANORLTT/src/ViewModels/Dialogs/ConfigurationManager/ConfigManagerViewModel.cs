@@ -487,6 +487,7 @@ namespace RENDANOR.LTT.ViewModels.Dialogs.ConfigurationManager
                     // The current settings are backed up to a new zip under ExePath\backup before
                     // the import overwrites them.
                     var backUpPath = Path.Combine(Config.GlobalConfig.ExePath, "backup", ConfigManager.GetNewOutputDirectoryName("ImportBackup") + ".zip");
+                    Directory.CreateDirectory(Path.GetDirectoryName(backUpPath));
                     _configManager.CreateBackup(backUpPath);
                     _configManager.ImportConfig(ImportPath);
                 });

@@ -39,6 +39,7 @@ namespace RENDANOR.LTT.ViewModels.Dialogs.TestStationOverview
             var callingMethod = new StackTrace().GetFrame(1).GetMethod();
             Bootstrap.AppLog.Debug($"ErrorOverview: Export called from '{callingMethod.DeclaringType.Name}.{callingMethod.Name}' -> '{filePath}'");
             string csvResult = BuildCsvString(TestStations, Errors);
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(filePath)));
             using (StreamWriter sw = new StreamWriter(filePath))
             {
                 sw.Write(csvResult);

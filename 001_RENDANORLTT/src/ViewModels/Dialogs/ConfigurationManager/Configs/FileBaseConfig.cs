@@ -39,9 +39,9 @@ namespace RENDANOR.LTT.ViewModels.Dialogs.ConfigurationManager.Configs
 
         public HashResult GenerateHash()
         {
-            // Throws if an earlier temp copy is still there. DeleteFiles in the constructor
-            // removes it, but only once per instance.
-            File.Copy(FilePath, _hashFilePath);
+            // Overwrites the temp copy of an earlier calculation, so the hashes can be calculated
+            // again.
+            File.Copy(FilePath, _hashFilePath, true);
             if (File.Exists(_hashFilePath))
             {
                 SetIgnoreProperties(_hashFilePath);
