@@ -11,6 +11,7 @@ namespace RENDANOR.Tests.TsTool
     /// Runs RENDANOR.TS.Tool.exe (needs a display: xvfb-run) from an LTT installation laid out in a
     /// temp folder: root\LTT GUI (the tool beside RENDANOR.LTT.GUI.exe), root\LTT TS, root\LTT Config.
     /// Each run logs the settings the tool leaves in the TestStand engine; the tests read that log.
+    /// The TestStand stand-in keeps those settings from one run to the next in a file under root.
     /// </summary>
     public class TsToolProgramTests : IDisposable
     {
@@ -63,6 +64,8 @@ namespace RENDANOR.Tests.TsTool
                 RedirectStandardOutput = true,
                 WorkingDirectory = root,
             };
+            // Each test's runs share the TestStand stand-in's settings file in its own folder.
+            psi.EnvironmentVariables["TESTSTAND_STANDIN_DIR"] = root;
             using (var p = Process.Start(psi))
             {
                 string output = p.StandardOutput.ReadToEnd();
@@ -109,17 +112,28 @@ namespace RENDANOR.Tests.TsTool
         }
 
         [Fact]
+        public void SetConfigDir_TheNextStartUsesTheFolder()
+        {
+            string dir = Path.Combine(root, "cfg");
+            Directory.CreateDirectory(dir);
+
+            RunTool("--set-config-dir \"" + dir + "\"");
+
+            Assert.Contains("TestStand config path: " + dir, RunTool("--set-ltt-config"));
+        }
+
+        [Fact]
         public void OptionParameter_OptionLastHasNone_AndAnOptionNameIsTakenAsTheParameter()
         {
             WriteMainConfig("2");
-
-            // --set-config-dir last has no folder, so the LTT config is applied.
-            Assert.Equal(2, Listed(RunTool("--set-ltt-config --set-config-dir"), "TestStand type palette:").Count);
 
             // --set-config-dir takes the next argument as its folder, which does not exist.
             var log = RunTool("--set-config-dir --set-ltt-config");
             Assert.Contains("config dir '--set-ltt-config' does not exist", log);
             Assert.Empty(Listed(log, "TestStand type palette:"));
+
+            // --set-config-dir last has no folder, so the LTT config is applied.
+            Assert.Equal(2, Listed(RunTool("--set-ltt-config --set-config-dir"), "TestStand type palette:").Count);
         }
     }
 }

@@ -1,7 +1,10 @@
-// Stand-in for the NI TestStand engine (Interop.API Engine / EngineClass). The station's settings
-// (version, configuration folder, search directories, type palette files, station options, station
-// and temporary globals, loaded and saved sequence files) are held in memory for the whole process,
-// as the installed TestStand holds them for the machine. It makes new sequence files, sequences,
+// Stand-in for the NI TestStand engine (Interop.API Engine / EngineClass). As the installed TestStand
+// keeps them for the machine, the configuration folder (and the one set for the next start), the
+// search directories and the type palette files are kept in one small XML file, read when an engine
+// is made and written when they change; its folder is CommonApplicationData\National Instruments\
+// TestStand <version> (<bitness>), or the one the environment variable TESTSTAND_STANDIN_DIR names.
+// The other settings (version, station options, station and temporary globals, loaded and saved
+// sequence files) are held in memory for the whole process. It makes new sequence files, sequences,
 // steps and property objects, starts executions that run the sequences' code modules, terminates
 // them, and passes the UI messages of running executions to the user interface.
 using System;
@@ -9,6 +12,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Xml.Linq;
 
 namespace NationalInstruments.TestStand.Interop.API
 {
@@ -29,26 +33,73 @@ namespace NationalInstruments.TestStand.Interop.API
         static readonly StationOptions stationOptions = new StationOptions();
 
         /// <summary>
-        /// A new engine takes up a configuration folder set by SetConfigDirectory before it started.
+        /// A new engine reads the settings file and takes up a configuration folder set by
+        /// SetConfigDirectory before it started.
         /// </summary>
         public Engine()
         {
             lock (sync)
             {
+                LoadSettings();
                 if (nextConfigDirectory != null)
                 {
                     configDirectory = nextConfigDirectory;
                     nextConfigDirectory = null;
+                    SaveSettings();
                 }
                 if (configDirectory == null)
                 {
-                    configDirectory = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData),
-                        "National Instruments", "TestStand " + VERSION + " (" + Bitness + ")", "Cfg");
+                    configDirectory = Path.Combine(InstallationDataFolder, "Cfg");
                 }
             }
         }
 
         static string Bitness { get { return Environment.Is64BitProcess ? "64-bit" : "32-bit"; } }
+
+        static string InstallationDataFolder
+        {
+            get
+            {
+                return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData),
+                    "National Instruments", "TestStand " + VERSION + " (" + Bitness + ")");
+            }
+        }
+
+        static string SettingsFile
+        {
+            get { return Path.Combine(Environment.GetEnvironmentVariable("TESTSTAND_STANDIN_DIR") ?? InstallationDataFolder, "EngineSettings.xml"); }
+        }
+
+        static void LoadSettings()
+        {
+            if (!File.Exists(SettingsFile))
+            {
+                return;
+            }
+            var settings = XElement.Load(SettingsFile);
+            configDirectory = (string)settings.Attribute("ConfigDirectory");
+            nextConfigDirectory = (string)settings.Attribute("NextConfigDirectory");
+            searchDirectories.items.Clear();
+            searchDirectories.items.AddRange(settings.Elements("SearchDirectory").Select(e => new SearchDirectory {
+                Path = (string)e.Attribute("Path"), SearchSubdirectories = (bool)e.Attribute("SearchSubdirectories"),
+                disabled = (bool)e.Attribute("Disabled"), Type = SearchDirectoryTypes.SearchDirectoryType_ModuleInsertPaths }));
+            typePaletteFiles = settings.Elements("TypePaletteFile").Select(e => new PropertyObjectFile { Path = (string)e.Attribute("Path") }).ToList();
+        }
+
+        /// <summary>Writes the configuration folders, search directories and type palette files.</summary>
+        internal static void SaveSettings()
+        {
+            lock (sync)
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(SettingsFile));
+                new XElement("EngineSettings",
+                    configDirectory == null ? null : new XAttribute("ConfigDirectory", configDirectory),
+                    nextConfigDirectory == null ? null : new XAttribute("NextConfigDirectory", nextConfigDirectory),
+                    searchDirectories.items.Select(sd => new XElement("SearchDirectory", new XAttribute("Path", sd.Path),
+                        new XAttribute("SearchSubdirectories", sd.SearchSubdirectories), new XAttribute("Disabled", sd.Disabled))),
+                    typePaletteFiles.Select(f => new XElement("TypePaletteFile", new XAttribute("Path", f.Path)))).Save(SettingsFile);
+            }
+        }
 
         public string VersionString { get { return VERSION + " (" + Bitness + ")"; } }
 
@@ -97,7 +148,7 @@ namespace NationalInstruments.TestStand.Interop.API
         /// <summary>The folder is taken up by the next engine that starts.</summary>
         public void SetConfigDirectory(string path, bool flag)
         {
-            lock (sync) { nextConfigDirectory = path; }
+            lock (sync) { nextConfigDirectory = path; SaveSettings(); }
         }
 
         public void LoadTypePaletteFilesEx(TypeConflictHandlerTypes handler, int options)
@@ -117,7 +168,7 @@ namespace NationalInstruments.TestStand.Interop.API
 
         public void SetTypePaletteFileList(object files)
         {
-            lock (sync) { typePaletteFiles = ((IEnumerable)files).Cast<PropertyObjectFile>().ToList(); }
+            lock (sync) { typePaletteFiles = ((IEnumerable)files).Cast<PropertyObjectFile>().ToList(); SaveSettings(); }
         }
 
         public PropertyObjectFile NewPropertyObjectFile(PropertyObjectFileTypes type)
