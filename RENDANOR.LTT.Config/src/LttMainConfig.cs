@@ -128,9 +128,10 @@ namespace RENDANOR.LTT.Config
         public string TestConfigFile { get; set; }
         public string LttStationGlobalsIniFile { get; set; }
         /// <summary>
-        /// Separator between the parts of generated file names.
+        /// Separator between the parts of generated file names; the data transfer turns its first
+        /// occurrence in a remote path into a folder, so "Project__Order" goes to "Project/Order".
         /// </summary>
-        public string PathItemSeparator { get; set; } = "_";
+        public string PathItemSeparator { get; set; } = "__";
 
         [XmlIgnore]
         public string ModuleConfigFileName => Path.GetFileName(ModuleConfigFile);

@@ -9,9 +9,10 @@ namespace RENDANOR.LTT.MesDat
 {
     /// <summary>
     /// Records to CSV files below the base folder, one file per DUT:
-    /// base\ProjectID\TestOrderID\DutType_DutName.csv (the data log pattern of the main
-    /// configuration), a header line first. Each record is appended on its own, so the file is
-    /// complete after every write. Reading takes every CSV file with that header below the folder.
+    /// base\ProjectID__TestOrderID (Data logs)\DutType\DutName\DutType_DutName.csv (the data log
+    /// pattern of the main configuration), a header line first. Each record is appended on its
+    /// own, so the file is complete after every write. Reading takes every CSV file with that header
+    /// below the folder.
     /// </summary>
     public class MesDatCsvModel : IMesDatModel
     {
@@ -91,7 +92,16 @@ namespace RENDANOR.LTT.MesDat
 
         private string GetContainerFile(TestContainerSpec spec)
         {
-            return Path.Combine(_basePath, spec.ProjectID, spec.TestOrderID, (_overwriteContainerName ?? spec.DutType + "_" + spec.DutName) + ".csv");
+            return Path.Combine(GetDutFolder(_basePath, spec), (_overwriteContainerName ?? spec.DutType + "_" + spec.DutName) + ".csv");
+        }
+
+        /// <summary>
+        /// The DUT's data log folder, base\ProjectID__TestOrderID (Data logs)\DutType\DutName, where
+        /// the data transfer and the deletion of a DUT's data look for its files.
+        /// </summary>
+        internal static string GetDutFolder(string basePath, TestContainerSpec spec)
+        {
+            return Path.Combine(basePath, spec.ProjectID + "__" + spec.TestOrderID + " (Data logs)", spec.DutType, spec.DutName);
         }
 
         /// <summary>

@@ -10,7 +10,7 @@ namespace RENDANOR.LTT.MesDat
 {
     /// <summary>
     /// Records to an MDF 4 file through RENDANOR.Vector.MDF: one file per recording session,
-    /// base\ProjectID\TestOrderID\DutType_DutName_yyyyMMdd_HHmmss_Data.mf4, renamed to
+    /// DutType_DutName_yyyyMMdd_HHmmss_Data.mf4 in the DUT's data log folder (as for CSV), renamed to
     /// ..._finished.mf4 when the model is disposed. The file has one channel group per
     /// measurement of the spec (named "ID_Name", a value channel per record field) and the string
     /// groups defined before. MergeDailyMdfFiles joins the finished files of a day into
@@ -226,7 +226,7 @@ namespace RENDANOR.LTT.MesDat
 
         private string GetContainerDirectory(TestContainerSpec spec)
         {
-            return Path.Combine(_basePath, spec.ProjectID, spec.TestOrderID);
+            return MesDatCsvModel.GetDutFolder(_basePath, spec);
         }
 
         private void Write(string groupName, double timestamp, object[] values)

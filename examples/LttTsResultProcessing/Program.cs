@@ -48,7 +48,7 @@ namespace LttTsResultProcessing
             client.Close();
             server.Close();
 
-            string csv = Path.Combine(outputDir, "P4711", "TO0815", "Inverter_DUT01.csv");
+            string csv = Path.Combine(outputDir, "P4711__TO0815 (Data logs)", "Inverter", "DUT01", "Inverter_DUT01.csv");
             Console.WriteLine("Recorded to " + csv + ":");
             Console.WriteLine(File.ReadAllText(csv));
         }

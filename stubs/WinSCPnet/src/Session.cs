@@ -101,8 +101,9 @@ namespace WinSCP
         }
 
         /// <summary>
-        /// Uploads the file localPath as remotePath (the remote folder must exist). Transfer errors
-        /// do not throw here: they are kept in the result, whose Check throws them.
+        /// Uploads the file localPath as remotePath, making the remote folders on the way to it that
+        /// are missing. Transfer errors do not throw here: they are kept in the result, whose Check
+        /// throws them.
         /// </summary>
         public TransferOperationResult PutFiles(string localPath, string remotePath, bool remove = false, TransferOptions options = null)
         {
@@ -111,6 +112,20 @@ namespace WinSCP
             request.UseBinary = (options ?? new TransferOptions()).TransferMode == TransferMode.Binary;
             try
             {
+                for (int i = remotePath.IndexOf('/', 1); i > 0; i = remotePath.IndexOf('/', i + 1))
+                {
+                    // A folder that is there already answers 550, as does one that cannot be made;
+                    // the upload then fails on its own.
+                    try
+                    {
+                        using (Request(Opened(), remotePath.Substring(0, i), WebRequestMethods.Ftp.MakeDirectory).GetResponse())
+                        {
+                        }
+                    }
+                    catch (WebException e) when ((e.Response as FtpWebResponse)?.StatusCode == FtpStatusCode.ActionNotTakenFileUnavailable)
+                    {
+                    }
+                }
                 using (var source = File.OpenRead(localPath))
                 using (var target = request.GetRequestStream())
                     source.CopyTo(target);

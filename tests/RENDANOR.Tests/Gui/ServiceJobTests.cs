@@ -6,6 +6,9 @@ using System.Threading;
 using RENDANOR.DbService;
 using RENDANOR.LTT;
 using RENDANOR.LTT.Config;
+using RENDANOR.LTT.Config.VariableResolver;
+using RENDANOR.LTT.MesDat;
+using RENDANOR.LTT.MesDat.ObjectModel;
 using RENDANOR.LTT.Model.EF;
 using RENDANOR.LTT.Services;
 using RENDANOR.LTT.Services.ActionLogger;
@@ -19,6 +22,7 @@ using NationalInstruments.TestStand.Interop.API;
 using Thread = System.Threading.Thread;
 using OfficeOpenXml;
 using RENDANOR.LTT.ViewModels.Base;
+using RENDANOR.LTT.ViewModels.Dialogs;
 using RENDANOR.LTT.ViewModels.Main;
 using RENDANOR.LTT.ViewModels.TestGroup;
 using RENDANOR.LTT.ViewModels.TestStation;
@@ -87,7 +91,7 @@ namespace RENDANOR.Tests.Gui
         }
 
         string[] HistoryFiles(string pattern = "*.his") =>
-            Directory.GetFiles(Path.Combine(DataPath, "History", "Q1", "O1"), pattern).OrderBy(x => x).ToArray();
+            Directory.GetFiles(Path.Combine(DataPath, "10_LTT_Results", "Q1__O1 (LTT results)", "T1", "D1"), pattern).OrderBy(x => x).ToArray();
 
         [Fact]
         public void HistoryIsWrittenToHisFilesReadBackRotatedArchivedAndCleared()
@@ -244,9 +248,19 @@ namespace RENDANOR.Tests.Gui
         public void DeleteDataRemovesHistoryCsvAndTheMeasurementTable()
         {
             Station1();
-            string csvDir = Path.Combine(DataPath, "Meas", "Q1", "O1");
-            Directory.CreateDirectory(csvDir);
-            File.WriteAllText(Path.Combine(csvDir, "T1_D1_1.csv"), "x");
+            var paths = GlobalConfig.MainConfig.Paths;
+            // D2, a second DUT of the same order, keeps its history and CSV.
+            var csv = new MesDatCsvModel();
+            csv.Initialize(paths.DataLogsBasePath, ModelDirection.Writer);
+            foreach (string dut in new[] { "D1", "D2" })
+                csv.CreateTestContainer(new TestContainerSpec { ProjectID = "Q1", TestOrderID = "O1", DutType = "T1", DutName = dut }, false);
+            string history2 = new VariableResolver().Resolve(paths.HistoryFilesBasePath + paths.HistoryFilePattern + ".his",
+                new VariableResolverData { ProjectID = "Q1", TestOrderID = "O1", DutType = "T1", DutName = "D2" });
+            Directory.CreateDirectory(Path.GetDirectoryName(history2));
+            File.WriteAllText(history2, "x");
+            Func<string[]> files = () => Directory.GetFiles(paths.HistoryBasePath, "*.his", SearchOption.AllDirectories)
+                .Concat(Directory.GetFiles(paths.DataLogsBasePath, "*.csv", SearchOption.AllDirectories)).Select(Path.GetFileName).OrderBy(x => x).ToArray();
+            Assert.Equal(4, files().Length);
             string measDb = GlobalConfig.DbName.Replace("LttConfig", "LttMeas");
             var dbService = new MySqlDbService();
             dbService.Connect(ConfigDb.Server, ConfigDb.User, ConfigDb.Password);
@@ -255,13 +269,57 @@ namespace RENDANOR.Tests.Gui
             {
                 ServiceLocator.Resolve<IDeleteDataService>().DeleteAllData("Q1", "O1", "T1", "D1", 1);
 
-                Assert.False(Directory.Exists(Path.Combine(DataPath, "History", "Q1", "O1")));
-                Assert.False(Directory.Exists(csvDir));
+                Assert.Equal(new[] { "Q1_O1_T1_D2.his", "T1_D2.csv" }, files());
                 Assert.Equal(1L, Convert.ToInt64(dbService.ExecuteScalar("SELECT COUNT(*) FROM information_schema.tables WHERE table_schema = '" + measDb + "'")));
                 Assert.Equal(0L, Convert.ToInt64(dbService.ExecuteScalar("SELECT COUNT(*) FROM information_schema.tables WHERE table_name = 'Q1@O1@T1@D1'")));
             }
             finally
             {
+                dbService.ExecuteNonQuery("DROP DATABASE IF EXISTS `" + measDb + "`");
+                dbService.Disconnect();
+            }
+        }
+
+        [Fact]
+        public void DataTransferToAShareFindsTheProjectAndCopiesTheDutsFilesAndMeasurementExport()
+        {
+            Station1();
+            var history = ServiceLocator.Resolve<IHistoryDataService>();
+            history.AddData(1, new HistoryDataContainer("x", HistoryInfoCategory.INFO));
+            var spec = new TestContainerSpec { ProjectID = "Q1", TestOrderID = "O1", DutType = "T1", DutName = "D1" };
+            var csv = new MesDatCsvModel();
+            csv.Initialize(GlobalConfig.MainConfig.Paths.DataLogsBasePath, ModelDirection.Writer);
+            csv.CreateTestContainer(spec, false);
+            csv.WriteMeasurement(spec, new MeasurementRecordSet());
+            string measDb = GlobalConfig.DbName.Replace("LttConfig", "LttMeas");
+            var meas = new MesDatDbModel(ConfigDb.Server, ConfigDb.User, ConfigDb.Password);
+            meas.Initialize(measDb, ModelDirection.Writer);
+            meas.CreateTestContainer(spec, false);
+            meas.Dispose();
+            Directory.CreateDirectory(GlobalConfig.MainConfig.Paths.CommLogsBasePath);
+            string share = Directory.CreateDirectory(Path.Combine(DataPath, "share")).FullName;
+            try
+            {
+                // The error overview is looked up in "Q1__O1 (LTT Results)", which only a file system
+                // that ignores case finds.
+                var vm = new DataTransferViewModel { ErrorOverviewIsChecked = false, NetworkBackupPath = share };
+                Assert.Equal(new[] { "Q1" }, vm.Projects);
+                vm.SelectedProject = "Q1";
+                vm.SelectedTest = "O1";
+                var done = new ManualResetEventSlim();
+                vm.TransferFinished += (s, e) => done.Set();
+                vm.NetworkTransferData();
+                Assert.True(done.Wait(30000));
+
+                string target = Path.Combine(share, "Q1__O1");
+                Assert.True(File.Exists(Path.Combine(target, "Q1__O1 (LTT results)", "T1", "D1", Path.GetFileName(history.GetFullPath(1)))));
+                Assert.True(File.Exists(Path.Combine(target, "Q1__O1 (Data logs)", "T1", "D1", "T1_D1.csv")));
+                Assert.Single(Directory.GetFiles(target, measDb + "_Q1@O1_*.zip"));
+            }
+            finally
+            {
+                var dbService = new MySqlDbService();
+                dbService.Connect(ConfigDb.Server, ConfigDb.User, ConfigDb.Password);
                 dbService.ExecuteNonQuery("DROP DATABASE IF EXISTS `" + measDb + "`");
                 dbService.Disconnect();
             }

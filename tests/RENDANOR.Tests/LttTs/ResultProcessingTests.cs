@@ -65,7 +65,7 @@ namespace RENDANOR.Tests.LttTs
                 server.Close();
             }
 
-            string[] lines = File.ReadAllLines(Path.Combine(dataDir, "P1", "O1", "Inverter_DUT7.csv"));
+            string[] lines = File.ReadAllLines(Path.Combine(dataDir, "P1__O1 (Data logs)", "Inverter", "DUT7", "Inverter_DUT7.csv"));
             string[] header = lines[0].Split(';');
             var rows = lines.Skip(1).Select(l => l.Split(';')).ToList();
             string Field(int row, string name) => rows[row][Array.IndexOf(header, name)];

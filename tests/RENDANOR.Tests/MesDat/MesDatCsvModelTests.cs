@@ -45,7 +45,7 @@ namespace RENDANOR.Tests.MesDat
             model.WriteMeasurement(_spec, Record(t0.AddSeconds(2), 2, 10, 1.75));
             model.Dispose();
 
-            string[] lines = File.ReadAllLines(Path.Combine(_dir, "P1", "O1", "Inverter_DUT7.csv"));
+            string[] lines = File.ReadAllLines(Path.Combine(_dir, "P1__O1 (Data logs)", "Inverter", "DUT7", "Inverter_DUT7.csv"));
             Assert.Equal(4, lines.Length);
             Assert.Equal("2024-03-01 12:00:00,250;P1;O1;Inverter;DUT7;3;1;600;540;Run;13,5;85,25;40;10;\"U; out\";1,5;1;;V;Passed;Batch=B7", lines[1]);
 
@@ -81,7 +81,7 @@ namespace RENDANOR.Tests.MesDat
             model.WriteMeasurement(_spec, Record(time, 1, 10, 1.5));
             model.WriteMeasurement(_spec, Record(time, 1, 11, 1.5));
 
-            string folder = Path.Combine(_dir, "P1", "O1");
+            string folder = Path.Combine(_dir, "P1__O1 (Data logs)", "Inverter", "DUT7");
             Assert.Equal(2, File.ReadAllLines(Path.Combine(folder, "Reference run.csv")).Length);
             Assert.Equal(3, File.ReadAllLines(Path.Combine(folder, "Inverter_DUT7.csv")).Length);
 

@@ -44,7 +44,7 @@ namespace RENDANOR.Tests.MesDat
         [Fact]
         public void MergeDailyMdfFiles_EndsAtTheLicenceCheck_AndKeepsTheDaysFiles()
         {
-            string folder = Path.Combine(_dir, "P1", "O1");
+            string folder = Path.Combine(_dir, "P1__O1 (Data logs)", "Inverter", "DUT7");
             Directory.CreateDirectory(folder);
             string finished = Path.Combine(folder, "Inverter_DUT7_20240301_120000_finished.mf4");
             using (var lib = new VMdf4Lib())

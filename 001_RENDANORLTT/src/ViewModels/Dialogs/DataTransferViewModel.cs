@@ -611,7 +611,7 @@ namespace RENDANOR.LTT.ViewModels.Dialogs
 
         private void ExportMeasDb(String destination, String projectID, String testOrderId, List<String> selectedDUTs)
         {
-            var simpleDbModel = new LttMainConfigDatabaseSettings();
+            var simpleDbModel = GlobalConfig.MainConfig.DbSettings;
             IMesDatModel mesDatModel = new MesDatDbModel(simpleDbModel.ConfigDbServer, simpleDbModel.ConfigDbUser, simpleDbModel.ConfigDbPass);
             String machineName = Environment.MachineName;
             String destinationFolder = GlobalConfig.MainConfig.LttSettings.ProjectName;
