@@ -104,6 +104,8 @@ namespace RENDANOR.LTT.ViewModels.Main
         public const string CMD_START_FTP_DATA_TRANMISSION = "CMD_START_FTP_DATA_TRANMISSION";
         public const string CMD_LIVE_MEAS_DISPLAY = "CMD_LIVE_MEAS_DISPLAY";
         public const string CMD_DEL_HIST_FILES = "CMD_DEL_HIST_FILES";
+        public const string CMD_FINISH_TEST = "CMD_FINISH_TEST";
+        public const string CMD_ADD_HIST_LOG_ENTRY = "CMD_ADD_HIST_LOG_ENTRY";
 
         public const string CMD_LOAD_SEQ_FILE = "CMD_LOAD_SEQ_FILE";
         public const string CMD_CONFIG_ERROR_TRIGGERS = "CMD_CONFIG_ERROR_TRIGGERS";
@@ -546,6 +548,10 @@ namespace RENDANOR.LTT.ViewModels.Main
                 new DelegateCommand(param => ShowTestPanelConfiguration(), param => !Locked),
                 "Ctrl+X"), false, false);
 
+            registry.Add(new UiCommand(CMD_FINISH_TEST, Resources.Resources.TXT_FINISH_TEST, FinishTestCommand), false, false);
+
+            registry.Add(new UiCommand(CMD_ADD_HIST_LOG_ENTRY, Resources.Resources.TXT_ADD_HIST_LOG_ENTRY, AddHistLogEntryCommand), false, false);
+
             registry.Add(new UiCommand(CMD_USER_MANAGER, Resources.Resources.TXT_USER_MANAGEMENT,
                 new DelegateCommand(param => ShowUserManagement(), param => ShowUserManagementEnabled())), false, false);
 
@@ -636,12 +642,12 @@ namespace RENDANOR.LTT.ViewModels.Main
                 }
             }
 
-            registry.AddCommandsToMenu(MNU_CONFIGURATION, new[] { CMD_PROJECT_WIZARD, CMD_CONFIG_LIMITS, CMD_TEST_PARAMS_CONFIG, CMD_TEST_CONFIG, CMD_CONFIG_ERRORS, CMD_CONFIG_ERROR_TRIGGERS, CMD_TEST_STEPS_CONFIG, CMD_CONFIG_DATA_RECORDING, CMD_TEST_PANEL_CONFIG, CMD_USER_MANAGER });
-            registry.AddCommandsToMenu(MNU_INFORMATION, new[] { CMD_TEST_STATION_OVERVIEW, CMD_LIVE_ERROR_DISPLAY, CMD_HIST_DATA, CMD_LIVE_MEAS_DISPLAY, CMD_ACTION_LOG, CMD_ERROR_STATISTICS });
+            registry.AddCommandsToMenu(MNU_CONFIGURATION, new[] { CMD_PROJECT_WIZARD, CMD_FINISH_TEST, CMD_CONFIG_LIMITS, CMD_TEST_PARAMS_CONFIG, CMD_TEST_CONFIG, CMD_CONFIG_ERRORS, CMD_CONFIG_ERROR_TRIGGERS, CMD_TEST_STEPS_CONFIG, CMD_CONFIG_DATA_RECORDING, CMD_TEST_PANEL_CONFIG, CMD_USER_MANAGER });
+            registry.AddCommandsToMenu(MNU_INFORMATION, new[] { CMD_TEST_STATION_OVERVIEW, CMD_LIVE_ERROR_DISPLAY, CMD_HIST_DATA, CMD_ADD_HIST_LOG_ENTRY, CMD_LIVE_MEAS_DISPLAY, CMD_ACTION_LOG, CMD_ERROR_STATISTICS });
             registry.AddCommandsToMenu(MNU_HARDWARE, new[] { CMD_OPEN_PS_PANEL, CMD_OPEN_TCC_PANEL, CMD_OPEN_TS_PANEL, CMD_OPEN_MODULE_CONFIG });
             registry.AddCommandsToMenu(MNU_LANG, new[] { CMD_LANG_ENG, CMD_LANG_GER });
             registry.AddCommandsToMenu(MNU_DIAGNOSIS, new[] { CMD_EXPORT_DIAG, CMD_TEST_EXEC_MESSAGES, CMD_UNLOAD, CMD_MESSY_ENABLED, CMD_POWER_INTERRUPT, CMD_POWER_RESTORE });
-            registry.AddCommandsToMenu(MNU_EXTRAS, new[] { CMD_CONFIGURATION_MANAGER });
+            registry.AddCommandsToMenu(MNU_EXTRAS, new[] { CMD_CONFIGURATION_MANAGER, CMD_EXIT });
             registry.AddCommandsToMenu(MNU_HELP, new[] { CMD_SHOW_HELP, CMD_ABOUT });
 
             // context menu commands
@@ -1534,6 +1540,8 @@ namespace RENDANOR.LTT.ViewModels.Main
             ConfigManagerViewModel vm = null;
             vm = new ConfigManagerViewModel();
             vm.RequestRestartApplication += () => RequestRestartApplication?.Invoke();
+            // The station's own hashes: shown in the dialog, and what Compare holds an archive against.
+            vm.CalculateHashes();
             DialogService.ShowDialog(this, vm, true);
         }
 
