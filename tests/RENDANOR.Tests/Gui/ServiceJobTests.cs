@@ -110,7 +110,7 @@ namespace RENDANOR.Tests.Gui
             string[] files = HistoryFiles();
             Assert.Equal(3, files.Length);
             Assert.Equal(history.GetFullPath(1), files[2]);
-            Assert.Equal("Q1_O1_T1_D1_", Path.GetFileName(files[0]).Substring(0, 12));
+            Assert.Equal("Q1__O1__T1__D1__", Path.GetFileName(files[0]).Substring(0, 16));
             var first = history.GetDataFromFile(files[1]).Records.Single();
             Assert.Equal("first@line", RENDANOR.Common.Extensions.GetExpandoValue(first, "Info"));
             Assert.Equal("D1", RENDANOR.Common.Extensions.GetExpandoValue(first, "SerialNo"));
@@ -269,7 +269,7 @@ namespace RENDANOR.Tests.Gui
             {
                 ServiceLocator.Resolve<IDeleteDataService>().DeleteAllData("Q1", "O1", "T1", "D1", 1);
 
-                Assert.Equal(new[] { "Q1_O1_T1_D2.his", "T1_D2.csv" }, files());
+                Assert.Equal(new[] { "Q1__O1__T1__D2.his", "T1_D2.csv" }, files());
                 Assert.Equal(1L, Convert.ToInt64(dbService.ExecuteScalar("SELECT COUNT(*) FROM information_schema.tables WHERE table_schema = '" + measDb + "'")));
                 Assert.Equal(0L, Convert.ToInt64(dbService.ExecuteScalar("SELECT COUNT(*) FROM information_schema.tables WHERE table_name = 'Q1@O1@T1@D1'")));
             }

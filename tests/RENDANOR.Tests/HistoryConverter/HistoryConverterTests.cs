@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using OfficeOpenXml;
 using RENDANOR.LTT.Config;
+using RENDANOR.LTT.Config.VariableResolver;
 using ConfigFile = RENDANOR.LTT.HistoryConverter.Config;
 using RENDANOR.LTT.HistoryConverter.Converter;
 using RENDANOR.LTT.HistoryConverter.ViewModels;
@@ -88,15 +89,19 @@ namespace RENDANOR.Tests.HistoryConverter
             var config = ConfigFile.Load<LttHistoryColumnConfig>(shipped);
             string header = string.Join(config.Separator, config.ColumnDefinitions.Select(c => c.ColumnName));
             string system = config.GetCategoryName(HistoryInfoCategory.System);
+            // The files are named as LTT names them with the shipped configuration.
+            var paths = ConfigFile.Load<LttMainConfig>(Path.Combine(Config.GlobalConfigTests.ShippedConfigFolder(), "ltt_main_config.xml")).Paths;
+            Func<string, string, DateTime, string> lttName = (dutType, dutName, time) => string.Join(paths.PathItemSeparator, new VariableResolver().Resolve(paths.HistoryFilePattern,
+                new VariableResolverData { ProjectID = "P1", TestOrderID = "O7", DutType = dutType, DutName = dutName }), time.ToString("yyyyMMdd"), time.ToString("HHmmss")) + ".his";
             var files = new List<string>
             {
-                WriteHis("P1__O7__a.his", header,
+                WriteHis(lttName("T1", "DUT1", new DateTime(2021, 2, 1, 10, 0, 0)), header,
                     Row(config, new DateTime(2021, 2, 1, 10, 0, 0), "3;DUT1;T1;C1;X;ERROR;5;Undervoltage;12.5;1:00:00 h;10"),
                     Row(config, new DateTime(2021, 2, 1, 10, 0, 1, 500), "3;DUT1;T1;C1;X;ERROR;5;Undervoltage again;11.5;1:00:01 h;11"),
                     Row(config, new DateTime(2021, 2, 1, 10, 0, 2), "4;DUT2;T2;C2;Y;ERROR;7;Overcurrent;3;2:00:00 h;20"),
                     Row(config, new DateTime(2021, 2, 1, 10, 0, 3), "3;DUT1;T1;C1;X;ERROR;9;Disabled: voltage;0;1:00:03 h;12"),
                     Row(config, new DateTime(2021, 2, 1, 10, 0, 4), "3;DUT1;T1;C1;X;INFO;;Test started;;1:00:04 h;13")),
-                WriteHis("P1__O7__b.his", header,
+                WriteHis(lttName("T2", "DUT2", new DateTime(2021, 2, 2, 8, 0, 0)), header,
                     Row(config, new DateTime(2021, 2, 2, 8, 0, 0), "4;DUT2;T2;C2;Y;" + system + ";1;SYS-133;;2:00:05 h;21"),
                     Row(config, new DateTime(2021, 2, 2, 8, 30, 0), "4;DUT2;T2;C2;Y;ERROR;5;Undervoltage;10;2:30:00 h;22"),
                     Row(config, new DateTime(2021, 2, 3, 9, 0, 0), "3;DUT1;T1;C1;X;ERROR;7;Overcurrent;4;1:30:00 h;14"))

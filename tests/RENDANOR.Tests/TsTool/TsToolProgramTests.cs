@@ -123,6 +123,26 @@ namespace RENDANOR.Tests.TsTool
         }
 
         [Fact]
+        public void RemoveLttConfig_TheDefaultFolderListsNoLttEntries_AndTheLttFolderKeepsThem()
+        {
+            WriteMainConfig("2");
+            string setLttFolder = "--set-config-dir \"" + Path.Combine(root, @"LTT TS\config") + "\"";
+            RunTool(setLttFolder);
+            RunTool("--set-ltt-config");
+
+            // Remove LTT config sets the default folder; each run lists the settings it started with.
+            RunTool("--set-config-dir \"\"");
+            var log = RunTool("--set-config-dir \"\"");
+            Assert.Empty(Listed(log, "TestStand search paths:"));
+            Assert.Empty(Listed(log, "TestStand type palette:"));
+
+            RunTool(setLttFolder);
+            log = RunTool(setLttFolder);
+            Assert.Equal(2, Listed(log, "TestStand search paths:").Count);
+            Assert.Equal(2, Listed(log, "TestStand type palette:").Count);
+        }
+
+        [Fact]
         public void OptionParameter_OptionLastHasNone_AndAnOptionNameIsTakenAsTheParameter()
         {
             WriteMainConfig("2");

@@ -1,7 +1,8 @@
 // Stand-in for the NI TestStand engine (Interop.API Engine / EngineClass). As the installed TestStand
-// keeps them for the machine, the configuration folder (and the one set for the next start), the
-// search directories and the type palette files are kept in one small XML file, read when an engine
-// is made and written when they change; its folder is CommonApplicationData\National Instruments\
+// keeps them for the machine, the configuration folder (and the one set for the next start) and, for
+// each configuration folder, its search directories and type palette files are kept in one small XML
+// file, read when an engine is made and written when they change; an engine uses the set of the
+// folder it takes up. The file's folder is CommonApplicationData\National Instruments\
 // TestStand <version> (<bitness>), or the one the environment variable TESTSTAND_STANDIN_DIR names.
 // The other settings (version, station options, station and temporary globals, loaded and saved
 // sequence files) are held in memory for the whole process. It makes new sequence files, sequences,
@@ -33,23 +34,36 @@ namespace NationalInstruments.TestStand.Interop.API
         static readonly StationOptions stationOptions = new StationOptions();
 
         /// <summary>
-        /// A new engine reads the settings file and takes up a configuration folder set by
-        /// SetConfigDirectory before it started.
+        /// A new engine reads the settings file, takes up a configuration folder set by
+        /// SetConfigDirectory before it started, and uses that folder's search directories and
+        /// type palette files.
         /// </summary>
         public Engine()
         {
             lock (sync)
             {
-                LoadSettings();
+                var settings = LoadSettings();
+                configDirectory = (string)settings.Attribute("ConfigDirectory");
+                nextConfigDirectory = (string)settings.Attribute("NextConfigDirectory");
+                if (configDirectory == null)
+                {
+                    configDirectory = Path.Combine(InstallationDataFolder, "Cfg");
+                }
+                var configuration = settings.Elements("Configuration").FirstOrDefault(c => SameFolder((string)c.Attribute("Directory"), nextConfigDirectory ?? configDirectory));
+                searchDirectories.items.Clear();
+                typePaletteFiles.Clear();
+                if (configuration != null)
+                {
+                    searchDirectories.items.AddRange(configuration.Elements("SearchDirectory").Select(e => new SearchDirectory {
+                        Path = (string)e.Attribute("Path"), SearchSubdirectories = (bool)e.Attribute("SearchSubdirectories"),
+                        disabled = (bool)e.Attribute("Disabled"), Type = SearchDirectoryTypes.SearchDirectoryType_ModuleInsertPaths }));
+                    typePaletteFiles = configuration.Elements("TypePaletteFile").Select(e => new PropertyObjectFile { Path = (string)e.Attribute("Path") }).ToList();
+                }
                 if (nextConfigDirectory != null)
                 {
                     configDirectory = nextConfigDirectory;
                     nextConfigDirectory = null;
                     SaveSettings();
-                }
-                if (configDirectory == null)
-                {
-                    configDirectory = Path.Combine(InstallationDataFolder, "Cfg");
                 }
             }
         }
@@ -70,34 +84,35 @@ namespace NationalInstruments.TestStand.Interop.API
             get { return Path.Combine(Environment.GetEnvironmentVariable("TESTSTAND_STANDIN_DIR") ?? InstallationDataFolder, "EngineSettings.xml"); }
         }
 
-        static void LoadSettings()
+        /// <summary>One folder, whichever separators its path was written with.</summary>
+        static bool SameFolder(string path1, string path2)
         {
-            if (!File.Exists(SettingsFile))
-            {
-                return;
-            }
-            var settings = XElement.Load(SettingsFile);
-            configDirectory = (string)settings.Attribute("ConfigDirectory");
-            nextConfigDirectory = (string)settings.Attribute("NextConfigDirectory");
-            searchDirectories.items.Clear();
-            searchDirectories.items.AddRange(settings.Elements("SearchDirectory").Select(e => new SearchDirectory {
-                Path = (string)e.Attribute("Path"), SearchSubdirectories = (bool)e.Attribute("SearchSubdirectories"),
-                disabled = (bool)e.Attribute("Disabled"), Type = SearchDirectoryTypes.SearchDirectoryType_ModuleInsertPaths }));
-            typePaletteFiles = settings.Elements("TypePaletteFile").Select(e => new PropertyObjectFile { Path = (string)e.Attribute("Path") }).ToList();
+            return path1 != null && path2 != null && path1.Replace('\\', '/').TrimEnd('/') == path2.Replace('\\', '/').TrimEnd('/');
         }
 
-        /// <summary>Writes the configuration folders, search directories and type palette files.</summary>
+        static XElement LoadSettings()
+        {
+            return File.Exists(SettingsFile) ? XElement.Load(SettingsFile) : new XElement("EngineSettings");
+        }
+
+        /// <summary>
+        /// Writes the configuration folders, and the search directories and type palette files of
+        /// the folder in use; the other folders' sets stay as they are in the file.
+        /// </summary>
         internal static void SaveSettings()
         {
             lock (sync)
             {
-                Directory.CreateDirectory(Path.GetDirectoryName(SettingsFile));
-                new XElement("EngineSettings",
-                    configDirectory == null ? null : new XAttribute("ConfigDirectory", configDirectory),
-                    nextConfigDirectory == null ? null : new XAttribute("NextConfigDirectory", nextConfigDirectory),
+                var settings = LoadSettings();
+                settings.SetAttributeValue("ConfigDirectory", configDirectory);
+                settings.SetAttributeValue("NextConfigDirectory", nextConfigDirectory);
+                settings.Elements("Configuration").Where(c => SameFolder((string)c.Attribute("Directory"), configDirectory)).Remove();
+                settings.Add(new XElement("Configuration", new XAttribute("Directory", configDirectory),
                     searchDirectories.items.Select(sd => new XElement("SearchDirectory", new XAttribute("Path", sd.Path),
                         new XAttribute("SearchSubdirectories", sd.SearchSubdirectories), new XAttribute("Disabled", sd.Disabled))),
-                    typePaletteFiles.Select(f => new XElement("TypePaletteFile", new XAttribute("Path", f.Path)))).Save(SettingsFile);
+                    typePaletteFiles.Select(f => new XElement("TypePaletteFile", new XAttribute("Path", f.Path)))));
+                Directory.CreateDirectory(Path.GetDirectoryName(SettingsFile));
+                settings.Save(SettingsFile);
             }
         }
 
