@@ -500,7 +500,10 @@ namespace RENDANOR.LTT
 			// constructor can acquire it.
 			if (appLock != null)
 			{
-				appLock.ReleaseMutex();
+				if (!quitApplication)
+				{
+					appLock.ReleaseMutex();
+				}
 				appLock.Dispose();
 				appLock = null;
 			}
