@@ -43,8 +43,7 @@ namespace RENDANOR.LTT.Services.AutomationService
             _opcTags = opcTmp.PopulateOpcTagsArray();
 
             // When no config file is named or the file is missing, _config and cmdService stay
-            // null, and Start then fails on _config.OpcServerUrl, including inside the error
-            // handler.
+            // null, and Start then fails on _config.OpcServerUrl and shows the error message.
             if (!String.IsNullOrEmpty(GlobalConfig.MainConfig.OpcSettings.OpcConfigFile))
             {
                 var pathCfg = Path.Combine(GlobalConfig.ConfigPath, GlobalConfig.MainConfig.OpcSettings.OpcConfigFile);
@@ -90,7 +89,7 @@ namespace RENDANOR.LTT.Services.AutomationService
                 Bootstrap.AppLog.Error("could not connect to OPC server: " + ex.Message);
                 var uiService = ServiceLocator.Resolve<IDialogService>();
                 uiService.ShowErrorMessage($"You have the option 'EnableOpcAutomation' enabled in ltt_main_config.xml\n" +
-                                $"but the OPC server '{_config.OpcServerUrl}' cannot be reached.\n" +
+                                $"but the OPC server '{_config?.OpcServerUrl}' cannot be reached.\n" +
                                 "\n" +
                                 $"Make sure that the OPC server is running before you start the LTT GUI.\n" +
                                 $"Restart LTT GUI to try again.");
