@@ -424,6 +424,7 @@ namespace RENDANOR.LTT.Services.DialogService
                 }
                 persistentDialogs[keyType].Close();
             }
+            persistentDialogs.Clear();
         }
 
         #region Private helpers
@@ -468,12 +469,13 @@ namespace RENDANOR.LTT.Services.DialogService
                 dialog.Owner = this.FindOwnerWindow(ownerViewModel);
             }
 
-            // A reused window is rebound to the new view model, but its close command is not
-            // attached again.
+            bool viewModelIsReused = dialogIsLoaded && dialog.DataContext == viewModel;
+            // A reused window is rebound to the view model; a new view model gets its own close
+            // command.
             dialog.DataContext = viewModel;
 
             //Add the event handler unless we reused the dialog and ViewModel.
-            if (!dialogIsLoaded && viewModel != null)
+            if (!viewModelIsReused && viewModel != null)
             {
                 // Close runs OnApply first; when it returns false the window stays open.
                 // Persistent windows are hidden rather than closed so they can be shown again.
@@ -486,6 +488,10 @@ namespace RENDANOR.LTT.Services.DialogService
                         if (options.HideWhenClosed)
                         {
                             dialog.Hide();
+                        }
+                        else if (!options.IsModal)
+                        {
+                            dialog.Close();
                         }
                         else
                         {
@@ -651,7 +657,7 @@ namespace RENDANOR.LTT.Services.DialogService
             if (views.Count() > 0 && views.ElementAt(0).IsLoaded)
             {
                 // A DataContext that is not a MainViewModel yields null.
-                return (views.ElementAt(0) as Window).DataContext as MainViewModel;
+                return (views.ElementAt(0) as Window)?.DataContext as MainViewModel;
             }
             else
             {
