@@ -405,6 +405,11 @@ namespace RENDANOR.LTT.Services.HistoryData
                 try
                 {
                     object[] rec = GetHistoryDataRecord(index, data);
+                    lock (writeHistoryLock)
+                    {
+                        if (historyData[index].Stream != null)
+                            CheckHistoryFile(index);
+                    }
                     // addHistoryLock guards the in-memory table, and writeHistoryLock guards the
                     // file. They are taken one after the other, never nested here, so the table
                     // entry is added before the line is written.
@@ -674,10 +679,8 @@ namespace RENDANOR.LTT.Services.HistoryData
         /// <param name="fileName"></param>
         private void CloseFile(string fileName)
         {
-            // FirstOrDefault yields 0 when no station uses this file name part, so a station with
-            // index 0 is never closed through this overload.
-            int opened_file_idx = historyData.Where(x => x.Value.FileNamePart != null).Where(x => x.Value.FileNamePart.Equals(fileName)).Select(x => x.Key).FirstOrDefault();
-            if (opened_file_idx != 0)
+            // Every station using this file name part is closed, including one with index 0.
+            foreach (int opened_file_idx in historyData.Where(x => x.Value.FileNamePart != null).Where(x => x.Value.FileNamePart.Equals(fileName)).Select(x => x.Key).ToList())
                 CloseFile(opened_file_idx);
         }
 
@@ -705,7 +708,6 @@ namespace RENDANOR.LTT.Services.HistoryData
                 {
                     if (historyData[index].Stream != null)
                     {
-                        CheckHistoryFile(index);
                         string rec = BuildLine(record);
                         // Line breaks inside a value are replaced by "@" so each record stays on
                         // one physical line. GetDataFromFile reads one record per line and drops
@@ -785,8 +787,7 @@ namespace RENDANOR.LTT.Services.HistoryData
                 {
                     if (historyData[index].Stream != null)
                     {
-                        CheckHistoryFile(index);
-                        string rec = BuildLine(record);
+                        string rec = BuildLine(record).Replace(System.Environment.NewLine, "@").Replace("\n", "@");
                         // The writer is closed before the file is read and rewritten, because the
                         // open StreamWriter holds the file. The new writer is created without
                         // AutoFlush, which differs from the writers opened in OpenOrCreateFile.
@@ -806,6 +807,7 @@ namespace RENDANOR.LTT.Services.HistoryData
                             historyData[index].Stream.WriteLine(line);
                         }
                         historyData[index].Stream.Flush();
+                        CheckHistoryFile(index);
                     }
                 }
             }
@@ -861,9 +863,10 @@ namespace RENDANOR.LTT.Services.HistoryData
         {
             HistoryDataSet hd = historyData[index];
             FileInfo fi = new FileInfo(hd.FullPath);
-            // Rotation is checked before each write, so a file can grow past the limit by one line
-            // before the next write starts a new one. OpenOrCreateFile then sees the oversized
-            // last file and creates a fresh timestamped file.
+            // Rotation is checked before a record is added and after a comment is written, so a
+            // file can grow past the limit by one line before the next check starts a new one.
+            // OpenOrCreateFile then sees the oversized last file and creates a fresh timestamped
+            // file.
             if (fi.Length >= fileSizeLimit)
             {
                 hd.Stream.Flush();
@@ -1142,7 +1145,8 @@ namespace RENDANOR.LTT.Services.HistoryData
             {
                 // A reset closes and drops every data set. Stations are then known again only
                 // after they are added again.
-                CloseAllFiles();
+                foreach (int key in historyData.Keys.ToList())
+                    CloseFile(key);
                 historyData.Clear();
             }
         }
