@@ -138,8 +138,9 @@ namespace RENDANOR.LTT.Services.ModelTransfer
                     {
                         ps = model.PowerSupplies.Add(new PowerSupply());
                         ps.PowerSupplyId = index;
-                        ps.Name = module;
                     }
+
+                    ps.Name = module;
                 }
 
                 // Runs after the add pass and removes every power supply whose name is no longer
@@ -363,6 +364,8 @@ namespace RENDANOR.LTT.Services.ModelTransfer
                 LttLimitConfig limitsFromConfig = new LttLimitConfig();
                 limitsFromConfig.DutType = ws.Name;
                 // The last used row bounds the scan. Row 1 is the header, so data starts at row 2.
+                if (ws.Dimension == null)
+                    continue;
                 int lastRow = ws.Dimension.End.Row;
 
                 Dictionary<string, int> cols = GetColIndexes(ws);
