@@ -811,9 +811,9 @@ namespace RENDANOR.LTT.Services.TestExecution
 
             if (!expected)
             {
-                // Socket 0 is excluded here, so an unexpected end of socket 0 does not get the
-                // STOPPED state or the StationStopped event.
-                if (socketIndex > 0)
+                // Every socket, including socket 0, gets the STOPPED state and the StationStopped
+                // event on an unexpected end.
+                if (socketIndex >= 0)
                 {
                     SetStationState(socketIndex, StationState.STOPPED);
                     OnStationStopped(socketIndex);
@@ -1580,9 +1580,10 @@ namespace RENDANOR.LTT.Services.TestExecution
             }
 
             // Without a group config in the file, every group gets all opmodes. The dictionary is
-            // not cleared first, so Add throws when a group is already present.
+            // cleared first, so a reload starts from an empty map.
             if (!file.FileGlobalsDefaultValues.Exists(PROP_FG_GRP_CFG_PREFIX, 0))
             {
+                OperationModesForGroup.Clear();
                 foreach (var group in groups)
                 {
                     OperationModesForGroup.Add(group, AvailableOpModes.ToList());
@@ -1974,6 +1975,9 @@ namespace RENDANOR.LTT.Services.TestExecution
             else
             {
                 logger.Info("execution started on socket {0} ({1} total)", socketIndex, executionCounter);
+
+                // drop an entry left from an earlier execution of this socket
+                testExecutions.RemoveAll(x => x.SocketIndex == socketIndex);
 
                 // keep index for event handling
                 execId2SocketIdx.Add(exec.Id, socketIndex);
