@@ -174,7 +174,7 @@ namespace RENDANOR.LTT.UI
             {
                 return (c as ComboBox).Text == string.Empty;
             }
-            else if (c is TextBoxBase)
+            else if (c is TextBox)
             {
                 return (c as TextBox).Text == string.Empty;
             }
@@ -427,12 +427,12 @@ namespace RENDANOR.LTT.UI
 
         public static void SetToggleSelection(DependencyObject element, string value)
         {
-            element.SetValue(ToggleSelectionProperty, value);
+            element.SetValue(ToggleSelectionProperty, bool.Parse(value));
         }
 
         public static string GetToggleSelection(DependencyObject element)
         {
-            return (string)element.GetValue(ToggleSelectionProperty);
+            return ((bool)element.GetValue(ToggleSelectionProperty)).ToString();
         }
 
         private static void ToggleSelectionPropertyChanged(DependencyObject obj, DependencyPropertyChangedEventArgs args)
@@ -595,9 +595,16 @@ namespace RENDANOR.LTT.UI
         static void OnSelectedItemsSourceChanged(DependencyObject obj, DependencyPropertyChangedEventArgs e)
         {
             SynchronizationManager manager = null;
-            // Setting the value to null returns before any type checks.
+            // Setting the value to null stops any running synchronizer and returns before any
+            // type checks.
             if (e.NewValue == null)
             {
+                manager = GetSynchronizationManager(obj);
+                if (manager != null)
+                {
+                    manager.StopSynchronizing();
+                    SetSynchronizationManager(obj, null);
+                }
                 return;
             }
             IList selectedObjects = e.NewValue as IList;
