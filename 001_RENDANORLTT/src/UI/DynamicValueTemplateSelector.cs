@@ -23,8 +23,8 @@ namespace RENDANOR.LTT.UI
                 return (DataTemplate)((FrameworkElement)container).FindResource("booleanEditor");
             }
 
-            // Any value that is neither bool nor string makes this cast throw.
-            var value =  (string)itemAsDataRow.Value;
+            // Any value that is neither bool nor string yields null here.
+            var value =  itemAsDataRow.Value as string;
             if (value != null && (value.Equals("true", StringComparison.InvariantCultureIgnoreCase) || value.Equals("false", StringComparison.InvariantCultureIgnoreCase)))
             {
                 return (DataTemplate)((FrameworkElement)container).FindResource("booleanEditor");
