@@ -184,7 +184,7 @@ namespace RENDANOR.LTT.ViewModels.Advanced
                         return gError.ErrorEnabled;
                 }
 
-                return DutError == null ? false : DutError.GlobalError.ErrorEnabled;
+                return DutError?.GlobalError == null ? false : DutError.GlobalError.ErrorEnabled;
             }
             set
             {
@@ -214,7 +214,7 @@ namespace RENDANOR.LTT.ViewModels.Advanced
                         return gError.ErrorMaxCount;
                 }
 
-                return DutError == null ? 0 : DutError.GlobalError.ErrorMaxCount;
+                return DutError?.GlobalError == null ? 0 : DutError.GlobalError.ErrorMaxCount;
             }
             set
             {
@@ -681,7 +681,9 @@ namespace RENDANOR.LTT.ViewModels.Advanced
                 errorNumberValidationStatus = ValidateErrorNumber(value);
                 
               
-                Limit.ErrorNumber = Convert.ToInt32(value);
+                if (!int.TryParse(value, out int parsedNumber))
+                    return;
+                Limit.ErrorNumber = parsedNumber;
              
                 // The new number is pushed to every DutError under this limit's GlobalError, so
                 // counters and their texts stay in step with the limit.
