@@ -158,10 +158,12 @@ namespace RENDANOR.LTT.ViewModels.Advanced {
         /// </summary>
 
         public void Reset() {
-            // Fields are cleared directly, so the Set properties raise no change and other entries
-            // are not refreshed. Only this entry's Enabled flags are re-announced.
+            // Triggers are cleared through their setters, so the Set properties raise a change and
+            // every entry in the list is refreshed. This entry's Enabled flags are re-announced too.
             TriggerIndex = 0;
-            trigger1Set = trigger2Set = trigger3Set = false;
+            Trigger1Set = false;
+            Trigger2Set = false;
+            Trigger3Set = false;
             OnPropertyChanged("Trigger1Enabled");
             OnPropertyChanged("Trigger2Enabled");
             OnPropertyChanged("Trigger3Enabled");
