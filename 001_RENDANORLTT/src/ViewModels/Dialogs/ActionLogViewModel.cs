@@ -112,8 +112,9 @@ namespace RENDANOR.LTT.ViewModels.Dialogs
             {
                 var subdir = new DirectoryInfo(dir).Name;
                 // Folders are expected to be named "<product> (Action logs)"; a folder without
-                // this suffix gives position -1 and Substring throws.
+                // this suffix is skipped.
                 var position = subdir.LastIndexOf(" (Action logs)");
+                if (position < 0) continue;
                 var productName = subdir.Substring(0, position);
                 var info = new DirectoryInfo(dir);
                 var fileCount = info.GetFiles("*.csv").Count();
