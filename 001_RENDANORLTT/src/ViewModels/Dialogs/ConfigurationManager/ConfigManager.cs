@@ -38,8 +38,7 @@ namespace RENDANOR.LTT.ViewModels.Dialogs.ConfigurationManager
             GlobalHashNoTestData = string.Empty;
             OtherGlobalHashNoTestData = string.Empty;
 
-            // Clears any leftover temp backup. CreateTempBackup reuses an existing folder without
-            // rewriting it, so skipping this would let stale files into the zip.
+            // Clears any leftover temp backup. CreateTempBackup also clears it before each backup.
             if (Directory.Exists(GetTempBackupPath()))
             {
                 Directory.Delete(GetTempBackupPath(), true);
@@ -59,8 +58,8 @@ namespace RENDANOR.LTT.ViewModels.Dialogs.ConfigurationManager
         }
 
         /// <summary>
-        /// Zips the temp backup onto the desktop under a timestamped name. The temp folder is kept,
-        /// so later backups from this instance reuse its contents.
+        /// Zips the temp backup onto the desktop under a timestamped name. The temp folder is kept
+        /// after zipping and rebuilt by the next backup.
         /// </summary>
         public string CreateBackup()
         {
@@ -149,16 +148,18 @@ namespace RENDANOR.LTT.ViewModels.Dialogs.ConfigurationManager
         private string CreateTempBackup()
         {
             string tempFolder = GetTempBackupPath();
-            // The configuration backups are written only when the folder is new. An existing
-            // folder is returned as it is.
-            if (!Directory.Exists(tempFolder))
+            // An existing folder is removed first, so the configuration backups are always
+            // written fresh.
+            if (Directory.Exists(tempFolder))
             {
-                Directory.CreateDirectory(tempFolder); // Create a new directory in the system's temp path
+                Directory.Delete(tempFolder, true);
+            }
 
-                foreach (var config in _configs)
-                {
-                    config.CreateBackup(tempFolder);
-                }
+            Directory.CreateDirectory(tempFolder); // Create a new directory in the system's temp path
+
+            foreach (var config in _configs)
+            {
+                config.CreateBackup(tempFolder);
             }
 
             return tempFolder;
