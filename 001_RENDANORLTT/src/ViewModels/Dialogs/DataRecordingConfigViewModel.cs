@@ -540,6 +540,17 @@ namespace RENDANOR.LTT.ViewModels.Dialogs
                 if (count > 1)
                 {
                     rec.DutType = limit.Limit.Signal2DutType.DutType.Name;
+                    // Other DUT types sharing this number and text get their own record.
+                    foreach (var other in Model.Limits.ToList().Select(x => new SimpleLimitViewModel(x))
+                             .Where(x => new CompareLimitsByErrorNumber().Equals(x, limit) && x.Limit.Signal2DutType.DutType.Name != rec.DutType))
+                    {
+                        measurements.Add(new LttDataRecordingConfig.RecordedMeasurement()
+                        {
+                            ID = other.ErrorNumber,
+                            Name = other.ErrorText,
+                            DutType = other.Limit.Signal2DutType.DutType.Name
+                        });
+                    }
                 }
 
                 measurements.Add(rec);
