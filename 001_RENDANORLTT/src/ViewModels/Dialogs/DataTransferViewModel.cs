@@ -384,6 +384,7 @@ namespace RENDANOR.LTT.ViewModels.Dialogs
         }
 
         private List<PathItem> _allFiles = new List<PathItem>();
+        private String _dutsProjectOrder;
         private ObservableCollection<PathItem> treeItems = new ObservableCollection<PathItem>();
         public ObservableCollection<PathItem> TreeItems
         {
@@ -564,7 +565,7 @@ namespace RENDANOR.LTT.ViewModels.Dialogs
                     }
                 }
 
-                var baseDir = (DirectoryItem)transferDataInput.SelectedData[0];
+                var baseDir = transferDataInput.SelectedData.Count > 0 ? (DirectoryItem)transferDataInput.SelectedData[0] : new DirectoryItem { Name = transferDataInput.ProjectID + "__" + transferDataInput.TestOrderID };
                 CollectSourceFiles(baseDir, out dataFiles, out errorOverviewFiles);
 
                 MaxProgress = dataFiles.Count() + errorOverviewFiles.Count();
@@ -640,8 +641,8 @@ namespace RENDANOR.LTT.ViewModels.Dialogs
 
             if (ErrorOverviewIsChecked)
             {
-                var historyDir = basePath.Items.Where(x => x.Name.Contains(_resultsFolderPostfix)).ToList();
-                if (historyDir.Count > 0)
+                var historyDir = new List<PathItem> { new DirectoryItem { Name = basePath.Name + $" {_resultsFolderPostfix}" } };
+                if (Directory.Exists(Path.Combine(GlobalConfig.MainConfig.Paths.HistoryBasePath, historyDir[0].Name)))
                 {
                     PathItem resItem = historyDir[0];
                     var directory = new DirectoryInfo(Path.Combine(GlobalConfig.MainConfig.Paths.HistoryBasePath, resItem.Name));                    
@@ -1138,6 +1139,7 @@ namespace RENDANOR.LTT.ViewModels.Dialogs
                 return new ObservableCollection<String>();
             }
 
+            _dutsProjectOrder = projectID + "__" + orderID;
             IEnumerable<PathItem> project_order = _allFiles.Where(x => x.Path.Contains(projectID + "__" + orderID));
             List<String> duts = new List<string>();
 
@@ -1166,7 +1168,7 @@ namespace RENDANOR.LTT.ViewModels.Dialogs
 
             var directoryItem = item as DirectoryItem;
 
-            if (item.Path != null && item.Path.Contains(selectedProject + "__" + selectedTest))
+            if (item.Path != null && item.Path.Contains(_dutsProjectOrder))
             {
                 if (!duts.Contains(item.Name))
                 {
