@@ -363,7 +363,7 @@ namespace RENDANOR.LTT.ViewModels.Dialogs
             }
 
             var dlgVm = OpenFileDialog;
-            dlgVm.CheckFileExists = false;
+            dlgVm.CheckFileExists = true;
             dlgVm.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
             dlgVm.FileName = "F6_export";
             dlgVm.Filter = "CSV file (*.csv)|*.csv";
@@ -625,6 +625,10 @@ namespace RENDANOR.LTT.ViewModels.Dialogs
         private void ShowEditGlobalErrorsDialog()
         {
             // The edit dialog opens with the first selected row's values as its starting point.
+            if (SelectedErrors.FirstOrDefault() == null)
+            {
+                return;
+            }
             var currentErrorMaxCount = SelectedErrors.FirstOrDefault().GlobalErrorMaxCount;
             var currentErrorEnabled = SelectedErrors.FirstOrDefault().GlobalErrorEnabled;
             var vm = new EditGlobalErrorConfigViewModel(currentErrorMaxCount, currentErrorEnabled);
