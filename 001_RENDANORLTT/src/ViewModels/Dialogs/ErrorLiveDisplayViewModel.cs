@@ -42,8 +42,11 @@ namespace RENDANOR.LTT.ViewModels.Dialogs
                     }
                     showAllCheckboxStatus = value;
                     // Refresh runs after the field is updated because ApplyFilter reads it.
-                    ErrorLiveDataView.Refresh();
-                    StationSelection.CurrentStation.ProcessAllResults = value;
+                    ErrorLiveDataView?.Refresh();
+                    if (StationSelection.CurrentStation != null)
+                    {
+                        StationSelection.CurrentStation.ProcessAllResults = value;
+                    }
                     OnPropertyChanged("ShowAllCheckboxStatus");
                 }
             }
@@ -59,7 +62,7 @@ namespace RENDANOR.LTT.ViewModels.Dialogs
                 {
                     errorNumberSearchQuery = value;
                     OnPropertyChanged("ErrorNumberSearchQuery");
-                    ErrorLiveDataView.Refresh();
+                    ErrorLiveDataView?.Refresh();
                 }
             }
         }
@@ -74,7 +77,7 @@ namespace RENDANOR.LTT.ViewModels.Dialogs
                 {
                     errorTextSearchQuery = value;
                     OnPropertyChanged("ErrorTextSearchQuery");
-                    ErrorLiveDataView.Refresh();
+                    ErrorLiveDataView?.Refresh();
                 }
             }
         }
@@ -112,9 +115,12 @@ namespace RENDANOR.LTT.ViewModels.Dialogs
                 (ErrorLiveDataView as ListCollectionView)?.DetachFromSourceCollection();
                 // Unsubscribing matters because the error view models outlive the dialog and would
                 // otherwise keep it alive and refreshing.
-                foreach (DutErrorViewModel dutError in StationSelection.CurrentStation.DutErrorData)
+                if (StationSelection.CurrentStation != null)
                 {
-                    dutError.ErrorCounterChangedToOne -= DutErrorCounterChanged;
+                    foreach (DutErrorViewModel dutError in StationSelection.CurrentStation.DutErrorData)
+                    {
+                        dutError.ErrorCounterChangedToOne -= DutErrorCounterChanged;
+                    }
                 }
             }
             base.Dispose(disposing);
@@ -151,7 +157,7 @@ namespace RENDANOR.LTT.ViewModels.Dialogs
             // queries were empty and no setter fired.
             ErrorTextSearchQuery = "";
             ErrorNumberSearchQuery = "";
-            ErrorLiveDataView.Refresh();
+            ErrorLiveDataView?.Refresh();
         }
 
         private UiCommand resetFilterCommand;
