@@ -33,9 +33,10 @@ namespace RENDANOR.LTT.ViewModels.Dialogs
             set
             {
                 selectedTestOrder = value;
+                // Clearing the selection leaves nothing to load.
+                if (selectedTestOrder == null)
+                    return;
                 DialogService.SetBusyState();
-                // The value is not null-checked here, so clearing the selection fails at this
-                // line.
                 model.GetFirstAndLastDateOfMeasurements(selectedTestOrder.ContainerSpec);
                 // DUTs gets a new list instead of being changed in place, so the raised
                 // notification makes the view rebind to it.
@@ -100,9 +101,8 @@ namespace RENDANOR.LTT.ViewModels.Dialogs
             }
             set
             {
-                // The check tests the current value, not the incoming one, so any value is taken
-                // while the current one is between 1 and 499.
-                if (maxNumMeas > 0 && maxNumMeas < 500)
+                // The check tests the incoming value, so only values between 1 and 499 are taken.
+                if (value > 0 && value < 500)
                 {
                     SetProperty(ref maxNumMeas, value);
                 }
