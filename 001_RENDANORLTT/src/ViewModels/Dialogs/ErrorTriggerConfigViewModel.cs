@@ -53,8 +53,9 @@ namespace RENDANOR.LTT.ViewModels.Dialogs
                     OnPropertyChanged("ErrorNumberSearchQuery");
                     // Refresh re-runs ApplyFilter over every item, so the visible list follows
                     // each keystroke. ErrorTriggerConfigView is null until a current station
-                    // exists, so setting a query before then throws.
-                    ErrorTriggerConfigView.Refresh();
+                    // exists, so the refresh is skipped before then.
+                    if (ErrorTriggerConfigView != null)
+                        ErrorTriggerConfigView.Refresh();
                 }
             }
         }
@@ -76,8 +77,9 @@ namespace RENDANOR.LTT.ViewModels.Dialogs
                     errorTextSearchQuery = value;
                     OnPropertyChanged("ErrorTextSearchQuery");
                     // Same as the number query: the filter reads both queries, so either change
-                    // needs a refresh, and the view must already exist.
-                    ErrorTriggerConfigView.Refresh();
+                    // needs a refresh, once the view exists.
+                    if (ErrorTriggerConfigView != null)
+                        ErrorTriggerConfigView.Refresh();
                 }
             }
         }
@@ -182,7 +184,8 @@ namespace RENDANOR.LTT.ViewModels.Dialogs
             this.ErrorNumberSearchQuery = "";
             // Each setter already refreshes when its value changes; this extra refresh also covers
             // the case where both queries were already empty.
-            this.ErrorTriggerConfigView.Refresh();
+            if (this.ErrorTriggerConfigView != null)
+                this.ErrorTriggerConfigView.Refresh();
         }
 
         /// <summary>
