@@ -68,9 +68,12 @@ namespace RENDANOR.LTT.ViewModels.Dialogs
                 }
 
                 List<string> modesForGroup = null;
-                // Throws if no group is selected. When the sequence lists no modes for this group,
+                // When no group is selected, or the sequence lists no modes for this group,
                 // all modes stay available.
-                TestExec.OperationModesForGroup.TryGetValue(currentTestGroup.Name, out modesForGroup);
+                if (currentTestGroup != null)
+                {
+                    TestExec.OperationModesForGroup.TryGetValue(currentTestGroup.Name, out modesForGroup);
+                }
                 
                 if(modesForGroup != null)
                 {
