@@ -410,7 +410,13 @@ namespace RENDANOR.LTT.ViewModels.Dialogs.TestStationConfig
 
             // Only test orders of the currently selected item whose names match the removed
             // children are recorded.
-            TestOrdersToRemove.Add(optionSelected, Model.TestOrders.Where(x => x.QualificationName == SelectedItem.ItemName && convChildNames.Contains(x.TestOrderName)).ToList());
+            List<TestOrder> recordedOrders;
+            if (!TestOrdersToRemove.TryGetValue(optionSelected, out recordedOrders))
+            {
+                recordedOrders = new List<TestOrder>();
+                TestOrdersToRemove.Add(optionSelected, recordedOrders);
+            }
+            recordedOrders.AddRange(Model.TestOrders.Where(x => x.QualificationName == SelectedItem.ItemName && convChildNames.Contains(x.TestOrderName)).ToList());
         }
         #endregion
 
@@ -427,7 +433,13 @@ namespace RENDANOR.LTT.ViewModels.Dialogs.TestStationConfig
                 return;
             }
             // The removed items are recorded under the chosen option before they leave Items.
-            ItemsToRemove.Add(optionSelected, SelectedItems.ToList());
+            List<ItemListBase<T>> recordedItems;
+            if (!ItemsToRemove.TryGetValue(optionSelected, out recordedItems))
+            {
+                recordedItems = new List<ItemListBase<T>>();
+                ItemsToRemove.Add(optionSelected, recordedItems);
+            }
+            recordedItems.AddRange(SelectedItems.ToList());
 
             RemoveSelectedItems();
             SelectedItems.Clear();
