@@ -37,7 +37,7 @@ namespace RENDANOR.LTT.ViewModels.Dialogs.TestStationConfig.ItemController
         {
             // An entity counts as still listed when some item's name equals its QualificationName,
             // so matching is by that name, not by reference.
-            return (from x in Items where x.ItemName.Equals(item.QualificationName) select x).FirstOrDefault() != null;
+            return (from x in Items where string.Equals(x.ItemName, item.QualificationName) select x).FirstOrDefault() != null;
         }
 
         protected override bool ModelContainsItem(IItemList<TestOrder> item)
