@@ -104,6 +104,7 @@ namespace RENDANOR.LTT.ViewModels.Dialogs.TestStationConfig.ItemList
                 _childs.Add(child, 1);
 
             Childs = _childs.Select(x => $"{x.Key} ({x.Value})").ToList();
+            OnPropertyChanged("Childs");
         }
 
         public void RemoveChild(string child)
@@ -112,6 +113,8 @@ namespace RENDANOR.LTT.ViewModels.Dialogs.TestStationConfig.ItemList
             // explicitly. The argument must match a display string exactly, such as "A (2)".
             List<string> oldChilds = Childs.ToList();
             oldChilds.Remove(child);
+            foreach (var key in _childs.Where(x => $"{x.Key} ({x.Value})" == child).Select(x => x.Key).ToList())
+                _childs.Remove(key);
             Childs = oldChilds;
             OnPropertyChanged("Childs");
         }
@@ -122,6 +125,7 @@ namespace RENDANOR.LTT.ViewModels.Dialogs.TestStationConfig.ItemList
             // from 1 again.
             _childs.Clear();
             Childs = new List<string>();
+            OnPropertyChanged("Childs");
         }
 
         public bool ChildsContains(string childName)
