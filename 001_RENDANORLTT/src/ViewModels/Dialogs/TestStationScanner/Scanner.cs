@@ -334,6 +334,7 @@ namespace RENDANOR.LTT.ViewModels.Dialogs.TestStationScanner
             _lastInput = string.Empty;
             _expectedItem = InputTypes.Any;
             _previousItem = InputTypes.Any;
+            _currentItem = null;
         }
 
         private void ProcessCableSecondInput(string input)
