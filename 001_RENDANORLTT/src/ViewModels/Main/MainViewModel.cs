@@ -2385,6 +2385,7 @@ namespace RENDANOR.LTT.ViewModels.Main
             {
                 Bootstrap.AppLog.Info("Cancel delayed shutdown.");
                 cancelShutdownTokenSrc.Cancel();
+                cancelShutdownTokenSrc = new CancellationTokenSource();
                 shutdownWaitTask = null;
                 delayedShutdownStarted = false;
             }
