@@ -348,16 +348,16 @@ namespace RENDANOR.LTT.ViewModels.TestGroup
                     _firstTestStation.PropertyChanged += TestStationPropertyChanged;
 
                 var psIndizes = PsIndizes;
-                // Entries are stored with a zero-based Index and the assignment list is one-based,
-                // hence Index + 1. PsCurrents and HumValues are not pruned here.
-                var psToRemove = PsVoltages.Where(x => !psIndizes.Contains(x.Index + 1)).Select(x => x).ToList();
+                // Entries are stored with the module index, which uses the same numbering as the
+                // assignment list. PsCurrents and HumValues are not pruned here.
+                var psToRemove = PsVoltages.Where(x => !psIndizes.Contains(x.Index)).Select(x => x).ToList();
                 foreach (var x in psToRemove)
                 {
                     PsVoltages.Remove(x);
                 }
 
                 var tsIndizes = TsIndizes;
-                var tsToRemove = TempValues.Where(x => !tsIndizes.Contains(x.Index + 1)).Select(x => x).ToList();
+                var tsToRemove = TempValues.Where(x => !tsIndizes.Contains(x.Index)).Select(x => x).ToList();
                 foreach (var x in tsToRemove)
                 {
                     TempValues.Remove(x);
@@ -474,7 +474,7 @@ namespace RENDANOR.LTT.ViewModels.TestGroup
                             // For unknown codes the code itself becomes the actual value, shown
                             // without decimals.
                             psCond.ActualValue = hwValue.ErrorCode;
-                            psCond.FormattedActualValue = string.Format("{0:D}", psCond.ActualValue);
+                            psCond.FormattedActualValue = string.Format("{0:D}", hwValue.ErrorCode);
                             psCond.ExpectedValue1 = 0;
                             psCond.FormatedExpectedValue1 = string.Format("{0:F2}", psCond.ExpectedValue1);
                             psCond.ExpectedValue2 = 0;
