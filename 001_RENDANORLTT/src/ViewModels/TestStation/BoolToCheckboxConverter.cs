@@ -13,7 +13,7 @@ namespace RENDANOR.LTT.ViewModels.TestStation
 
         public object Convert(object value, System.Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            if (value.ToString().ToLower() == "true" || value.ToString().ToLower() == "false")
+            if (value != null && (value.ToString().ToLower() == "true" || value.ToString().ToLower() == "false"))
                 return bool.Parse(value.ToString());
 
             return (string)value;
