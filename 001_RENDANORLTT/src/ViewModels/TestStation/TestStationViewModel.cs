@@ -1519,9 +1519,8 @@ namespace RENDANOR.LTT.ViewModels.TestStation
             // reset testplan error counter
             if (GlobalConfig.MainConfig.Flags.TestplanErrorCounterReset>0)
             {
-                // Indexing throws KeyNotFoundException if error 21 is not defined for this DUT
-                // type while the reset setting is above 0.
-                if (DutErrorDataLookup[21].ErrorTempCount > 0 && _cyclesWithoutTSErrorCounter >= GlobalConfig.MainConfig.Flags.TestplanErrorCounterReset)
+                // A DUT type without error 21 has a temporary count of 0, so nothing is reset.
+                if (GetTemporaryErrorCount(21) > 0 && _cyclesWithoutTSErrorCounter >= GlobalConfig.MainConfig.Flags.TestplanErrorCounterReset)
                 {
                     ResetTestplanError();
                 }
