@@ -41,7 +41,7 @@ namespace RENDANOR.LTT.ViewModels.Wizard
                     signal.Signal2DutType.Add(s2dt);
                     OnPropertyChanged("Assigned");
                 }
-                else
+                else if (value == false)
                 {
                     if (found != null)
                     {
