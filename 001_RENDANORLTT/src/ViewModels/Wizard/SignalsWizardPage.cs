@@ -192,7 +192,8 @@ namespace RENDANOR.LTT.ViewModels.Wizard
 		/// </summary>
 		private void OpenMesSyConfig()
 		{
-			string filePath = Path.GetFullPath(GlobalConfig.MainConfig.Paths.MesSyConfigFile);
+			string filePath = Path.GetFullPath(Path.Combine(GlobalConfig.MainConfig.Paths.BasePath,
+				GlobalConfig.MainConfig.Paths.MesSyConfigFile));
 
 			// Shell execute opens the file with whatever program is registered for its extension.
 			new Process
