@@ -51,6 +51,12 @@ namespace RENDANOR.TDMS.ReadWrite
         {
             lock (syncCallsLock)
             {
+                if (tdmsFile != null)
+                {
+                    SaveFile();
+                    CloseFile();
+                }
+
                 fileOptions = new TdmsFileOptions();
                 fileOptions.Access = TdmsFileAccess.ReadWrite;
 
