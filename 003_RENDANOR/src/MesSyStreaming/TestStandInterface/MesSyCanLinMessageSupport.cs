@@ -155,7 +155,7 @@ namespace MesSyStreaming.TestStandInterface
             else
             {
                 // Append other messages as raw data.
-                stringBuilder.Append(msg.ConvertMessageToByteArray());
+                return msg.ConvertMessageToByteArray(msg.GetTimestampString(timestampFormat), InterfaceOverride);
 
             }
             return System.Text.Encoding.ASCII.GetBytes(stringBuilder.ToString());
@@ -201,7 +201,7 @@ namespace MesSyStreaming.TestStandInterface
             // First byte equals LIN_START;
 
             // Min Lenth of SERIAL(LIN) message is 2Byte 
-            while (SerialStream.IsSerialMessageStart(MessageBytes, currentIndex))
+            while (currentIndex + 1 < MessageBytes.Count - 8 && SerialStream.IsSerialMessageStart(MessageBytes, currentIndex))
             {
                 // Read source byte with start tag
                 bool IsRxMessage = SerialStream.IsRxMessage(MessageBytes, currentIndex);
@@ -210,7 +210,7 @@ namespace MesSyStreaming.TestStandInterface
                 currentIndex++;
 
                 // Read additional LIN message: RENDANOR support at most 15 bytes payload in sequence.
-                while (SerialStream.IsMessageByte(MessageBytes, currentIndex))
+                while (currentIndex + 1 < MessageBytes.Count - 8 && SerialStream.IsMessageByte(MessageBytes, currentIndex))
                 {
                     currentIndex++;
                     SerialTrame.Add(MessageBytes[currentIndex]);
