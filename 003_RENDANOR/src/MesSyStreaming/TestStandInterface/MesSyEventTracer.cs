@@ -137,8 +137,10 @@ namespace MesSyStreaming.TestStandInterface
                     currentWaveform.ChannelName = selectionDetails.ChannelName;
                     currentWaveform.deltaT = selectionDetails.DeltaT;
                     // The start time comes from the first traced message for every channel; with
-                    // no traced messages this throws.
-                    currentWaveform.Timestamp = messages[0].Timestamps[0];
+                    // no traced messages it is left unset.
+                    if (messages.Count > 0) {
+                        currentWaveform.Timestamp = messages[0].Timestamps[0];
+                    }
 
                     retData.Add(currentWaveform);
                 }
