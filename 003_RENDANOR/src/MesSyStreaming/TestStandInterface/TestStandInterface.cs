@@ -37,6 +37,7 @@ namespace MesSyStreaming.TestStandInterface
 
         private readonly SimpleTcpClient tcpClient = new SimpleTcpClient();
         private readonly Stopwatch stopwatch = new Stopwatch();
+        private byte[] pendingHeader;
         private static readonly Logger Logger = LogManager.GetLogger(GlobalConstants.LoggerName);
 
         public CanLinPublisher(EventAggregator eventAggregator, String server, int port, int timerPeriod)
@@ -52,6 +53,7 @@ namespace MesSyStreaming.TestStandInterface
 
         public override void ConnectDevice()
         {
+            pendingHeader = null;
             tcpClient.Connect(server, port);
             // 33554432 bytes = 32 * 1024 * 1024; set after Connect because the setter goes to the
             // underlying TcpClient.
@@ -86,7 +88,7 @@ namespace MesSyStreaming.TestStandInterface
 
                 // Only starts a message when at least 11 + 26 = 37 bytes are buffered, so a read
                 // never begins on a partial header.
-                while (MessageAvailable())
+                while (pendingHeader != null || MessageAvailable())
                 {
                     // Caps one call at timerPeriod ms even if data keeps arriving; the rest stays
                     // buffered for the next call.
@@ -94,8 +96,12 @@ namespace MesSyStreaming.TestStandInterface
                     {
                         break;
                     }
-                    byte[] header;
-                    ReadHeaderFromTcp(out header);
+                    byte[] header = pendingHeader;
+                    if (header == null)
+                    {
+                        ReadHeaderFromTcp(out header);
+                    }
+                    pendingHeader = header;
                     ReadRestOfMessage(messages, header);
                 }
 
@@ -123,6 +129,7 @@ namespace MesSyStreaming.TestStandInterface
 
             byte[] payload;
             tcpClient.Read(out payload, numberOfBytesToRead);
+            pendingHeader = null;
 
             List<byte> fullMessage = header.Concat(payload).ToList();
 
