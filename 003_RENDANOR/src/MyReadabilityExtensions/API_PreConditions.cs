@@ -67,7 +67,7 @@ namespace MyReadabilityExtensions
 
         public static bool IsFalse(this bool b)
         {
-            return !(b.IsTrue());
+            return !(BoolExtensions.IsTrue(b));
         }
     }
 
