@@ -21,8 +21,8 @@ namespace RENDANOR.EventMessaging
         {
             lock (syncLock)
             {
-                // Only one subscription per instance. A second call throws, even for a different
-                // message type.
+                // Only one subscription at a time. A second call before unsubscribing throws, even
+                // for a different message type.
                 if (SubscriptionObject == null)
                 {
                     SubscriptionObject = eventAggregator.Subscribe(MessageAction, SubscriptionDetails);
@@ -50,6 +50,7 @@ namespace RENDANOR.EventMessaging
                     // used in SubscribeMessages; otherwise both casts yield null and nothing is
                     // removed.
                     eventAggregator.UnSubscribe(SubscriptionObject as Subscription<T>, MessageAction as Action<T>);
+                    if (SubscriptionObject is Subscription<T>) SubscriptionObject = null;
                 }
             }
         }
