@@ -620,9 +620,10 @@ namespace RENDANOR.EventMessaging.GenericSubscriber
         {
             while (true)
             {
+                ICommand cmd = null;
                 try
                 {
-                    var cmd = await queue.ReceiveAsync();
+                    cmd = await queue.ReceiveAsync();
                     Logger.Info("Execute command: " + cmd.Name + "  File.HashCode: " + file.GetHashCode());
                     cmd.Execute();
 
@@ -649,6 +650,13 @@ namespace RENDANOR.EventMessaging.GenericSubscriber
                         throw;
 
                     Logger.Info("Error not rethrown.");                    
+                }
+
+                // A close that failed with a known error still ends the session.
+                if (cmd != null && cmd.Name == "CloseFileCommand")
+                {
+                    queue.Complete();
+                    break;
                 }
 
                 // Waits for the next command. It returns false only once the queue is completed
@@ -877,7 +885,7 @@ namespace RENDANOR.EventMessaging.GenericSubscriber
         }
 
         /// <summary>
-        /// If several subscribed channels share the channel number, the last one wins. If none
+        /// If several subscribed channels share the channel number and address, the last one wins. If none
         /// matches, both names stay empty.
         /// </summary>
         public void GetChannel(AnalogChannelSubscription SubscriptionDetails, out string GroupName, out string ChannelName)
@@ -887,7 +895,7 @@ namespace RENDANOR.EventMessaging.GenericSubscriber
 
             foreach (var ch in SubscriptionDetails.subscribedChannel)
             {
-                if(ch.ChannelNumber == (publicationDetails as AnalogChannelPublicationDetails).ChannelNumber)
+                if(ch.ChannelNumber == (publicationDetails as AnalogChannelPublicationDetails).ChannelNumber && ch.IpAddress == (publicationDetails as AnalogChannelPublicationDetails).IpAddress)
                 {
                     GroupName = ch.FileDestination.GroupName;
                     ChannelName = ch.FileDestination.ChannelName;
@@ -923,7 +931,7 @@ namespace RENDANOR.EventMessaging.GenericSubscriber
         /// <summary>
         /// A device-level publication matches if any subscribed channel has its address. A
         /// single-channel publication also needs its channel number to be subscribed. The number
-        /// and the address may match on different entries.
+        /// and the address must match on the same entry.
         /// </summary>
         public bool SubscriptionMatches(IPublicationDetails publicationDetails)
         {
@@ -971,9 +979,9 @@ namespace RENDANOR.EventMessaging.GenericSubscriber
 
             foreach (var ch in subscribedChannel)
             {
-                // Stops at the first entry with an equal channel number; the address is not
-                // checked here.
-                subscribed = ch.ChannelNumber == (publicationDetails as AnalogChannelPublicationDetails).ChannelNumber;
+                // Stops at the first entry with an equal channel number and address.
+                subscribed = ch.ChannelNumber == (publicationDetails as AnalogChannelPublicationDetails).ChannelNumber
+                    && ch.IpAddress == (publicationDetails as AnalogChannelPublicationDetails).IpAddress;
                 if (subscribed)
                     break;
             }
