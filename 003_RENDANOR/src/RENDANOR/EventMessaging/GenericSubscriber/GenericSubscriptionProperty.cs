@@ -16,7 +16,9 @@ namespace RENDANOR.EventMessaging.GenericSubscriber
       if (!(publicationDetails is GenericPublicationProperty<T> publicationProperty))
         return false;
       // Dynamic Equals lets value types and overridden Equals compare by value; a null
-      // subscription value throws here.
+      // subscription value matches only a null publication value.
+      if (this.subscriptionProperty == null)
+        return publicationProperty.publicationProperty == null;
       return (bool) ((dynamic) this.subscriptionProperty).Equals(publicationProperty.publicationProperty);
     }
   }
