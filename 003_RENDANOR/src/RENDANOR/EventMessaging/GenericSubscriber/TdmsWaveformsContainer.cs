@@ -36,9 +36,19 @@ namespace RENDANOR.EventMessaging.GenericSubscriber
         {
             lock (syncLock)
             {
-                // Appends the wrappers directly, without merging by name, so duplicate
-                // group/channel pairs are possible here.
-                Waveforms.AddRange(waveforms);
+                // Adds new wrappers directly and merges data into an existing wrapper
+                // with the same group/channel pair.
+                foreach (var waveform in waveforms)
+                {
+                    if (Waveforms.Contains<T, T>(waveform.ChannelGroupName, waveform.ChannelName))
+                    {
+                        Waveforms.GetWaveform<T, T>(waveform.ChannelGroupName, waveform.ChannelName).Append(waveform.GetData());
+                    }
+                    else
+                    {
+                        Waveforms.Add(waveform);
+                    }
+                }
             }
         }
 
@@ -143,11 +153,14 @@ namespace RENDANOR.EventMessaging.GenericSubscriber
         }
 
         /// <summary>
-        /// Unlike the other readers, this one reads without taking the lock.
+        /// Reads the group names under the lock.
         /// </summary>
         public List<string> GetGroupNames()
         {
-            return this.Waveforms.Select(x => x.ChannelGroupName).Distinct().ToList();
+            lock (syncLock)
+            {
+                return this.Waveforms.Select(x => x.ChannelGroupName).Distinct().ToList();
+            }
         }
 
         private List<Waveform> GetWaves()
