@@ -16,6 +16,11 @@ namespace RENDANOR.EventMessaging
         private readonly object lockingObject = new object();
 
         /// <summary>
+        /// Set while the device is connected, read and written only under the lock.
+        /// </summary>
+        private bool connected;
+
+        /// <summary>
         /// Accessed through Interlocked, because a 64-bit read is not atomic in a 32-bit process.
         /// </summary>
         private long PublisherTicks;
@@ -46,6 +51,10 @@ namespace RENDANOR.EventMessaging
             tickTimer.Stop();
             lock ( lockingObject )
             {
+                if ( !connected )
+                {
+                    return;
+                }
                 Logger.Info(this.GetType().Name + (": TickEvent."));
                 Publish();
             }
@@ -63,6 +72,7 @@ namespace RENDANOR.EventMessaging
             lock ( lockingObject )
             {
                 ConnectDevice();
+                connected = true;
                 Logger.Info(this.GetType().Name + (": Device connected."));
                 tickTimer.Start();
             }
@@ -73,12 +83,13 @@ namespace RENDANOR.EventMessaging
         /// </summary>
         public void Disconnect()
         {
-            // Disposed before taking the lock, so no new tick starts while the device disconnects.
-            // Start does nothing on the disposed timer, so a later Connect does not resume
-            // ticking.
-            tickTimer.Dispose();
+            // Stopped before taking the lock, so no new tick starts while the device disconnects.
+            // A tick still publishing may rearm the timer once; the next tick sees the cleared flag
+            // and does not rearm. A later Connect resumes ticking.
+            tickTimer.Stop();
             lock ( lockingObject )
             {
+                connected = false;
                 DisconnectDevice();
                 Logger.Info(this.GetType().Name + (": Device disconnected."));
             }
