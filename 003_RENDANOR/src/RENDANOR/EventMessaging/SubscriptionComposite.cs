@@ -119,8 +119,13 @@ namespace RENDANOR.EventMessaging
                 bool match = false;
                 foreach(var subscription in subscriptions)
                 {
-                    // The publication needs an entry at each index reached here, or the list
-                    // indexer throws ArgumentOutOfRangeException.
+                    // A publication with fewer entries than subscriptions does not match.
+                    if ( index >= musicPublication.publications.Count )
+                    {
+                        match = false;
+                        break;
+                    }
+
                     match = subscription.SubscriptionMatches ( musicPublication.publications[index] );
                     index++;
 
