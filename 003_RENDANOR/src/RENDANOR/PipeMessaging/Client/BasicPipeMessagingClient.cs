@@ -74,11 +74,14 @@ namespace RENDANOR.PipeMessaging.Client
             StringBuilder builder = new StringBuilder();
             string newChunk = string.Empty;
             byte[] inBuffer = new byte[5];
+            Decoder decoder = Encoding.UTF8.GetDecoder();
 
             do
             {
                 int bytesRead = namedPipeClient.Read(inBuffer, 0, inBuffer.Length);
-                newChunk = Encoding.UTF8.GetString(inBuffer, 0, bytesRead);
+                char[] chars = new char[decoder.GetCharCount(inBuffer, 0, bytesRead)];
+                decoder.GetChars(inBuffer, 0, bytesRead, chars, 0);
+                newChunk = new string(chars);
                 builder.Append(newChunk);
                 inBuffer = new byte[inBuffer.Length];
             } while (!namedPipeClient.IsMessageComplete);
