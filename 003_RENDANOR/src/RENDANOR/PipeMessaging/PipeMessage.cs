@@ -18,7 +18,7 @@ namespace RENDANOR.PipeMessaging
         public T GetData<T>()
         {
             // The payload is turned back into text and then deserialized into the type asked for.
-            return Newtonsoft.Json.JsonConvert.DeserializeObject<T>(Data.ToString());
+            return Newtonsoft.Json.JsonConvert.DeserializeObject<T>(Newtonsoft.Json.JsonConvert.SerializeObject(Data));
         }
     }
 }
