@@ -57,8 +57,9 @@ namespace RENDANOR.PipeMessaging.Server
         private void Connected()
         {
             EventArgs e = new EventArgs();
-            // Throws NullReferenceException if nothing has subscribed to ConnectedEvent.
-            this.ConnectedEvent.Invoke(this, e);
+            // Does nothing if nothing has subscribed to ConnectedEvent.
+            ServerConnectedEvent handler = this.ConnectedEvent;
+            handler?.Invoke(this, e);
         }
 
         public bool IsConnected()
@@ -127,8 +128,8 @@ namespace RENDANOR.PipeMessaging.Server
 
 
         /// <summary>
-        /// Reads in 5-byte pieces until the pipe reports the message complete; a multibyte UTF-8
-        /// character split between pieces turns into replacement characters.
+        /// Reads in 5-byte pieces until the pipe reports the message complete; a decoder keeps
+        /// a multibyte UTF-8 character split between pieces intact.
         /// </summary>
         private static string ReceiveSingleMessage(NamedPipeServerStream namedPipeServer)
         {
@@ -137,11 +138,14 @@ namespace RENDANOR.PipeMessaging.Server
             string currentMessage = string.Empty; //Buffer of less than 1 message
 
             byte[] bytes = new byte[5];
+            Decoder decoder = Encoding.UTF8.GetDecoder();
+            char[] chars = new char[Encoding.UTF8.GetMaxCharCount(bytes.Length)];
 
             do {
                 int bytesRead = namedPipeServer.Read(bytes, 0, bytes.Length);
 
-                currentMessage = Encoding.UTF8.GetString(bytes, 0, bytesRead);
+                int charCount = decoder.GetChars(bytes, 0, bytesRead, chars, 0);
+                currentMessage = new string(chars, 0, charCount);
                 ret.Append(currentMessage);
 
                 //Clear message buffer
