@@ -62,7 +62,7 @@ namespace RENDANOR.PipeMessaging.Server
                 // The pipe is closed before the state is replaced, because a new
                 // WaitForConnectionState overwrites basicPipeMessagingServer and the old instance
                 // would no longer be reachable.
-                basicPipeMessagingServer.Close();
+                basicPipeMessagingServer?.Close();
 
                 // Any exception leads here, including the NotImplementedException a state throws
                 // when writing is not allowed. So a write attempted while waiting also closes the
@@ -92,7 +92,7 @@ namespace RENDANOR.PipeMessaging.Server
             }
             catch ( Exception ex )
             {
-                basicPipeMessagingServer.Close();
+                basicPipeMessagingServer?.Close();
 
                 if ( AutoReconnect )
                 {
@@ -110,7 +110,7 @@ namespace RENDANOR.PipeMessaging.Server
 
         ~PipeMessagingServer ()
         {
-            basicPipeMessagingServer.Close();
+            basicPipeMessagingServer?.Close();
         }
 
         public void WaitForConnection() => ConnectionState.WaitForConnection(this);
