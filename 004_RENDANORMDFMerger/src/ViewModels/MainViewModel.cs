@@ -146,13 +146,13 @@ namespace RENDANOR.MDF.Merger.ViewModels
         {
             LogText = "";
             // RunWorkerAsync throws if a merge is already running; the merge command's CanExecute
-            // does not check this.
+            // prevents this.
             _bgw.RunWorkerAsync();
         }
 
         public bool CanExecuteMerge()
         {
-            return Directory.Exists(SelectedFolder);
+            return !_bgw.IsBusy && Directory.Exists(SelectedFolder);
         }
 
         [Command(CanExecuteMethodName = "CanExecuteCancel")]
@@ -583,9 +583,8 @@ namespace RENDANOR.MDF.Merger.ViewModels
             LogMessage(LogLevel.Info, $"finished in {sw.ElapsedMilliseconds} ms ({rate:F2} MB/s)");
             mdfLib.Dispose();
 
-            // This runs even after a cancelled merge, so files that were never merged can still be
-            // deleted or backed up.
-            if (DeleteAfterMerge) {
+            // This is skipped after a cancelled merge, so files that were never merged are kept.
+            if (DeleteAfterMerge && !IsBgwCanceled(_bgw)) {
                 var a = writeAllFiles.Select(x => x.FilePath).ToList();
                 var filesToDelete = a.Except(failed).ToList();
                 DoDeleteAfterMerge(filesToDelete);
