@@ -109,6 +109,7 @@ namespace RENDANOR.LTT.HistoryConverter.Converter
                         int entriesPerFile = info.TotalNumberOfRows / fileList.Count;
                         int maxNumFiles = MAX_EXCEL_ROWS / entriesPerFile;
                         returnedList = fileList.Take(maxNumFiles).ToList();
+                        return returnedList;
                     }
                     else
                     {
@@ -119,8 +120,9 @@ namespace RENDANOR.LTT.HistoryConverter.Converter
 
                 AppLog.Info(string.Format("Processing {0} lines of history data", info.TotalNumberOfRows));
 
-                // Per-DUT entries from an earlier run are cleared before each conversion.
+                // Overview entries from an earlier run are cleared before each conversion.
                 PerDutOverview.Clear();
+                TotalOverview = new OverviewEntry();
                 var window = new ExcelPreView();
                 var vm = new ExcelPreViewModel(info);
                 window.DataContext = vm;
@@ -273,9 +275,11 @@ namespace RENDANOR.LTT.HistoryConverter.Converter
                     //Convert each selected file 
                     ConvertHistoryFile(path, info, wsHistory);
 
-                    if (_cancel)
+                    if (worker.CancellationPending)
                     {
-                        break;
+                        _cancel = true;
+                        args.Cancel = true;
+                        return;
                     }
                 }
 
@@ -335,7 +339,10 @@ namespace RENDANOR.LTT.HistoryConverter.Converter
                 //Save excel file and free resources afterwards
                 Stopwatch stopWatch = new Stopwatch();
                 stopWatch.Start();
-                excel.Save();
+                if (!_cancel)
+                {
+                    excel.Save();
+                }
                 excel.Dispose();
                 stopWatch.Stop();
                 AppLog.Info("File saved in " + stopWatch.ElapsedMilliseconds + " ms");
@@ -543,7 +550,7 @@ namespace RENDANOR.LTT.HistoryConverter.Converter
                                 {
                                     // With seconds selected, h:m:s durations become whole seconds;
                                     // when that fails the text itself is written.
-                                    AddIntValue(TotalHoursToSeconds(obj), _currentRow, colIndex, wsHistory);
+                                    AddIntValue(TotalHoursToSeconds(obj) ?? obj, _currentRow, colIndex, wsHistory);
                                 }
                                 else
                                 {
