@@ -170,11 +170,10 @@ namespace RENDANOR.LTT.HistoryConverter.ViewModels
          {
             filebrowser.InitialDirectory = configPath;
          }
-         filebrowser.ShowDialog();
+         var retVal = filebrowser.ShowDialog();
 
-         // CheckFileExists is a dialog option and is true by default. It is not the dialog result,
-         // so this branch also runs after Cancel.
-         if (filebrowser.CheckFileExists)
+         // Only a confirmed choice replaces the saved configuration file.
+         if (retVal == System.Windows.Forms.DialogResult.OK)
          {
             ConfigurationFile = filebrowser.FileName;
             OnPropertyChanged("ConfigurationFile");
@@ -294,15 +293,30 @@ namespace RENDANOR.LTT.HistoryConverter.ViewModels
                   // A folder is skipped once it has at least as many children as it has
                   // subdirectories on disk. Otherwise, when an entry is added, every earlier
                   // sibling would be scanned again.
-                  if (folder.Subfolder.Count >= System.IO.Directory.GetDirectories(folder.Path).Count())
+                  String[] dir;
+                  try
+                  {
+                     dir = System.IO.Directory.GetDirectories(folder.Path);
+                  }
+                  catch (UnauthorizedAccessException)
+                  {
+                     continue;
+                  }
+                  if (folder.Subfolder.Count >= dir.Count())
                      continue;
 
-                  String[] dir = System.IO.Directory.GetDirectories(folder.Path);
                   CreateDirectory(dir, folder.Subfolder);
                }
                // The subfolders are added before the .his files, and ticking then selects
                // everything below.
-               newFolder.GetFiles();
+               try
+               {
+                  newFolder.GetFiles();
+               }
+               catch (UnauthorizedAccessException)
+               {
+                  // An unreadable folder stays in the tree without files.
+               }
                newFolder.Selected = true;
             }
          }
@@ -395,9 +409,10 @@ namespace RENDANOR.LTT.HistoryConverter.ViewModels
 
       private void CreateDefaultConfig()
       {
-         // Runs when the setting is empty or points to a missing file. This includes the "default"
-         // marker itself, so the default file is written again on every start.
-         if (string.IsNullOrEmpty(ConfigurationFile) || !System.IO.File.Exists(ConfigurationFile))
+         // Runs when the setting is empty or points to a missing file. The "default" marker counts
+         // as present while the default file exists.
+         if (string.IsNullOrEmpty(ConfigurationFile) || (!System.IO.File.Exists(ConfigurationFile)
+            && !(ConfigurationFile == "default" && System.IO.File.Exists(Environment.CurrentDirectory + "\\ltt_history_config.xml"))))
          {
             var defaultConfig = new LttHistoryColumnConfig();
             defaultConfig.CreateDefaultConfiguration();
