@@ -61,6 +61,10 @@ namespace MesSyStreaming.TestStandInterface
             {
                 // Waits at most timeout ms for the connection to open. Connect must run before any
                 // tick, because it creates the network stream.
+                if (tcpClient == null)
+                {
+                    tcpClient = new TcpClient();
+                }
                 if (! tcpClient.ConnectAsync(server, port).Wait(timeout))
                 {
                     throw new Exception("MesSyCanLinPublisherAutom: Failed to connect.");
@@ -102,6 +106,7 @@ namespace MesSyStreaming.TestStandInterface
                 {
                     stream.Close();
                     stream.Dispose();
+                    publicationDelayed = false;
                 }
             }
         }
@@ -176,9 +181,12 @@ namespace MesSyStreaming.TestStandInterface
                         }
                         else
                         {
-                            // An unknown marker leaves the payload unread and publicationDelayed
-                            // unchanged, so the next pass reads payload bytes as if they were a
-                            // header.
+                            // An unknown marker's payload is read and dropped, so the next pass
+                            // starts at a header.
+                            networkStream.Read(new byte[numberOfBytesToRead], 0, numberOfBytesToRead);
+                            publicationDelayed = false;
+                            stream.Close();
+                            stream.Dispose();
                             Logger.Error(new Exception("MesSyCanLinPublisherAutom: Identifyer Error."));
                         }
                     }
