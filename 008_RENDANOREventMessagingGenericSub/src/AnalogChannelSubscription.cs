@@ -13,8 +13,8 @@ namespace RENDANOR.EventMessaging.GenericSubscriber
         }
 
         /// <summary>
-        /// Device publications match on IP alone; channel publications need both a matching IP and
-        /// a listed channel number, checked separately, so they may come from different entries.
+        /// Device publications match on IP alone; channel publications need a single entry with both
+        /// a matching IP and a matching channel number.
         /// Port is never compared.
         /// </summary>
         public bool SubscriptionMatches(IPublicationDetails publicationDetails)
@@ -58,7 +58,7 @@ namespace RENDANOR.EventMessaging.GenericSubscriber
         }
 
         /// <summary>
-        /// Checks the channel number against every entry, regardless of the entry's IP.
+        /// Checks the channel number and IP together against each entry.
         /// </summary>
         private bool IsSubscribedChannel(Object publicationDetails)
         {
@@ -66,7 +66,8 @@ namespace RENDANOR.EventMessaging.GenericSubscriber
             foreach (SubscribedAnalogChannel channel in subscribedChannel)
             {
                 //compare channel number of publication and subscription
-                channelInSubscription = channel.ChannelNumber == (publicationDetails as AnalogChannelPublicationDetails).ChannelNumber;
+                channelInSubscription = channel.IpAddress == (publicationDetails as AnalogChannelPublicationDetails).IpAddress
+                    && channel.ChannelNumber == (publicationDetails as AnalogChannelPublicationDetails).ChannelNumber;
                 if (channelInSubscription) break;
             }
             return channelInSubscription;
