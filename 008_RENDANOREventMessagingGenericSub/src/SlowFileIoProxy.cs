@@ -100,9 +100,10 @@ namespace RENDANOR.EventMessaging.GenericSubscriber
         {
             while (true)
             {
+                ICommand command = null;
                 try
                 {
-                    ICommand command = CommandQueue.Take();
+                    command = CommandQueue.Take();
                     Logger.Info("Execute command: " + command.Name + "  File.HashCode: " + file.GetHashCode());
                     command.Execute();
 
@@ -118,6 +119,8 @@ namespace RENDANOR.EventMessaging.GenericSubscriber
                     //if error is not such an expexted error, abort wirting. TDMS file will be corrupted
                     if (IsNotExpectedError(e)) throw;
                     else Logger.Info("Error not rethrown.");
+
+                    if (command != null && command.Name == "CloseFileCommand") break;
                 }
             }
         }
