@@ -228,7 +228,7 @@ namespace Vector.Mdf4LibDotNet
 		/// native release; the disposing flag is ignored, so both paths free the same object.
 		/// </summary>
 		[HandleProcessCorruptedStateExceptions]
-		protected void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
 			FreeUnmanagedObject();
 		}
