@@ -63,16 +63,16 @@ namespace Vector.Mdf4LibDotNet
 		}
 
 		/// <summary>
-		/// The physical-value overloads forward to WriteRawValue, so the value is written as raw.
+		/// The physical-value overloads forward to WritePhysValue with the value marked as valid.
 		/// </summary>
 		public ErrorCode WritePhysValue(IChannel channel, String value)
 		{
-			return this.WriteRawValue(channel, value, true);
+			return this.WritePhysValue(channel, value, true);
 		}
 
 		public ErrorCode WritePhysValue(IChannel channel, Double value)
 		{
-			return this.WriteRawValue(channel, value, true);
+			return this.WritePhysValue(channel, value, true);
 		}
 
 		/// <summary>
