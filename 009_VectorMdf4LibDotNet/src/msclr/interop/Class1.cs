@@ -64,6 +64,7 @@ namespace msclr.interop
                     node.Dispose();
                 }
             }
+            _clean_up_list.Clear();
         }
 
         // Layered Dispose/Finalize:Dispose operation
@@ -93,6 +94,7 @@ namespace msclr.interop
         private unsafe void _cleanup_unmanaged_pvt()
         {
             Module1.bug((void*)this._ptr);
+            this._ptr = null;
         }
 
         // Dispose/finalization operation
@@ -155,6 +157,7 @@ namespace msclr.interop
             if (this._ip != IntPtr.Zero)
             {
                 Marshal.FreeHGlobal(this._ip);
+                this._ip = IntPtr.Zero;
             }
         }
 
