@@ -93,6 +93,12 @@ namespace RENDANOR {
             }, TaskScheduler.FromCurrentSynchronizationContext());
         }
 
+        private static String QuoteArg(String arg) {
+            // Trailing backslashes are doubled so the closing quote is not escaped.
+            int n = arg.Length - arg.TrimEnd('\\').Length;
+            return "\"" + arg + new String('\\', n) + "\"";
+        }
+
         private Task DoOtherTasks() {
             // Runs on a worker thread, so status changes go through Invoke and each child process
             // is awaited without blocking the UI.
@@ -108,7 +114,7 @@ namespace RENDANOR {
                     logger.Info("call " + Application.ExecutablePath + " " + Program.OPT_SET_CFG + " \"" + tsCfgDir + "\"");
                     // The folder is quoted so a path containing spaces reaches the child as one
                     // argument.
-                    Process.Start(Application.ExecutablePath, Program.OPT_SET_CFG + " \"" + tsCfgDir + "\"").WaitForExit();
+                    Process.Start(Application.ExecutablePath, Program.OPT_SET_CFG + " " + QuoteArg(tsCfgDir)).WaitForExit();
                 }
                 if (setLTT) {
                     if (selTsVersion == null || selTsVersion != "14.0") {
