@@ -128,6 +128,14 @@ namespace RENDANOR.LTT.Model.EF
             Limits.Load();
             Signals.Load();
 
+            for (int i = 0; i < limitSteps.Count(); i++)
+            {
+                var namedStep = limitSteps[i];
+                namedStep.SignalName = GetSignalName(namedStep);
+                namedStep.LimitName = GetLimitName(namedStep);
+                limitSteps[i] = namedStep;
+            }
+
             var stepsToIgnore = GetStepsToIgnore(limitSteps, importInfo);
             CreateExternalLimitStepEntities(limitSteps, importInfo, stepsToIgnore);
             // The first save gives the new limits, signals and errors their keys. Removal only
@@ -316,6 +324,7 @@ namespace RENDANOR.LTT.Model.EF
                 else if (Signals.Local.ToList().Where(x => x.Name.Equals(step.SignalName)).Where(x => x.External == false).FirstOrDefault() != null)
                 {
                     importInfo.ConflictingLimits.Add(step);
+                    stepsToIgnore.Add(step);
                 }
             }
 
@@ -976,7 +985,7 @@ namespace RENDANOR.LTT.Model.EF
 
         /// <summary>
         /// Uses GetActiveTestOrder with createNew set to true. If no active order exists, the first
-        /// count goes to a newly created order that SaveChanges stores, and it returns 1.
+        /// count goes to a new placeholder order, which is not stored, and it returns 1.
         /// </summary>
         public UInt32 IncrementCycleCounter(int testStationIndex)
         {
