@@ -83,13 +83,13 @@ namespace RENDANOR.LTT.Model.EF
             var tmpValue = (ulong)TccValue;
             if (bit.Value)
             {
-                // The shift is done on an int, so the shift count wraps at 32 and positions 32 to
-                // 63 do not reach the upper half of the value.
-                tmpValue |= (ulong) (1 << bit.Position);
+                // The shift is done on a ulong, so positions 32 to 63 reach the upper half of the
+                // value.
+                tmpValue |= (1UL << bit.Position);
             }
             else
             {
-                tmpValue &= (ulong)~(1 << bit.Position);
+                tmpValue &= ~(1UL << bit.Position);
             }
             TccValue = (long) tmpValue;
         }
