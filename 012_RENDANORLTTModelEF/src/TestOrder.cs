@@ -16,9 +16,9 @@ namespace RENDANOR.LTT.Model.EF
         }
 
         /// <summary>
-        /// The copy constructor does not set DutErrors, so it stays null unless assigned later.
+        /// The copy constructor starts DutErrors as an empty collection; errors are not copied.
         /// </summary>
-        public TestOrder(TestOrder src, bool withDUT = false)
+        public TestOrder(TestOrder src, bool withDUT = false) : this()
         {
             Copy(src, withDUT);
         }
