@@ -163,8 +163,9 @@ namespace RENDANOR.LTT.Services.ModelTransfer
                     {
                         ts = model.TempSensors.Add(new TempSensor());
                         ts.TempSensorId = index;
-                        ts.Name = tsm;
                     }
+
+                    ts.Name = tsm;
                 }
 
                 // Same removal pass as for power supplies. ToList is needed because the set is
