@@ -124,6 +124,24 @@ namespace RENDANOR.Tests.Gui
         }
 
         [Fact]
+        public void HistoryRecordAddedAtTheSizeLimitStaysInTheTableAndTakesAComment()
+        {
+            var config = GlobalConfig.LoadHistoryConfig();
+            config.FileSizeLimit = 1;
+            GlobalConfig.Save(GlobalConfig.MainConfig.Paths.HistoryConfigFile, config);
+            var history = ServiceLocator.Resolve<IHistoryDataService>();
+            Station1();
+            Thread.Sleep(1100);
+            history.AddData(1, new HistoryDataContainer("first", HistoryInfoCategory.INFO));
+            string path = history.GetFullPath(1);
+            Assert.Equal("first", RENDANOR.Common.Extensions.GetExpandoValue(history[1].Records.Single(), "Info"));
+            // The comment's rewrite rotates the full file; a new second gives the next file its own name.
+            Thread.Sleep(1100);
+            history.AddCommentData(1, "checked\nok", 0);
+            Assert.Equal("checked@ok", RENDANOR.Common.Extensions.GetExpandoValue(history.GetDataFromFile(path).Records.Single(), "Comment"));
+        }
+
+        [Fact]
         public void ActionLogRecordsCreationConfigChangesAndCounterResets()
         {
             var station = Station1();
