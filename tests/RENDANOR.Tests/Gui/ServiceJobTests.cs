@@ -246,6 +246,13 @@ namespace RENDANOR.Tests.Gui
             Assert.Equal("terminated 0", next());
             Assert.Equal("loaded False ", next());
             Assert.False(ts.IsSequenceLoaded);
+            // Loaded again, the file without a group config gives its groups the opmodes anew.
+            ts.Load(path);
+            Assert.Equal(new[] { "loaded True ", "ready 0" }, new[] { next(), next() }.OrderBy(x => x));
+            Assert.Equal(new[] { "OPMODE Run" }, ts.OperationModesForGroup.Values.Single());
+            ts.Unload();
+            Assert.Equal("terminated 0", next());
+            Assert.Equal("loaded False ", next());
         }
 
         [Fact]
