@@ -127,6 +127,37 @@ namespace RENDANOR.Tests.Gui
         }
 
         /// <summary>
+        /// A second backup of the same manager holds the configuration as it is then.
+        /// </summary>
+        [Fact]
+        public void SecondBackupHoldsTheCurrentConfiguration()
+        {
+            using (ShippedConfig())
+            {
+                string ini = GlobalConfig.MainConfig.Paths.LttStationGlobalsIniFile;
+                Directory.CreateDirectory(Path.GetDirectoryName(ini));
+                File.WriteAllText(ini, "[StationGlobals]\r\n");
+                string work = Path.Combine(Path.GetTempPath(), "cm_" + Guid.NewGuid().ToString("N"));
+                Directory.CreateDirectory(work);
+                try
+                {
+                    var manager = new ConfigManager();
+                    manager.CreateBackup(Path.Combine(work, "first.zip"));
+                    File.WriteAllText(ini, "[Changed]\r\n");
+                    string second = manager.CreateBackup(Path.Combine(work, "second.zip"));
+                    ZipFile.ExtractToDirectory(second, Path.Combine(work, "second"));
+                    Assert.Equal("[Changed]\r\n", File.ReadAllText(Path.Combine(work, "second", Path.GetFileName(ini))));
+                }
+                finally
+                {
+                    Directory.Delete(work, true);
+                    if (Directory.Exists(Path.Combine(Path.GetTempPath(), "RendanorLttBackupFiles")))
+                        Directory.Delete(Path.Combine(Path.GetTempPath(), "RendanorLttBackupFiles"), true);
+                }
+            }
+        }
+
+        /// <summary>
         /// An overview file read back into stations and written again from the overview data
         /// built on them gives the same file: header rows per station, error rows with counts only (the
         /// error text written as "text @ description").
