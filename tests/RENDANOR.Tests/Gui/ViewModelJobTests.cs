@@ -13,6 +13,7 @@ using RENDANOR.LTT.Services;
 using RENDANOR.LTT.Services.DialogService;
 using RENDANOR.LTT.Services.TestExecution;
 using RENDANOR.LTT.ViewModels.Base;
+using RENDANOR.LTT.ViewModels.Dialogs;
 using RENDANOR.LTT.ViewModels.Dialogs.ConfigurationManager;
 using RENDANOR.LTT.ViewModels.Dialogs.TestStationOverview;
 using RENDANOR.LTT.ViewModels.Main;
@@ -234,6 +235,29 @@ namespace RENDANOR.Tests.Gui
                 var vm = (MainViewModel)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(MainViewModel));
                 var e = Assert.Throws<CustomException>(() => vm.Validate());
                 Assert.Contains("TXT_VALIDATION_DUP_LIMITS {0}: 5", e.Message);
+            }
+        }
+
+        /// <summary>
+        /// Applying the recording settings keeps a record for every DUT type of an error number
+        /// whose text differs between DUT types, also for two types that share one text.
+        /// </summary>
+        [Fact]
+        public void RecordingApplyKeepsEveryDutTypeOfAnErrorNumber()
+        {
+            typeof(ViewModelBase).GetField("_isInDesignMode", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, (bool?)false);
+            using (ShippedConfig())
+            {
+                using (var m = new LttConfigModel())
+                {
+                    var s1 = new Signal { Name = "S1" };
+                    var s2 = new Signal { Name = "S2" };
+                    foreach (var type in new[] { "A", "B", "C" })
+                        m.Limits.Add(new Limit { Signal2DutType = new Signal2DutType { DutType = new DutType { Name = type }, Signal = type == "C" ? s2 : s1 }, ErrorNumber = 120, Name = "Max" });
+                    m.SaveChanges();
+                }
+                new DataRecordingConfigViewModel(false).OnApply();
+                Assert.Equal(new[] { "A", "B", "C" }, GlobalConfig.LoadDataRecordingConfig().Measurements.Select(x => x.DutType).OrderBy(x => x));
             }
         }
 
