@@ -126,7 +126,8 @@ namespace RENDANOR.LTT.ViewModels.Wizard
 			{
 				openFileDialog.FileName = Path.GetFileName(GlobalConfig.MainConfig.Paths.MesSyConfigFile);
 				openFileDialog.InitialDirectory =
-					Directory.GetParent(GlobalConfig.MainConfig.Paths.MesSyConfigFile).FullName;
+					Directory.GetParent(Path.Combine(GlobalConfig.MainConfig.Paths.BasePath,
+						GlobalConfig.MainConfig.Paths.MesSyConfigFile)).FullName;
 			}
 			else
 			{
