@@ -154,13 +154,13 @@ namespace RENDANOR.LTT.Config
         }
 
         /// <summary>
-        /// The measurement system configuration at the path, or at Paths.MesSyConfigFile when
-        /// the path is null; an empty one (no stations, no items) when no file is configured or
-        /// the file is missing.
+        /// The measurement system configuration at the path, or at Paths.MesSyConfigFile (taken
+        /// relative to Paths.BasePath) when the path is null; an empty one (no stations, no items)
+        /// when no file is configured or the file is missing.
         /// </summary>
         public static LttMesSyConfig LoadMesSyConfig(string path = null)
         {
-            path = path ?? MainConfig.Paths.MesSyConfigFile;
+            path = path ?? Path.Combine(MainConfig.Paths.BasePath, MainConfig.Paths.MesSyConfigFile);
             if (string.IsNullOrEmpty(path) || !File.Exists(path))
                 return new LttMesSyConfig();
             return Load<LttMesSyConfig>(path, false);
