@@ -270,6 +270,16 @@ namespace RENDANOR.Tests.Gui
         }
 
         [Fact]
+        public void CycleFinishedCountsWithTheResetSetAndNoError21()
+        {
+            var station = Station1();
+            GlobalConfig.MainConfig.Flags.TestplanErrorCounterReset = 1;
+            typeof(TestStationViewModel).GetMethod("OnExecutionCycleFinished", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(station, new object[] { null, new TestExecEventData { SocketIndex = 0 } });
+            Assert.Equal(1u, station.Cycles);
+        }
+
+        [Fact]
         public void DeleteDataRemovesHistoryCsvAndTheMeasurementTable()
         {
             Station1();
