@@ -280,6 +280,24 @@ namespace RENDANOR.Tests.Gui
         }
 
         [Fact]
+        public void GroupUpdateKeepsTheReadingOfItsPowerSupply()
+        {
+            var station = Station1();
+            ServiceLocator.Resolve<IModelTransferService>().ImportModulesConfig();
+            using (var m = new LttConfigModel())
+            {
+                m.TestGroups.Single().PowerSupplies.Add(m.PowerSupplies.Find(1));
+                m.SaveChanges();
+            }
+            var group = new TestGroupViewModel(0, station.TestGroup.TestGroupId, stations, null);
+            var reading = new HwValue { HwType = (int)HwValueType.PS, ModuleIndex = 1, Values = new[] { 12.0, 1.0 } };
+            typeof(TestGroupViewModel).GetMethod("OnChangedHwValue", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(group, new object[] { null, new TestExecEventData { HwValue = reading } });
+            group.Update();
+            Assert.Equal(12.0, group.PsVoltages.Single().Value);
+        }
+
+        [Fact]
         public void DeleteDataRemovesHistoryCsvAndTheMeasurementTable()
         {
             Station1();
