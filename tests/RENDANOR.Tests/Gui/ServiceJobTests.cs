@@ -436,5 +436,15 @@ namespace RENDANOR.Tests.Gui
             scanner.AbortCurrentScan();
             Assert.Equal(2, scanner.GetResults().Count);
         }
+
+        [Fact]
+        public void AbortAfterAMoveKeepsTheCableLeftBehind()
+        {
+            var scanner = new LTT.ViewModels.Dialogs.TestStationScanner.Scanner("S_", "C_", "D_");
+            foreach (var code in new[] { "S_1", "C_1", "C_2", "D_7", "S_1", "C_2" })
+                scanner.AddItem(code);
+            scanner.AbortCurrentScan();
+            Assert.Equal(new[] { "|C_1|", "S_1|C_2|D_7" }, scanner.GetResults().Select(x => x.Station.Name + "|" + x.Cable.Name + "|" + x.DUT.Name));
+        }
     }
 }
