@@ -44,6 +44,16 @@ namespace RENDANOR.TDMS.ReadWrite
         {
             lock (syncCallsLock)
             {
+                // A file still held is closed first; a read-only one cannot be saved.
+                if (tdmsFile != null)
+                {
+                    if (fileOptions.Access != TdmsFileAccess.Read)
+                    {
+                        SaveFile();
+                    }
+                    CloseFile();
+                }
+
                 fileOptions = new TdmsFileOptions();
                 fileOptions.Access = TdmsFileAccess.Read;
                 // Scaling information of any earlier file is dropped. A file that is only read
