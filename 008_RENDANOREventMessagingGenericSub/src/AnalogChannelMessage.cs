@@ -26,8 +26,8 @@ namespace RENDANOR.EventMessaging.GenericSubscriber
         }
 
         /// <summary>
-        /// The last entry whose channel number matches wins, and IP is not compared. With no match
-        /// both names stay empty.
+        /// The last entry whose channel number and IP match wins. With no match both names stay
+        /// empty.
         /// </summary>
         public void GetChannel(AnalogChannelSubscription SubscriptionDetails, out String GroupName, out String ChannelName)
         {
@@ -36,8 +36,9 @@ namespace RENDANOR.EventMessaging.GenericSubscriber
             //iterate over given analog channels
             foreach (var channel in SubscriptionDetails.subscribedChannel)
             {
-                //find channel that matches channel number
-                if (channel.ChannelNumber == (this.publicationDetails as AnalogChannelPublicationDetails).ChannelNumber)
+                //find channel that matches channel number and IP
+                if (channel.ChannelNumber == (this.publicationDetails as AnalogChannelPublicationDetails).ChannelNumber
+                    && channel.IpAddress == (this.publicationDetails as AnalogChannelPublicationDetails).IpAddress)
                 {
                     GroupName = channel.FileDestination.GroupName;
                     ChannelName = channel.FileDestination.ChannelName;
