@@ -97,5 +97,19 @@ namespace RENDANOR.Tests.Messaging
 
             Assert.Throws<NotSupportedException>(() => subscriber.SubscribeMessages<string>(new EventAggregator(), m => { }, new SubscriptionString("A")));
         }
+
+        [Fact]
+        public void BasicSubscriber_SubscribesAgainAfterUnsubscribing()
+        {
+            var aggregator = new EventAggregator();
+            var received = new List<string>();
+            var subscriber = new BasicSubscriber();
+            subscriber.SubscribeMessages<string>(aggregator, received.Add, new SubscriptionString("A"));
+            subscriber.UnsubscribeMessages<string>();
+            subscriber.SubscribeMessages<string>(aggregator, received.Add, new SubscriptionString("A"));
+
+            new Publisher(aggregator).PublishMessage("again");
+            Assert.Equal(new[] { "again" }, received);
+        }
     }
 }
