@@ -86,5 +86,37 @@ namespace RENDANOR.Tests.Messaging
             Assert.Equal(start, startTime.DateTime);
             reader.CloseFile();
         }
+
+        [Fact]
+        public void TdmsStream_WritesAChannelMessageOnlyToItsDevicesChannel()
+        {
+            var aggregator = new EventAggregator();
+            var subscription = new AnalogChannelSubscription(new List<SubscribedAnalogChannel>
+            {
+                new SubscribedAnalogChannel("127.0.0.1", 5000, 1, new TdmsFileDestination("Analog", "A1")),
+                new SubscribedAnalogChannel("127.0.0.2", 5000, 1, new TdmsFileDestination("Analog", "B1")),
+                new SubscribedAnalogChannel("127.0.0.2", 5000, 2, new TdmsFileDestination("Analog", "B2")),
+            });
+            var description = new TdmsFileDescription();
+            description.AddFileProperties(Path.Combine(directory, "channels.tdms"), "tdms", "N", "D", "T", "A", 1);
+            description.AddChannelGroup("Analog", "devices");
+            foreach (var channel in new[] { "A1", "B1", "B2" })
+                description.AddChannel("Analog", channel, "", "V", (int)TdmsSupportedDataTypes.Int16);
+            var streamer = new FileStreamer(aggregator, new TdmsFileTypeStrategy(subscription, description));
+            streamer.Subscribe<EventAggregatorMessage>(subscription);
+
+            // Channel 1 of both devices, then channel 2 of the device that has only channel 1 subscribed.
+            aggregator.Publish<EventAggregatorMessage>(new AnalogChannelMessage(new short[] { 1 }, TdmsSupportedDataTypes.Int16, new AnalogChannelPublicationDetails("127.0.0.1", 5000, 1)));
+            aggregator.Publish<EventAggregatorMessage>(new AnalogChannelMessage(new short[] { 2 }, TdmsSupportedDataTypes.Int16, new AnalogChannelPublicationDetails("127.0.0.2", 5000, 1)));
+            aggregator.Publish<EventAggregatorMessage>(new AnalogChannelMessage(new short[] { 3 }, TdmsSupportedDataTypes.Int16, new AnalogChannelPublicationDetails("127.0.0.1", 5000, 2)));
+            streamer.Unsubscribe<EventAggregatorMessage>();
+
+            var reader = new RENDANOR.TDMS.ReadWrite.TdmsReaderWriter();
+            reader.OpenFile(Path.Combine(directory, "channels.tdms"));
+            Assert.Equal(new short[] { 1 }, reader.GetChannelData<short>("Analog", "A1"));
+            Assert.Equal(new short[] { 2 }, reader.GetChannelData<short>("Analog", "B1"));
+            Assert.Empty(reader.GetChannelData<short>("Analog", "B2"));
+            reader.CloseFile();
+        }
     }
 }
