@@ -88,5 +88,27 @@ namespace RENDANOR.Tests.MesSyStreaming
             Assert.Equal(start, startTime.DateTime);
             reader.CloseFile();
         }
+
+        [Fact]
+        public void Trace_GivesEmptyWaveformsWhenNothingWasTraced()
+        {
+            // Nothing is written here, but Dispose deletes the directory.
+            Directory.CreateDirectory(directory);
+            var device = new TcpListener(IPAddress.Loopback, 0);
+            device.Start();
+            int port = ((IPEndPoint)device.LocalEndpoint).Port;
+            var subscription = new AnalogSubscriptionList();
+            subscription.AddSubscription("127.0.0.1", port, 0, "Analog", "A0");
+            var selection = new AnalogWaveSelection();
+            selection.Add(0.001, 1, 0, "A0", "127.0.0.1", port, 0);
+
+            AnalogStreamApi.StartTrace("analog-trace", subscription, 10);
+            var waves = CommonApi.GetAnalogWaveforms("analog-trace", selection, GetWaveformOptions.GetWavesSinceLastCall, 0);
+            Assert.True(CommonApi.StopStreaming("analog-trace"));
+            device.Stop();
+
+            Assert.Equal("A0", Assert.Single(waves).ChannelName);
+            Assert.Empty(waves[0].Wave);
+        }
     }
 }
