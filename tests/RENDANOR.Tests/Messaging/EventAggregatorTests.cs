@@ -90,6 +90,18 @@ namespace RENDANOR.Tests.Messaging
         }
 
         [Fact]
+        public void Composite_DoesNotMatchAShorterPublication()
+        {
+            var composite = new SubscriptionComposite();
+            composite.Add(new SubscriptionString("A"));
+            composite.Add(new SubscriptionString("B"));
+            var publication = new PublicationComposite();
+            publication.Add(new PublicationString("A"));
+
+            Assert.False(composite.SubscriptionMatches(publication));
+        }
+
+        [Fact]
         public void BasicSubscriber_AllowsOneSubscription()
         {
             var subscriber = new BasicSubscriber();
