@@ -101,6 +101,29 @@ namespace RENDANOR.Tests.Messaging
             Assert.False(composite.SubscriptionMatches(publication));
         }
 
+        sealed class IdlePublisher : PeriodicPublisher
+        {
+            public IdlePublisher() : base(new EventAggregator(), 10) { }
+            public override void PublishMessage(out int numberOfMessages) => numberOfMessages = 0;
+            public override void ConnectDevice() { }
+            public override void DisconnectDevice() { }
+        }
+
+        [Fact]
+        public void PeriodicPublisher_TicksAgainAfterReconnect()
+        {
+            var publisher = new IdlePublisher();
+            publisher.Connect();
+            publisher.Disconnect();
+            // A tick still running during Disconnect may count once more.
+            long ticks = publisher.GetPublisherTicks() + 1;
+            publisher.Connect();
+            for (int i = 0; i < 100 && publisher.GetPublisherTicks() <= ticks; i++) System.Threading.Thread.Sleep(20);
+            publisher.Disconnect();
+
+            Assert.True(publisher.GetPublisherTicks() > ticks);
+        }
+
         [Fact]
         public void BasicSubscriber_AllowsOneSubscription()
         {
