@@ -147,6 +147,28 @@ namespace RENDANOR.Tests.HistoryConverter
         }
 
         [Fact, MethodImpl(MethodImplOptions.NoInlining)]
+        public void ExcelConversion_InSeconds_KeepsARuntimeNotGivenAsHoursMinutesSeconds()
+        {
+            string shipped = Path.Combine(Config.GlobalConfigTests.ShippedConfigFolder(), "ltt_history_config.xml");
+            HistoryConversionBase.LoadColumnConfiguration(shipped);
+            var config = ConfigFile.Load<LttHistoryColumnConfig>(shipped);
+            var files = new List<string> { WriteHis("P1__O7__T1__DUT1__20210201__100000.his", string.Join(config.Separator, config.ColumnDefinitions.Select(c => c.ColumnName)),
+                Row(config, new DateTime(2021, 2, 1, 10, 0, 0), "3;DUT1;T1;C1;X;ERROR;5;Undervoltage;12;1234h;10")) };
+            var converter = new HistoryToExcelConverter(_dir);
+            Call(converter, "CheckColumnConfiguration", files);
+            var info = (HistoryConversionInfo)Call(converter, "PreFetchInfo", files);
+            info.TargetPath = _dir;
+            info.TargetFileName = "Converted";
+            new ExcelPreViewModel(info) { TimeInSeconds = true };
+            Call(converter, "ConvertToExcel", null, new DoWorkEventArgs(info));
+
+            using (var excel = new ExcelPackage(new FileInfo(new DirectoryInfo(_dir).FullName + "\\\\" + "Converted.xlsx")))
+            {
+                Assert.Equal("1234h / 10", excel.Workbook.Worksheets["Error Overview (per DUT)"].Cells[8, 3].Value);
+            }
+        }
+
+        [Fact, MethodImpl(MethodImplOptions.NoInlining)]
         public void ColumnCheck_FollowsTheLayout_AndReadsTheOldPipeFormat()
         {
             var config = WriteLayout();
