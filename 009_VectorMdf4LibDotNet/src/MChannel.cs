@@ -38,7 +38,7 @@ namespace Vector.Mdf4LibDotNet
         /// has no effect.
         /// </summary>
         [HandleProcessCorruptedStateExceptions]
-        protected void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
             specialFunctionCallbackOnRelease();
         }
