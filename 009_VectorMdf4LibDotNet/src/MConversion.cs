@@ -45,7 +45,7 @@ namespace Vector.Mdf4LibDotNet
         /// disposing flag is ignored, so managed and finalizer paths release the same way.
         /// </summary>
         [HandleProcessCorruptedStateExceptions]
-        protected void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
             specialFunctionCallbackOnRelease();
         }
