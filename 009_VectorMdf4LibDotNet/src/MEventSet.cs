@@ -33,7 +33,7 @@ namespace Vector.Mdf4LibDotNet
         }
 
         [HandleProcessCorruptedStateExceptions]
-        protected void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
             specialFunctionCallbackOnRelease();
         }
