@@ -286,6 +286,29 @@ namespace RENDANOR.Tests.ModelEF
             }
         }
 
+        [Fact]
+        public void ImportExternalLimitTestsIgnoresStepsOnInternalSignalsAndUnnamedStepsWithOtherDescriptions()
+        {
+            using (new ConfigDb())
+            {
+                using (var m = new LttConfigModel())
+                {
+                    ConfigDb.Seed(m);
+                    m.AddLimit(new Limit { Signal2DutType = new Signal2DutType { DutType = m.DutTypes.Single(), Signal = new Signal { Name = "Internal" } }, ErrorNumber = 60, Name = "I60" });
+                    m.SaveChanges();
+                }
+                var steps = new List<ImportedLimitTestStep> { Step("1", 140, "Internal", "OnInternal"), Step("2", 150, "", "", "DescX"), Step("3", 150, "", "", "DescY") };
+                ExternalLimitImportInfo info;
+                using (var m = new LttConfigModel())
+                    m.ImportExternalLimitTests(steps, out info);
+
+                Assert.Equal(new[] { "1" }, info.ConflictingLimits.Select(x => x.StepId));
+                Assert.Equal(new[] { "2", "3" }, info.InconsistentLimits.Select(x => x.StepId));
+                using (var m = new LttConfigModel())
+                    Assert.Equal(new[] { 60 }, m.Limits.Select(x => x.ErrorNumber));
+            }
+        }
+
         private static ImportedLimitTestStep Step(string id, int limitId, string signal, string limit, string description = "")
         {
             return new ImportedLimitTestStep { StepId = id, LimitId = limitId, SignalName = signal, LimitName = limit, Description = description };
