@@ -9,6 +9,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Data;
+using RENDANOR.LTT.ViewModels.Main;
 
 namespace RENDANOR.LTT.ViewModels.Advanced
 { 
@@ -38,7 +39,7 @@ namespace RENDANOR.LTT.ViewModels.Advanced
                 return signalName;
             else if (isErrorNumber)
                 return signalName;
-            else if (errNum < 50)
+            else if (errNum < MainViewModel.SYSTEM_ERROR_RANGE)
                 return SystemError.GetSystemErrorText(errNum);
 
             return signalName + " @ " + limitName;
@@ -836,9 +837,9 @@ namespace RENDANOR.LTT.ViewModels.Advanced
             if (!errorNumberIsValid && string.IsNullOrEmpty(status))
                 status = Resources.Resources.TXT_ERROR_NUMBER + " " + Resources.Resources.TXT_MUST_BE_NUMBER;
 
-            errorNumberIsValid &= num > 50;
+            errorNumberIsValid &= num > MainViewModel.SYSTEM_ERROR_RANGE;
             if (!errorNumberIsValid && string.IsNullOrEmpty(status))
-                status = string.Format(Resources.Resources.TXT_ERROR_NUMBER + " " + Resources.Resources.TXT_MUST_BE_GT_THAN, 50);
+                status = string.Format(Resources.Resources.TXT_ERROR_NUMBER + " " + Resources.Resources.TXT_MUST_BE_GT_THAN, MainViewModel.SYSTEM_ERROR_RANGE);
 
 
             errorNumberIsValid &= !ErrorNumberAlreadyExists(number);

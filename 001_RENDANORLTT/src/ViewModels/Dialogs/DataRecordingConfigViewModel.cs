@@ -8,6 +8,7 @@ using System.Collections.ObjectModel;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using RENDANOR.LTT.ViewModels.Main;
 
 namespace RENDANOR.LTT.ViewModels.Dialogs
 {
@@ -457,7 +458,7 @@ namespace RENDANOR.LTT.ViewModels.Dialogs
             if (Config.Limits is null || Config.Limits.Count == 0)
             {
                 // don't record measurements identified as outputs by their bitnumbers
-                Config.Limits = new HashSet<int>(allPossibleErrors.Select(x => x.ErrorNumber).Where(x => x >= 50));
+                Config.Limits = new HashSet<int>(allPossibleErrors.Select(x => x.ErrorNumber).Where(x => x >= MainViewModel.SYSTEM_ERROR_RANGE));
             }
 
             List<LttDataRecordingConfig.RecordedMeasurement> measurements = new List<LttDataRecordingConfig.RecordedMeasurement>();

@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using RENDANOR.LTT.ViewModels.Main;
 
 namespace RENDANOR.LTT.ViewModels.Dialogs
 {
@@ -32,7 +33,7 @@ namespace RENDANOR.LTT.ViewModels.Dialogs
             }
             set
             {
-                if (value > 50)
+                if (value > MainViewModel.SYSTEM_ERROR_RANGE)
                 {
                     errNumStartValue = value;
                 }

@@ -26,6 +26,7 @@ using RENDANOR.LTT.ViewModels.Advanced;
 using RENDANOR.LTT.ViewModels.Base;
 using RENDANOR.LTT.ViewModels.TestGroup;
 using NLog;
+using RENDANOR.LTT.ViewModels.Main;
 
 namespace RENDANOR.LTT.ViewModels.TestStation
 {
@@ -870,7 +871,7 @@ namespace RENDANOR.LTT.ViewModels.TestStation
             // Error numbers above 50 show the localized limit text with the number, which
             // OnStationStopped matches by prefix; lower numbers show "SYS-n" with the description
             // as tooltip.
-            if (errorInfo.ErrorNumber > 50)
+            if (errorInfo.ErrorNumber > MainViewModel.SYSTEM_ERROR_RANGE)
             {
                 StationStatus = Resources.Resources.TXT_ERR_LIM_REACHED + " [" + errorInfo.ErrorNumber + "]";
             }

@@ -12,6 +12,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using RENDANOR.LTT.ViewModels.Main;
 
 namespace RENDANOR.LTT.ViewModels.Dialogs.TestStationOverview
 {
@@ -352,7 +353,7 @@ namespace RENDANOR.LTT.ViewModels.Dialogs.TestStationOverview
             int columnOffset = station + 2;
             // An error counts as fatal only when its text has no '@' and its number is 50 or
             // higher. Example: "12;Overheat" is not fatal, and "60;Overheat" is fatal.
-            bool IsFatalError = !csvResult.GetValue(rowIndex, 1).Contains('@') && !(GetValueAsInt(csvResult, rowIndex, 0) < 50);
+            bool IsFatalError = !csvResult.GetValue(rowIndex, 1).Contains('@') && !(GetValueAsInt(csvResult, rowIndex, 0) < MainViewModel.SYSTEM_ERROR_RANGE);
             var split = csvResult.GetValue(rowIndex, 1).Split('@');
             var errorText = split[0];
             // Text after '@' becomes the description. Without '@', the error number cell is used
