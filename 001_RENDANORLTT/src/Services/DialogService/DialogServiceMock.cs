@@ -123,7 +123,7 @@ namespace RENDANOR.LTT.Services.DialogService
             return true;
         }
 
-        public bool? ShowAskBox(LimitImportInfoViewModel gmlvm)
+        public bool? ShowAskBox(LimitImportInfoViewModel viewModel)
         {
             return true;
         }

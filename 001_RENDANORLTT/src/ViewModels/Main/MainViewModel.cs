@@ -2725,8 +2725,8 @@ namespace RENDANOR.LTT.ViewModels.Main
                 return;
             }
 
-            double voltValue;
-            double voltLowerLimitValue;
+            double paramValue;
+            double upperLimitValue;
 
             // The same array is reused for every call. Each call overwrites only the slots it
             // sets.
@@ -2742,23 +2742,23 @@ namespace RENDANOR.LTT.ViewModels.Main
 
                 // Values are parsed with the invariant culture, so "12.5" reads as 12.5 on any
                 // system locale.
-                voltValue = Convert.ToDouble(GlobalConfig.ModulesConfig.GetModuleParamValue(name, PS_NOM_VOLT_PARAM), CultureInfo.InvariantCulture.NumberFormat);
+                paramValue = Convert.ToDouble(GlobalConfig.ModulesConfig.GetModuleParamValue(name, PS_NOM_VOLT_PARAM), CultureInfo.InvariantCulture.NumberFormat);
 
                 // Two calls per power supply. Mode 0 sets the nominal voltage in parameter[2].
                 // Mode 1 sends the minimum voltage in parameter[2] and the maximum voltage in
                 // parameter[3].
                 parameter[0] = 0;
                 parameter[1] = modNo;
-                parameter[2] = voltValue;
+                parameter[2] = paramValue;
                 TestExec.Execute("LTT PS Control", parameter);
 
-                voltValue = Convert.ToDouble(GlobalConfig.ModulesConfig.GetModuleParamValue(name, PS_MIN_VOLT_PARAM), CultureInfo.InvariantCulture.NumberFormat);
-                voltLowerLimitValue = Convert.ToDouble(GlobalConfig.ModulesConfig.GetModuleParamValue(name, PS_MAX_VOLT_PARAM), CultureInfo.InvariantCulture.NumberFormat);
+                paramValue = Convert.ToDouble(GlobalConfig.ModulesConfig.GetModuleParamValue(name, PS_MIN_VOLT_PARAM), CultureInfo.InvariantCulture.NumberFormat);
+                upperLimitValue = Convert.ToDouble(GlobalConfig.ModulesConfig.GetModuleParamValue(name, PS_MAX_VOLT_PARAM), CultureInfo.InvariantCulture.NumberFormat);
 
                 parameter[0] = 1;
                 parameter[1] = modNo;
-                parameter[2] = voltValue;
-                parameter[3] = voltLowerLimitValue;
+                parameter[2] = paramValue;
+                parameter[3] = upperLimitValue;
                 TestExec.Execute("LTT PS Control", parameter);
             }
 
@@ -2768,15 +2768,15 @@ namespace RENDANOR.LTT.ViewModels.Main
                 int modNo = LttModulesConfig.GetModuleIndex(name);
                 if (modNo == 0) //virtual station is not needed to be updated
                     continue;
-                voltValue = Convert.ToDouble(GlobalConfig.ModulesConfig.GetModuleParamValue(name, TS_MIN_TEMP_PARAM), CultureInfo.InvariantCulture.NumberFormat);
-                voltLowerLimitValue = Convert.ToDouble(GlobalConfig.ModulesConfig.GetModuleParamValue(name, TS_MAX_TEMP_PARAM), CultureInfo.InvariantCulture.NumberFormat);
+                paramValue = Convert.ToDouble(GlobalConfig.ModulesConfig.GetModuleParamValue(name, TS_MIN_TEMP_PARAM), CultureInfo.InvariantCulture.NumberFormat);
+                upperLimitValue = Convert.ToDouble(GlobalConfig.ModulesConfig.GetModuleParamValue(name, TS_MAX_TEMP_PARAM), CultureInfo.InvariantCulture.NumberFormat);
 
                 // For temperature modules, parameter[2] carries the minimum and parameter[3] the
-                // maximum temperature, despite the variable names.
+                // maximum temperature.
                 parameter[0] = 0;
                 parameter[1] = modNo;
-                parameter[2] = voltValue;
-                parameter[3] = voltLowerLimitValue;
+                parameter[2] = paramValue;
+                parameter[3] = upperLimitValue;
                 TestExec.Execute("LTT TS Control", parameter);
             }
         }

@@ -139,12 +139,12 @@ namespace RENDANOR.LTT.ViewModels.Wizard
             foreach (SimpleTestStationViewModel testStation1 in this.TestStations)
             {
 
-                int bb = testStation1.Bus, bs = testStation1.Slot;
+                int bus = testStation1.Bus, slot = testStation1.Slot;
                 foreach (var x in this.TestStations)
                 {
                     // The hash-code comparison skips pairing a station with itself. Any other
                     // station with the same bus and slot makes the page invalid.
-                    if (x.Bus == bb && x.Slot == bs && testStation1.GetHashCode() != x.GetHashCode())
+                    if (x.Bus == bus && x.Slot == slot && testStation1.GetHashCode() != x.GetHashCode())
                     {
                         return false;
                     }

@@ -2,7 +2,6 @@ using RENDANOR.LTT.ViewModels.Dialogs.TestStationConfig.ItemList;
 using System.Collections.Generic;
 using System.Linq;
 using RENDANOR.LTT.Model.EF;
-using RENDANORSystem = System;
 
 
 namespace RENDANOR.LTT.ViewModels.Dialogs.TestStationConfig.ItemContainer
