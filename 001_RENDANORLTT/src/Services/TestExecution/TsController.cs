@@ -1823,15 +1823,15 @@ namespace RENDANOR.LTT.Services.TestExecution
         // convert TestStand data type to one used in data model
         private ParameterType GetModelParameterDataType(string name, TestStand.PropertyValueTypes type)
         {
-            switch ((int)type)
+            switch (type)
             {
-                case (int)TestStand.PropertyValueTypes.PropValType_Number:
+                case TestStand.PropertyValueTypes.PropValType_Number:
                     return ParameterType.NUMBER;
-                case (int)TestStand.PropertyValueTypes.PropValType_String:
+                case TestStand.PropertyValueTypes.PropValType_String:
                     return ParameterType.STRING;
-                case (int)TestStand.PropertyValueTypes.PropValType_Boolean:
+                case TestStand.PropertyValueTypes.PropValType_Boolean:
                     return ParameterType.BOOL;
-                case (int)TestStand.PropertyValueTypes.PropValType_Enum:
+                case TestStand.PropertyValueTypes.PropValType_Enum:
                     return ParameterType.ENUM;
                 default:
                     // Only number, string, boolean and enum parameters are allowed. Any other type
