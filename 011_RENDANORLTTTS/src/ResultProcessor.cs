@@ -182,16 +182,13 @@ namespace RENDANOR.LTT.TS
             {
                 case LimitDataType.NUMERIC:
                     {
-                        // NumVal1 is the high limit and NumVal2 the low limit.
+                        // NumVal1 is the low limit and NumVal2 the high limit.
                         double value = propertyObject.GetValNumber("Step.Result.Numeric", 0);
-                        double high = propertyObject.GetValNumber("Step.LimitStepData.LimitData.NumVal1", 0);
-                        double low = propertyObject.GetValNumber("Step.LimitStepData.LimitData.NumVal2", 0);
+                        double low = propertyObject.GetValNumber("Step.LimitStepData.LimitData.NumVal1", 0);
+                        double high = propertyObject.GetValNumber("Step.LimitStepData.LimitData.NumVal2", 0);
                         var comparator = propertyObject.GetValString("Step.LimitStepData.Comparator", 0);
 
-                        // Low is passed into CheckLimits' high parameter and high into its low
-                        // parameter, so inside CheckLimits "low" holds NumVal1 and "high" holds
-                        // NumVal2.
-                        propertyObject.SetValString("Step.Result.Status", 0, CheckLimits(value, low, high, comparator));
+                        propertyObject.SetValString("Step.Result.Status", 0, CheckLimits(value, high, low, comparator));
                         break;
                     }
                 case LimitDataType.STRING:
