@@ -534,10 +534,10 @@ namespace RENDANOR.LTT.HistoryConverter.Converter
                         // Excel columns are 1-based, so column c holds values[c - 1].
                         for (; colIndex < values.Length + 1; colIndex++)
                         {
-                            string obj = values[colIndex - 1];
-                            if (string.IsNullOrWhiteSpace(obj))
+                            string cellText = values[colIndex - 1];
+                            if (string.IsNullOrWhiteSpace(cellText))
                             {
-                                wsHistory.SetValue(_currentRow, colIndex, obj);
+                                wsHistory.SetValue(_currentRow, colIndex, cellText);
                                 continue;
                             }
 
@@ -550,33 +550,33 @@ namespace RENDANOR.LTT.HistoryConverter.Converter
                                 {
                                     // With seconds selected, h:m:s durations become whole seconds;
                                     // when that fails the text itself is written.
-                                    AddIntValue(TotalHoursToSeconds(obj) ?? obj, _currentRow, colIndex, wsHistory);
+                                    AddIntValue(TotalHoursToSeconds(cellText) ?? cellText, _currentRow, colIndex, wsHistory);
                                 }
                                 else
                                 {
-                                    wsHistory.SetValue(_currentRow, colIndex, obj);
+                                    wsHistory.SetValue(_currentRow, colIndex, cellText);
                                 }
 
                             }
                             else if (intColIndizes.Contains(colIndex))
                             {
                                 //Integer column
-                                AddIntValue(obj, _currentRow, colIndex, wsHistory);
+                                AddIntValue(cellText, _currentRow, colIndex, wsHistory);
                             }
                             else if (doubleColIndizes.Contains(colIndex))
                             {
                                 //Double column
-                                AddDoubleValue(obj, _currentRow, colIndex, wsHistory);
+                                AddDoubleValue(cellText, _currentRow, colIndex, wsHistory);
                             }
                             else if (customColIndizes.Contains(colIndex))
                             {
                                 //Custom column
-                                AddCustomValue(obj, _currentRow, colIndex, wsHistory);
+                                AddCustomValue(cellText, _currentRow, colIndex, wsHistory);
 
                             }
                             else
                             {
-                                wsHistory.SetValue(_currentRow, colIndex, obj);
+                                wsHistory.SetValue(_currentRow, colIndex, cellText);
                             }
                         }
                         _currentRow++;
@@ -891,10 +891,10 @@ namespace RENDANOR.LTT.HistoryConverter.Converter
                     // Searches column A from row 10 for the row whose error number matches; the
                     // cast to int only holds because AddIntValue stored parsed numbers there, so a
                     // text error number would throw here.
-                    var obj = sheet.Cells[10, 1, rowIndex + TotalOverview.SortedMeasurements.Count(), 1].FirstOrDefault(x => x.Value != null && (int)x.Value == meas.MeasID);
-                    if (obj != null)
+                    var errorNumberCell = sheet.Cells[10, 1, rowIndex + TotalOverview.SortedMeasurements.Count(), 1].FirstOrDefault(x => x.Value != null && (int)x.Value == meas.MeasID);
+                    if (errorNumberCell != null)
                     {
-                        AddIntValue(meas.Count.ToString(), obj.Start.Row, colIndex, sheet);
+                        AddIntValue(meas.Count.ToString(), errorNumberCell.Start.Row, colIndex, sheet);
                     }
                     CurrentProgress++;
                 }
