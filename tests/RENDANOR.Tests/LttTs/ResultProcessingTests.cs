@@ -75,7 +75,7 @@ namespace RENDANOR.Tests.LttTs
             Assert.Equal(new[] { "102", "20", "Failed", "Chamber=2.00" }, new[] { Field(1, "MeasID"), Field(1, "MeasVal"), Field(1, "Status"), rows[1].Last() });
 
             Assert.Equal(new[] { 102, TestResult.INVALID_LIMIT_ID }, messages.Select(m => ((TestResult)m.ActiveXData).ErrorNumber));
-            Assert.All(messages, m => Assert.Equal(new object[] { 10020, 2.0, "TestResult" }, new object[] { (int)m.Event, m.NumericData, m.StringData }));
+            Assert.All(messages, m => Assert.Equal(new object[] { (int)RENDANOR.LTT.Services.TestExecution.TsController.UserMsgCodes.UIMsg_TestResult, 2.0, "TestResult" }, new object[] { (int)m.Event, m.NumericData, m.StringData }));
             Directory.Delete(dataDir, true);
         }
     }
