@@ -165,7 +165,7 @@ namespace RENDANOR.Vector.MDF
                     result = ChannelDataType.eString_UTF8;
                     break;
                 default:
-                    result = (ChannelDataType)(-1);
+                    result = ChannelDataType.eChannelDataTypeUnspec;
                     break;
             }
             return result;

@@ -68,12 +68,12 @@ namespace RENDANOR.Vector.MDF
             }
 
             // License levels below 4 are rejected before any file is touched.
-            if ((int)FileManager.GetLicenseLevel() < 4)
+            if (FileManager.GetLicenseLevel() < LicenseLevel.eWriteLicense)
             {
                 throw new InvalidOperationException("no valid license for writing");
             }
 
-            var errorCode = (ErrorCode)0;
+            var errorCode = ErrorCode.eOK;
 
             _file = FileManager.CreateFile(filePath, 420 /* MDF 4.20 */,
                 ref errorCode, CreateFileOptionFlags.eCreateFileOptionUnspecified, false);
@@ -157,7 +157,7 @@ namespace RENDANOR.Vector.MDF
         public void WriteData(string channelGroupName, IList<MdfDataRecord> data)
         {
             MdfWriteReferences objectRefs;
-            ErrorCode res = (ErrorCode)(-1);
+            ErrorCode res = ErrorCode.eErrorCodeUnspec;
             // Names are looked up exactly as given to the group definitions; an unknown name fails
             // before anything is written.
             if (!_objectRefs.TryGetValue(channelGroupName, out objectRefs))
@@ -225,7 +225,7 @@ namespace RENDANOR.Vector.MDF
         DateTime CreateFileInternal(IFile file, MdfHeaderData header, IList<MdfChannelGrpDefinition> grpDefinitions)
         {
             // Sentinel value until the first library call sets a real result.
-            var res = (ErrorCode) (-1);
+            var res = ErrorCode.eErrorCodeUnspec;
 
             // header:
 
@@ -258,7 +258,7 @@ namespace RENDANOR.Vector.MDF
                 objectRefs.ChannelGroup = g;
                 objectRefs.TimeChannel = timeChannel;
 
-                ChannelDataType dataType = (ChannelDataType) (-1);
+                ChannelDataType dataType = ChannelDataType.eChannelDataTypeUnspec;
 
                 // For MIXED this value is replaced per channel inside the loop below.
                 dataType = MDFLib.ToMdfChannelDataType(grpDefinitions[i].GroupDataType);
@@ -296,7 +296,7 @@ namespace RENDANOR.Vector.MDF
                 }
 
                 // Its result code is not checked, unlike the other calls here.
-                var dataWriter = g.CreateDataWriter(ref res, 0, (ZipTypeAndLevel) (-1)
+                var dataWriter = g.CreateDataWriter(ref res, 0, ZipTypeAndLevel.eNoCompression
                     );
                 objectRefs.DataWriter = dataWriter;
 

@@ -40,7 +40,7 @@ namespace RENDANOR.Vector.MDF
         /// </summary>
         public void GetFileInfo(string filePath, out ITimeStamp startTime, out MdfHeaderData header)
         {
-            var error = (ErrorCode)(-1);
+            var error = ErrorCode.eErrorCodeUnspec;
             
             if (this.FileManager == null)
             {
@@ -76,7 +76,7 @@ namespace RENDANOR.Vector.MDF
         /// </summary>
         public IList<MdfChannelGrpDefinition> GetChannelGroups(string filePath)
         {
-            var error = (ErrorCode)(-1);
+            var error = ErrorCode.eErrorCodeUnspec;
 
             if (this.FileManager == null)
             {
@@ -128,7 +128,7 @@ namespace RENDANOR.Vector.MDF
         {
             var rList = new List<MdfDataRecord>();
 
-            var error = (ErrorCode)(-1);
+            var error = ErrorCode.eErrorCodeUnspec;
             // Unlike GetFileInfo, this does not check FileManager first; with no manager set, the
             // call fails with a NullReferenceException.
             using (var file = this.FileManager.OpenFile(filePath, ref error, OpenFileMode.eReadShare, false))
@@ -266,7 +266,7 @@ namespace RENDANOR.Vector.MDF
         {
             MdfReadReferences rRef = new MdfReadReferences();
 
-            var error = (ErrorCode)(-1);
+            var error = ErrorCode.eErrorCodeUnspec;
             IFile file = this.FileManager.OpenFile(fileInfo.FilePath, ref error, OpenFileMode.eReadShare, false);
             if (file == null || error != ErrorCode.eOK)
             {
@@ -314,7 +314,7 @@ namespace RENDANOR.Vector.MDF
         public IList<MdfDataRecord> ReadDataPrepared(MdfReadReferences mdfReadReferences, MdfChannelGrpDefinition grpDefinition, DateTime? startTimeCorrection = null)
         {
             var rList = new List<MdfDataRecord>();
-            var error = (ErrorCode)(-1);
+            var error = ErrorCode.eErrorCodeUnspec;
 
             if(mdfReadReferences == null)
             {
@@ -450,8 +450,8 @@ namespace RENDANOR.Vector.MDF
         /// </summary>
         private DateTime TryGetMdfStartTime(IFile mdfFile)
         {
-            ErrorCode error1 = (ErrorCode)(-1);
-            ErrorCode error2 = (ErrorCode)(-1);
+            ErrorCode error1 = ErrorCode.eErrorCodeUnspec;
+            ErrorCode error2 = ErrorCode.eErrorCodeUnspec;
 
             ITimeStamp result = mdfFile.GetStartTime(ref error1);
             
@@ -539,7 +539,7 @@ namespace RENDANOR.Vector.MDF
         IChannelGroup FindChannelGroup(IFile file, MdfChannelGrpDefinition grpDefinition)
         {
             IChannelGroup group = null;
-            var error = (ErrorCode)(-1);
+            var error = ErrorCode.eErrorCodeUnspec;
 
             bool groupFound = false;
             ulong numGrps = file.GetChannelGroupCount();
