@@ -55,10 +55,10 @@ namespace msclr.interop
         {
             // Every entry is visited in insertion order. Entries that are not IDisposable are
             // skipped, so non-disposable objects can sit in the list without effect.
-            LinkedList<object>.Enumerator lastNode = _clean_up_list.GetEnumerator();
-            while (lastNode.MoveNext())
+            LinkedList<object>.Enumerator enumerator = _clean_up_list.GetEnumerator();
+            while (enumerator.MoveNext())
             {
-                IDisposable node = lastNode.Current as IDisposable;
+                IDisposable node = enumerator.Current as IDisposable;
                 if (node != null)
                 {
                     node.Dispose();
