@@ -534,29 +534,29 @@ namespace Vector.Mdf4LibDotNet
         {
             // These overloads fill omitted arguments with fixed defaults. The DLL path, assert
             // callback and rename map default to null, and both COM flags default to true.
-            return Init(customerName, serialNo, regKey, (string)null, assertCallback, initCOM, multithreadedCOM, renameMap);
+            return Init(customerName, serialNo, regKey, null, assertCallback, initCOM, multithreadedCOM, renameMap);
         }
 
         public ErrorCode Init(string customerName, string serialNo, string regKey, string mdf4LibDllPath, IAssertCallback assertCallback, bool initCOM, bool multithreadedCOM)
         {
-            return Init(customerName, serialNo, regKey, mdf4LibDllPath, assertCallback, initCOM, multithreadedCOM, (IDictionary<string, string>)null);
+            return Init(customerName, serialNo, regKey, mdf4LibDllPath, assertCallback, initCOM, multithreadedCOM, null);
         }
 
         public ErrorCode Init(string customerName, string serialNo, string regKey, IAssertCallback assertCallback, bool initCOM, bool multithreadedCOM)
         {
-            return Init(customerName, serialNo, regKey, (string)null, assertCallback, initCOM, multithreadedCOM, (IDictionary<string, string>)null);
+            return Init(customerName, serialNo, regKey, null, assertCallback, initCOM, multithreadedCOM, null);
         }
 
         public ErrorCode Init(string customerName, string serialNo, string regKey, string mdf4LibDllPath)
         {
             // Both COM flags default to true here, so a caller that needs no COM initialization
             // must use an overload that takes the flags explicitly.
-            return Init(customerName, serialNo, regKey, mdf4LibDllPath, (IAssertCallback)null, true, true, (IDictionary<string, string>)null);
+            return Init(customerName, serialNo, regKey, mdf4LibDllPath, null, true, true, null);
         }
 
         public ErrorCode Init(string customerName, string serialNo, string regKey)
         {
-            return Init(customerName, serialNo, regKey, (string)null, (IAssertCallback)null, true, true, (IDictionary<string, string>)null);
+            return Init(customerName, serialNo, regKey, null, null, true, true, null);
         }
 
         [HandleProcessCorruptedStateExceptions]
