@@ -37,10 +37,10 @@ namespace RENDANOR.EventMessaging
     /// </summary>
     internal static List<RENDANOR.TDMS.ReadWrite.Waveform> ToInternal(List<Waveform> waveforms)
     {
-      List<RENDANOR.TDMS.ReadWrite.Waveform> internal1 = new List<RENDANOR.TDMS.ReadWrite.Waveform>();
+      List<RENDANOR.TDMS.ReadWrite.Waveform> internalWaveforms = new List<RENDANOR.TDMS.ReadWrite.Waveform>();
       foreach (Waveform waveform in waveforms)
-        internal1.Add(waveform.ToInternal());
-      return internal1;
+        internalWaveforms.Add(waveform.ToInternal());
+      return internalWaveforms;
     }
 
     /// <summary>

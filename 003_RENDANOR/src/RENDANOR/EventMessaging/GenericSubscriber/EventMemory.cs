@@ -74,7 +74,7 @@ namespace RENDANOR.EventMessaging.GenericSubscriber
       DateTime now = DateTime.Now;
       // With -1 this span is negative but is not used, because -1 means return everything.
       TimeSpan timeSpan = new TimeSpan(0, 0, 0, 0, TimespanInMilliseconds);
-      List<T> objList = new List<T>();
+      List<T> messages = new List<T>();
       if (this.Memory.Count != 0)
       {
         // ToArray takes a snapshot, so concurrent enqueue or prune does not break the loop.
@@ -82,10 +82,10 @@ namespace RENDANOR.EventMessaging.GenericSubscriber
         {
           // The cast throws when a stored message is not a T.
           if (TimespanInMilliseconds == -1 || now - messageItem.EnqueueTimestamp < timeSpan)
-            objList.Add((T) messageItem.Message);
+            messages.Add((T) messageItem.Message);
         }
       }
-      return objList;
+      return messages;
     }
 
     /// <summary>
@@ -106,16 +106,16 @@ namespace RENDANOR.EventMessaging.GenericSubscriber
 
     private List<T> GetMessagesCore<T>(object CallTag)
     {
-      List<T> objList = new List<T>();
+      List<T> messages = new List<T>();
       if (this.Memory.Count != 0)
       {
         foreach (MessageItem messageItem in this.Memory.ToArray())
         {
           if (CallTag.Equals(messageItem.CallTag))
-            objList.Add((T) messageItem.Message);
+            messages.Add((T) messageItem.Message);
         }
       }
-      return objList;
+      return messages;
     }
 
     private void StoreReceivedMessage(object Message) => this.Memory.Enqueue(new MessageItem(Message, this.CallTagManager.GetCurrentTag()));
@@ -128,8 +128,8 @@ namespace RENDANOR.EventMessaging.GenericSubscriber
     {
       while (this.Memory.Count != 0)
       {
-        MessageItem result;
-        if (this.Memory.TryPeek(out result) && DateTime.Now - result.EnqueueTimestamp > this.TracingTime)
+        MessageItem oldest;
+        if (this.Memory.TryPeek(out oldest) && DateTime.Now - oldest.EnqueueTimestamp > this.TracingTime)
         {
           MessageItem messageItem;
           this.Memory.TryDequeue(out messageItem);

@@ -62,8 +62,8 @@ namespace RENDANOR.EventMessaging.GenericSubscriber
             List<MessageType> list = new List<MessageType>();
             StringBuilder stringBuilder = new StringBuilder();
             list.AddRange((IEnumerable<MessageType>) pipeMessage.GetData<List<MessageType>>());
-            foreach (MessageType messageType in list)
-              (messageType as EventAggregatorMessage).publicationDetails = (IPublicationDetails) JsonConvert.DeserializeObject<object>((messageType as EventAggregatorMessage).publicationDetails.ToString());
+            foreach (MessageType message in list)
+              (message as EventAggregatorMessage).publicationDetails = (IPublicationDetails) JsonConvert.DeserializeObject<object>((message as EventAggregatorMessage).publicationDetails.ToString());
             foreach (MessageType message in list)
             {
               byte[] bytes = message is GenericCanMessage ? (message as GenericCanMessage).ConvertMessageToByteArray() : (message is GenericLinMessage ? (message as GenericLinMessage).ConvertMessageToByteArray() : (byte[]) null);

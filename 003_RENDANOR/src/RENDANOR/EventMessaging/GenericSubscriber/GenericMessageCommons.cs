@@ -59,8 +59,8 @@ namespace RENDANOR.EventMessaging.GenericSubscriber
     /// </summary>
     private static DateTime GetLabviewTimestamp(DateTime timeStamp)
     {
-      DateTime dateTime = new DateTime(1904, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-      DateTime universalTime = dateTime.AddTicks(timeStamp.Ticks);
+      DateTime labviewEpoch = new DateTime(1904, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+      DateTime universalTime = labviewEpoch.AddTicks(timeStamp.Ticks);
       return universalTime.ToLocalTime();
     }
 
@@ -73,9 +73,9 @@ namespace RENDANOR.EventMessaging.GenericSubscriber
     public static string ByteArrayToHexString(byte[] arr)
     {
       StringBuilder stringBuilder = new StringBuilder();
-      foreach (byte num in arr)
+      foreach (byte b in arr)
       {
-        stringBuilder.Append(num.ToString("X2"));
+        stringBuilder.Append(b.ToString("X2"));
         stringBuilder.Append(" ");
       }
       return stringBuilder.ToString();

@@ -11,17 +11,17 @@ namespace RENDANOR.EventMessaging.SubscriberManagement
     /// <summary>
     /// Removes and returns the value, throwing instead of returning false when the key is absent.
     /// </summary>
-    public static Tsource Remove<TKey, Tsource>(
-      this ConcurrentDictionary<TKey, Tsource> dict,
+    public static TValue Remove<TKey, TValue>(
+      this ConcurrentDictionary<TKey, TValue> dict,
       TKey Key)
     {
       // One static lock for all dictionaries serializes every removal made through this method.
       lock (ConcurrentDictionaryExtensions.locker)
       {
-        Tsource source;
-        if (!dict.TryRemove(Key, out source))
+        TValue value;
+        if (!dict.TryRemove(Key, out value))
           throw new Exception("Could not remove item from ConcurrentDictionary.");
-        return source;
+        return value;
       }
     }
   }

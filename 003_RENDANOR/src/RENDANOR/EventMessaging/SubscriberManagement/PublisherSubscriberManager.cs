@@ -21,14 +21,14 @@ namespace RENDANOR.EventMessaging.SubscriberManagement
       try
       {
         this.RemoveSubscriberIfExisting(aggregat.identifier);
-        bool flag = this.subscriberDict.AddEntry(aggregat.identifier, aggregat.subscriber);
+        bool added = this.subscriberDict.AddEntry(aggregat.identifier, aggregat.subscriber);
         // The subscription is attached only after the entry is in the dictionary, so removal can
         // always find and unsubscribe it.
-        if (flag)
+        if (added)
           aggregat.subscriber.Subscribe<EventAggregatorMessage>(aggregat.subscription);
-        if (!flag)
+        if (!added)
           throw new Exception("Could not add subscriber.");
-        if (!flag)
+        if (!added)
           return;
         PublisherSubscriberManager.Logger.Info("Added Subscriber.");
       }
@@ -55,12 +55,12 @@ namespace RENDANOR.EventMessaging.SubscriberManagement
         {
           if (!this.publisherDict.EntryDoesNotExist(Key))
             return;
-          bool flag = this.publisherDict.AddEntry(Key, publisher);
-          if (flag)
+          bool added = this.publisherDict.AddEntry(Key, publisher);
+          if (added)
             publisher.Connect();
-          if (!flag)
+          if (!added)
             throw new Exception("Could not add Publisher");
-          if (!flag)
+          if (!added)
             return;
           PublisherSubscriberManager.Logger.Info("Added Publisher.");
         }
@@ -87,8 +87,8 @@ namespace RENDANOR.EventMessaging.SubscriberManagement
     {
       try
       {
-        bool flag = this.subscriberDict.EntryExists(StreamIdentifyer);
-        if (flag)
+        bool exists = this.subscriberDict.EntryExists(StreamIdentifyer);
+        if (exists)
         {
           if (this.publisherDict.IsEmpty())
             PublisherSubscriberManager.Logger.Info("DesignError. There was no publisher.");
@@ -99,9 +99,9 @@ namespace RENDANOR.EventMessaging.SubscriberManagement
           entry.Unsubscribe<EventAggregatorMessage>();
           PublisherSubscriberManager.Logger.Info("Removed Subscriber.");
           // Publishers are shared: they are removed only once the last subscriber is gone.
-          this.RemovePubisher();
+          this.RemovePublishersIfNoSubscriberLeft();
         }
-        return flag;
+        return exists;
       }
       catch (Exception ex)
       {
@@ -114,7 +114,7 @@ namespace RENDANOR.EventMessaging.SubscriberManagement
     /// Runs only when no subscribers remain and at least one publisher exists; everything removed
     /// is disconnected.
     /// </summary>
-    private void RemovePubisher()
+    private void RemovePublishersIfNoSubscriberLeft()
     {
       lock (this.publisherLock)
       {

@@ -30,11 +30,11 @@ namespace RENDANOR.EventMessaging.SubscriberManagement
     {
       if (this.EntryExists(key))
         return false;
-      bool flag = this.dict.TryAdd(key, value);
+      bool added = this.dict.TryAdd(key, value);
       // The callback runs only for the caller whose add actually succeeded.
-      if (flag)
+      if (added)
         actionWhenAdded();
-      return flag;
+      return added;
     }
 
     public bool GetEntry(TKey key, out TValue value) => this.dict.TryGetValue(key, out value);
