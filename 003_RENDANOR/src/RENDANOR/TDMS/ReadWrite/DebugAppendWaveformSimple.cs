@@ -17,13 +17,13 @@ namespace RENDANOR.TDMS.ReadWrite
         {
             File.Delete(@"C:\Temp\streaming1.tdms");
             File.Delete(@"C:\Temp\streaming1.tdms_index");
-            double[] aa = { 15, 12, 20, 0, 5 };
+            double[] samples = { 15, 12, 20, 0, 5 };
             List< AnalogWaveform<double>> aws = new List<AnalogWaveform<double>>();
             List<TdmsAnalogWaveformWriteOptions> waveformOptions = new List<TdmsAnalogWaveformWriteOptions>();
             for (int i = 0; i < 3; i++)
             {
                 AnalogWaveform<double> aw = new AnalogWaveform<double>(0);
-                aw.Append(aa);
+                aw.Append(samples);
                 // Channel i gets linear scale factor i and offset -i, so channel 0 has factor 0
                 // and every scaled value becomes 0.
                 aw.ScaleMode = WaveformScaleMode.CreateLinearMode(i, -i);

@@ -50,7 +50,7 @@ namespace RENDANOR.TDMS.ReadWrite
 
             double[] aaa = {15, 12, 20, 0, 5 };
             // Raw Int16 samples; the double array aaa is never written.
-            short[] cbb = { 15, 12, 20, 0, 5 };
+            short[] int16Samples = { 15, 12, 20, 0, 5 };
 
             // Scaling is attached before any data is appended, each channel with its own factor
             // and offset -3.
@@ -59,9 +59,9 @@ namespace RENDANOR.TDMS.ReadWrite
             tdmsrw.AddScalingInformation(channelGroupName, ch3, new TdmsChannelScalingInformation(3, -3));
 
             List<Waveform> waveform = new List<Waveform>();
-            waveform.Add(new Waveform(channelGroupName, ch1, cbb, TdmsSupportedDataTypes.Int16));
-            waveform.Add(new Waveform(channelGroupName, ch2, cbb, TdmsSupportedDataTypes.Int16));
-            waveform.Add(new Waveform(channelGroupName, ch3, cbb, TdmsSupportedDataTypes.Int16));
+            waveform.Add(new Waveform(channelGroupName, ch1, int16Samples, TdmsSupportedDataTypes.Int16));
+            waveform.Add(new Waveform(channelGroupName, ch2, int16Samples, TdmsSupportedDataTypes.Int16));
+            waveform.Add(new Waveform(channelGroupName, ch3, int16Samples, TdmsSupportedDataTypes.Int16));
             // The type argument short has to match the Int16 data type and the short[] arrays in
             // each Waveform.
             tdmsrw.AppendWaveforms<short>(waveform);

@@ -906,9 +906,9 @@ namespace RENDANOR.TDMS.ReadWrite
                 // Channels are collected in the order of ChannelNames. That order has to match the
                 // waveforms array element for element, because the two arrays are paired by
                 // position.
-                foreach (string anel in ChannelNames)
+                foreach (string channelName in ChannelNames)
                 {
-                    tdmsChannels.Add(GetChannel(Groupname, anel));
+                    tdmsChannels.Add(GetChannel(Groupname, channelName));
                 }
 
                 // No write options are passed here, and the scaling map of this class is not
