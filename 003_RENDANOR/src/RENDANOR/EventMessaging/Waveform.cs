@@ -46,7 +46,7 @@ namespace RENDANOR.EventMessaging
     /// <summary>
     /// Group names come back in first-seen order with duplicates removed.
     /// </summary>
-    public static List<string> GetDistinctChannelGroupNames(List<Waveform> waveforms) => ((IEnumerable<string>) ((IEnumerable<Waveform>) waveforms).Select<Waveform, string>((Func<Waveform, string>) (item => item.ChannelGroupName)).Distinct<string>()).ToList<string>();
+    public static List<string> GetDistinctChannelGroupNames(List<Waveform> waveforms) => waveforms.Select(item => item.ChannelGroupName).Distinct().ToList();
 
     public static List<Waveform> GetWaveformsMatchingChannelGroup(
       List<Waveform> waveforms,
@@ -54,7 +54,7 @@ namespace RENDANOR.EventMessaging
     {
       // Comparison is ordinal and case-sensitive; a null group name matches only waveforms whose
       // group name is null.
-      return ((IEnumerable<Waveform>) ((IEnumerable<Waveform>) waveforms).Where<Waveform>((Func<Waveform, bool>) (item => item.ChannelGroupName == ChannelGroupName))).ToList<Waveform>();
+      return waveforms.Where(item => item.ChannelGroupName == ChannelGroupName).ToList();
     }
   }
 }

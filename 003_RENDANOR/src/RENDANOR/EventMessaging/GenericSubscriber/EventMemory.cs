@@ -38,9 +38,9 @@ namespace RENDANOR.EventMessaging.GenericSubscriber
     {
       // Null messages are dropped, and so is everything after FinishDatacollection until
       // ResumeDatacollection.
-      if (MyReadabilityExtensions.ObjectExtensions.IsNull((object) Message) || !this.Collecting())
+      if (MyReadabilityExtensions.ObjectExtensions.IsNull(Message) || !this.Collecting())
         return;
-      this.StoreReceivedMessage((object) Message);
+      this.StoreReceivedMessage(Message);
       // Pruning happens only on receipt, so with no traffic old messages stay until the next
       // message arrives.
       this.CleanUpMessageQueue();

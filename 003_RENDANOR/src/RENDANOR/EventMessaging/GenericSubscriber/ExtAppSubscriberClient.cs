@@ -42,7 +42,7 @@ namespace RENDANOR.EventMessaging.GenericSubscriber
       if (!this.client.CanDisconnect())
         return;
       // The server is told before the pipe closes so it can acknowledge.
-      this.client.WriteMessage(new PipeMessage("CloseConnection", (object) null));
+      this.client.WriteMessage(new PipeMessage("CloseConnection", null));
       this.client.Disconnect();
     }
 
@@ -51,7 +51,7 @@ namespace RENDANOR.EventMessaging.GenericSubscriber
       messages = string.Empty;
       if (this.client.IsConnected())
       {
-        this.client.WriteMessage(new PipeMessage("GetMessages", (object) null));
+        this.client.WriteMessage(new PipeMessage("GetMessages", null));
         PipeMessage pipeMessage = this.client.ReadMessage();
         // True means the server answered, even when Data was null and messages stays empty.
         if (pipeMessage.MessageText == "Messages")
@@ -61,12 +61,12 @@ namespace RENDANOR.EventMessaging.GenericSubscriber
             pipeMessage.Data.ToString();
             List<MessageType> list = new List<MessageType>();
             StringBuilder stringBuilder = new StringBuilder();
-            list.AddRange((IEnumerable<MessageType>) pipeMessage.GetData<List<MessageType>>());
+            list.AddRange(pipeMessage.GetData<List<MessageType>>());
             foreach (MessageType message in list)
               (message as EventAggregatorMessage).publicationDetails = (IPublicationDetails) JsonConvert.DeserializeObject<object>((message as EventAggregatorMessage).publicationDetails.ToString());
             foreach (MessageType message in list)
             {
-              byte[] bytes = message is GenericCanMessage ? (message as GenericCanMessage).ConvertMessageToByteArray() : (message is GenericLinMessage ? (message as GenericLinMessage).ConvertMessageToByteArray() : (byte[]) null);
+              byte[] bytes = message is GenericCanMessage ? (message as GenericCanMessage).ConvertMessageToByteArray() : (message is GenericLinMessage ? (message as GenericLinMessage).ConvertMessageToByteArray() : null);
               // Encoding.Default depends on the machine code page; a message that is neither CAN
               // nor LIN gives null bytes and GetString throws.
               stringBuilder.Append(Encoding.Default.GetString(bytes));

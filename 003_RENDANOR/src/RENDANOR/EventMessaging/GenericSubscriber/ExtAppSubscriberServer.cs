@@ -82,10 +82,10 @@ namespace RENDANOR.EventMessaging.GenericSubscriber
             // The list is never null, so the null-data branch below is not reached.
             if (messagesSinceLastCall != null)
             {
-              this.server.WriteMessage(new PipeMessaging.PipeMessage("Messages", (object) messagesSinceLastCall));
+              this.server.WriteMessage(new PipeMessaging.PipeMessage("Messages", messagesSinceLastCall));
               return true;
             }
-            this.server.WriteMessage(new PipeMessaging.PipeMessage("Messages", (object) null));
+            this.server.WriteMessage(new PipeMessaging.PipeMessage("Messages", null));
             return true;
           }
           return false;
@@ -110,13 +110,13 @@ namespace RENDANOR.EventMessaging.GenericSubscriber
             // A new memory with a 10 s window replaces any earlier one for each configuration.
             this.eventMemory = new EventMemory(this.eventAggregator, 10);
             this.eventMemory.Subscribe<MessageType>(this.subscriptionDetails);
-            this.server.WriteMessage(new PipeMessaging.PipeMessage("ACK", (object) null));
+            this.server.WriteMessage(new PipeMessaging.PipeMessage("ACK", null));
             this.FireConnectedEvent();
             return true;
           }
           if (message.MessageText == "CloseConnection")
           {
-            this.server.WriteMessage(new PipeMessaging.PipeMessage("ACK", (object) null));
+            this.server.WriteMessage(new PipeMessaging.PipeMessage("ACK", null));
             return false;
           }
           return false;
@@ -146,7 +146,7 @@ namespace RENDANOR.EventMessaging.GenericSubscriber
       if (connectedEvent == null)
         return;
       // Handlers receive the EventMemory as sender, not the server.
-      connectedEvent((object) this.eventMemory, e);
+      connectedEvent(this.eventMemory, e);
     }
 
     private void FireDisconnectedEvent()
@@ -155,7 +155,7 @@ namespace RENDANOR.EventMessaging.GenericSubscriber
       ExtAppSubscriberServer.ClientDisconnectedEvent disconnectedEvent = this.DisconnectedEvent;
       if (disconnectedEvent == null)
         return;
-      disconnectedEvent((object) this.eventMemory, e);
+      disconnectedEvent(this.eventMemory, e);
     }
 
     public delegate void ClientConnectedEvent(object a, EventArgs e);

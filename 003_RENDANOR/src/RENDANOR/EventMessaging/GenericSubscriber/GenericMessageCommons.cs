@@ -31,7 +31,7 @@ namespace RENDANOR.EventMessaging.GenericSubscriber
     /// Ticks are 100 ns units, so dividing by 10,000,000 gives seconds since 0001-01-01: 15,000,000
     /// ticks gives 1.5.
     /// </summary>
-    public static double GetFractionalTimestamp(DateTime timeStamp) => (double) Convert.ToInt64(timeStamp.Ticks) / 10000000.0;
+    public static double GetFractionalTimestamp(DateTime timeStamp) => timeStamp.Ticks / 10000000.0;
 
     public static string TimestampConversion_FractionalSeconds(DateTime timeStamp)
     {
@@ -39,7 +39,7 @@ namespace RENDANOR.EventMessaging.GenericSubscriber
       // Fixed en-US culture keeps the decimal point a dot whatever the machine culture is.
       CultureInfo provider = CultureInfo.CreateSpecificCulture("en-US");
       // F4 rounds to 0.1 ms: 1.23456 s becomes "1.2346".
-      return fractionalTimestamp.ToString("F4", (IFormatProvider) provider);
+      return fractionalTimestamp.ToString("F4", provider);
     }
 
     /// <summary>
@@ -51,7 +51,7 @@ namespace RENDANOR.EventMessaging.GenericSubscriber
     /// string.Format with no placeholder returns the pattern unchanged; the culture argument is
     /// ignored and formatting uses the current culture.
     /// </summary>
-    public static string TimestampConversion_LabviewDateTime(DateTime timeStamp) => GenericMessageCommons.GetLabviewTimestamp(timeStamp).ToString(string.Format("dd.MM.yyyy HH:mm:ss.ffff", (object) CultureInfo.CurrentCulture));
+    public static string TimestampConversion_LabviewDateTime(DateTime timeStamp) => GenericMessageCommons.GetLabviewTimestamp(timeStamp).ToString(string.Format("dd.MM.yyyy HH:mm:ss.ffff", CultureInfo.CurrentCulture));
 
     /// <summary>
     /// Treats the input's ticks as an offset from the 1904-01-01 UTC epoch, then shows it in local
@@ -64,7 +64,7 @@ namespace RENDANOR.EventMessaging.GenericSubscriber
       return universalTime.ToLocalTime();
     }
 
-    public static string TimestampConversion_LabviewLongTime(DateTime timeStamp) => GenericMessageCommons.GetLabviewTimestamp(timeStamp).ToString(string.Format("HH:mm:ss.ffff", (object) CultureInfo.CurrentCulture));
+    public static string TimestampConversion_LabviewLongTime(DateTime timeStamp) => GenericMessageCommons.GetLabviewTimestamp(timeStamp).ToString(string.Format("HH:mm:ss.ffff", CultureInfo.CurrentCulture));
 
     /// <summary>
     /// Every byte is two uppercase hex digits plus a space, trailing space included: {10, 255}

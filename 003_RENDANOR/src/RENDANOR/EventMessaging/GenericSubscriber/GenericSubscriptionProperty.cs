@@ -7,7 +7,7 @@ namespace RENDANOR.EventMessaging.GenericSubscriber
   {
     public object subscriptionProperty { get; }
 
-    public GenericSubscriptionProperty(T subscriptionProperty) => this.subscriptionProperty = (object) subscriptionProperty;
+    public GenericSubscriptionProperty(T subscriptionProperty) => this.subscriptionProperty = subscriptionProperty;
 
     public bool SubscriptionMatches(IPublicationDetails publicationDetails)
     {
