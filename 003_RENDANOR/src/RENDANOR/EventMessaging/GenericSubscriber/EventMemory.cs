@@ -131,8 +131,7 @@ namespace RENDANOR.EventMessaging.GenericSubscriber
         MessageItem oldest;
         if (this.Memory.TryPeek(out oldest) && DateTime.Now - oldest.EnqueueTimestamp > this.TracingTime)
         {
-          MessageItem messageItem;
-          this.Memory.TryDequeue(out messageItem);
+          this.Memory.TryDequeue(out _);
         }
         else
           break;

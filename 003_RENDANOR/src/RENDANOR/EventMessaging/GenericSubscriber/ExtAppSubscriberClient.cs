@@ -58,7 +58,6 @@ namespace RENDANOR.EventMessaging.GenericSubscriber
         {
           if (pipeMessage.Data != null)
           {
-            pipeMessage.Data.ToString();
             List<MessageType> list = new List<MessageType>();
             StringBuilder stringBuilder = new StringBuilder();
             list.AddRange(pipeMessage.GetData<List<MessageType>>());

@@ -28,8 +28,6 @@ namespace RENDANOR.EventMessaging.SubscriberManagement
           aggregat.subscriber.Subscribe<EventAggregatorMessage>(aggregat.subscription);
         if (!added)
           throw new Exception("Could not add subscriber.");
-        if (!added)
-          return;
         PublisherSubscriberManager.Logger.Info("Added Subscriber.");
       }
       catch (Exception ex)
@@ -60,8 +58,6 @@ namespace RENDANOR.EventMessaging.SubscriberManagement
             publisher.Connect();
           if (!added)
             throw new Exception("Could not add Publisher");
-          if (!added)
-            return;
           PublisherSubscriberManager.Logger.Info("Added Publisher.");
         }
       }
