@@ -48,8 +48,7 @@ namespace RENDANOR.TDMS.ReadWrite
             tdmsrw.CreateChannelProperty(channelGroupName, ch3, "wf_increment", 0.5);
             tdmsrw.CreateChannelProperty(channelGroupName, ch3, "wf_start_time", dateTime);
 
-            double[] aaa = {15, 12, 20, 0, 5 };
-            // Raw Int16 samples; the double array aaa is never written.
+            // Raw Int16 samples.
             short[] int16Samples = { 15, 12, 20, 0, 5 };
 
             // Scaling is attached before any data is appended, each channel with its own factor
