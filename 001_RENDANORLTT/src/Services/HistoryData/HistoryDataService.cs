@@ -709,19 +709,6 @@ namespace RENDANOR.LTT.Services.HistoryData
                     if (historyData[index].Stream != null)
                     {
                         string rec = BuildLine(record);
-                        // Line breaks inside a value are replaced by "@" so each record stays on
-                        // one physical line. GetDataFromFile reads one record per line and drops
-                        // lines whose column count differs from the header.
-                        if (rec.Contains(System.Environment.NewLine))
-                        {
-                            // The Environment.NewLine pair is replaced first, so that a lone "\n"
-                            // left over afterwards becomes a single "@" rather than two.
-                            rec = rec.Replace(System.Environment.NewLine, "@");
-                        }
-                        if (rec.Contains('\n'))
-                        {
-                            rec = rec.Replace("\n", "@");
-                        }
                         historyData[index].Stream.WriteLine(rec);
                         WriteToMDF(index, record);
                     }
@@ -787,7 +774,7 @@ namespace RENDANOR.LTT.Services.HistoryData
                 {
                     if (historyData[index].Stream != null)
                     {
-                        string rec = BuildLine(record).Replace(System.Environment.NewLine, "@").Replace("\n", "@");
+                        string rec = BuildLine(record);
                         // The writer is closed before the file is read and rewritten, because the
                         // open StreamWriter holds the file. The new writer is created without
                         // AutoFlush, which differs from the writers opened in OpenOrCreateFile.
@@ -855,6 +842,19 @@ namespace RENDANOR.LTT.Services.HistoryData
                     res += (i < record.Length - 1 ? Delimiter : "");
                 }
                 i++;
+            }
+            // Line breaks inside a value are replaced by "@" so each record stays on
+            // one physical line. GetDataFromFile reads one record per line and drops
+            // lines whose column count differs from the header.
+            if (res.Contains(System.Environment.NewLine))
+            {
+                // The Environment.NewLine pair is replaced first, so that a lone "\n"
+                // left over afterwards becomes a single "@" rather than two.
+                res = res.Replace(System.Environment.NewLine, "@");
+            }
+            if (res.Contains('\n'))
+            {
+                res = res.Replace("\n", "@");
             }
             return res;
         }
