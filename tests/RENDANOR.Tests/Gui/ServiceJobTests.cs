@@ -93,14 +93,23 @@ namespace RENDANOR.Tests.Gui
         string[] HistoryFiles(string pattern = "*.his") =>
             Directory.GetFiles(Path.Combine(DataPath, "10_LTT_Results", "Q1__O1 (LTT results)", "T1", "D1"), pattern).OrderBy(x => x).ToArray();
 
-        [Fact]
-        public void HistoryIsWrittenToHisFilesReadBackRotatedArchivedAndCleared()
+        /// <summary>
+        /// The history service with station 1 and a size limit of one byte, so every record starts a new file.
+        /// </summary>
+        IHistoryDataService HistoryOfStation1RotatingAtEachRecord()
         {
             var config = GlobalConfig.LoadHistoryConfig();
             config.FileSizeLimit = 1;
             GlobalConfig.Save(GlobalConfig.MainConfig.Paths.HistoryConfigFile, config);
             var history = ServiceLocator.Resolve<IHistoryDataService>();
             Station1();
+            return history;
+        }
+
+        [Fact]
+        public void HistoryIsWrittenToHisFilesReadBackRotatedArchivedAndCleared()
+        {
+            var history = HistoryOfStation1RotatingAtEachRecord();
             // A file name carries its start second; rotation within one second would append to the same file.
             Thread.Sleep(1100);
             history.AddData(1, new HistoryDataContainer("first;line", HistoryInfoCategory.INFO));
@@ -126,11 +135,7 @@ namespace RENDANOR.Tests.Gui
         [Fact]
         public void HistoryRecordAddedAtTheSizeLimitStaysInTheTableAndTakesAComment()
         {
-            var config = GlobalConfig.LoadHistoryConfig();
-            config.FileSizeLimit = 1;
-            GlobalConfig.Save(GlobalConfig.MainConfig.Paths.HistoryConfigFile, config);
-            var history = ServiceLocator.Resolve<IHistoryDataService>();
-            Station1();
+            var history = HistoryOfStation1RotatingAtEachRecord();
             Thread.Sleep(1100);
             history.AddData(1, new HistoryDataContainer("first", HistoryInfoCategory.INFO));
             string path = history.GetFullPath(1);
