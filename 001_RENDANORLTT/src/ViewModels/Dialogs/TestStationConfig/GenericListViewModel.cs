@@ -410,13 +410,22 @@ namespace RENDANOR.LTT.ViewModels.Dialogs.TestStationConfig
 
             // Only test orders of the currently selected item whose names match the removed
             // children are recorded.
-            List<TestOrder> recordedOrders;
-            if (!TestOrdersToRemove.TryGetValue(optionSelected, out recordedOrders))
+            AddToRemove(TestOrdersToRemove, optionSelected, Model.TestOrders.Where(x => x.QualificationName == SelectedItem.ItemName && convChildNames.Contains(x.TestOrderName)).ToList());
+        }
+
+        /// <summary>
+        /// Adds the entries to those already recorded under the delete option, so the same option
+        /// can be chosen more than once.
+        /// </summary>
+        private static void AddToRemove<TEntry>(Dictionary<DeleteOptions, List<TEntry>> toRemove, DeleteOptions optionSelected, IEnumerable<TEntry> entries)
+        {
+            List<TEntry> recorded;
+            if (!toRemove.TryGetValue(optionSelected, out recorded))
             {
-                recordedOrders = new List<TestOrder>();
-                TestOrdersToRemove.Add(optionSelected, recordedOrders);
+                recorded = new List<TEntry>();
+                toRemove.Add(optionSelected, recorded);
             }
-            recordedOrders.AddRange(Model.TestOrders.Where(x => x.QualificationName == SelectedItem.ItemName && convChildNames.Contains(x.TestOrderName)).ToList());
+            recorded.AddRange(entries);
         }
         #endregion
 
@@ -433,13 +442,7 @@ namespace RENDANOR.LTT.ViewModels.Dialogs.TestStationConfig
                 return;
             }
             // The removed items are recorded under the chosen option before they leave Items.
-            List<ItemListBase<T>> recordedItems;
-            if (!ItemsToRemove.TryGetValue(optionSelected, out recordedItems))
-            {
-                recordedItems = new List<ItemListBase<T>>();
-                ItemsToRemove.Add(optionSelected, recordedItems);
-            }
-            recordedItems.AddRange(SelectedItems.ToList());
+            AddToRemove(ItemsToRemove, optionSelected, SelectedItems.ToList());
 
             RemoveSelectedItems();
             SelectedItems.Clear();
