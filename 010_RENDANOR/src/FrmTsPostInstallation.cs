@@ -111,7 +111,7 @@ namespace RENDANOR {
                             SetStatus(TsPostInstallationStatus.TestStandLicenseEvaluate);
                         }));
                     }
-                    logger.Info("call " + Application.ExecutablePath + " " + Program.OPT_SET_CFG + " \"" + tsCfgDir + "\"");
+                    logger.Info("call " + Application.ExecutablePath + " " + Program.OPT_SET_CFG + " " + QuoteArg(tsCfgDir));
                     // The folder is quoted so a path containing spaces reaches the child as one
                     // argument.
                     Process.Start(Application.ExecutablePath, Program.OPT_SET_CFG + " " + QuoteArg(tsCfgDir)).WaitForExit();
