@@ -17,7 +17,11 @@ namespace RENDANOR.Tests.Common
             Assert.NotEqual(stored, crypto.EncryptAes("ftp pässword"));
             Assert.Equal("ftp pässword", new CryptoHelper("station key").DecryptAes(stored));
             Assert.Equal(string.Empty, crypto.DecryptAes(null));
-            Assert.ThrowsAny<CryptographicException>(() => new CryptoHelper("other key").DecryptAes(stored));
+            // A random IV gives a wrong key valid padding about once in 256 runs, so the wrong key is
+            // tried on one fixed text stored with "station key", whose padding it breaks.
+            const string storedOnce = "qWSxgZPmnUojNvOH8Ft/EoCr3uoXxl1z3ugt9E0i50k=";
+            Assert.Equal("ftp pässword", crypto.DecryptAes(storedOnce));
+            Assert.ThrowsAny<CryptographicException>(() => new CryptoHelper("other key").DecryptAes(storedOnce));
         }
     }
 }
