@@ -15,13 +15,14 @@ namespace RENDANOR.TDMS.ReadWrite
         }
 
         /// <summary>
-        /// Combines the new values with the stored ones by multiplying the gains and adding the
-        /// offsets; (2,-10) with (0.5,-1000) gives (1,-1010).
+        /// Combines the new values with the stored ones, the new scale applied to the stored one's
+        /// result: the gains multiply and the stored offset is scaled by the new gain before the new
+        /// offset is added; (2,-10) with (0.5,-1000) gives (1,-1005).
         /// </summary>
         public void RecalculateScalingInformation(double gain, double offset)
         {
             this.gain *= gain;
-            this.offset += offset;
+            this.offset = this.offset * gain + offset;
         }
     }
 }

@@ -32,7 +32,7 @@ namespace RENDANOR.Tests.Tdms
             writer.CreateProperty("Measure", "", "cycle", 42L);
             writer.CreateChannelProperty("Measure", "Current", "wf_start_time", start);
             writer.CreateChannelProperty("Measure", "Current", "wf_increment", 0.25);
-            // A second scaling of the same channel multiplies the gains and adds the offsets: 2*0.5, -10 + -1.
+            // A second scaling of the same channel is applied after the first: gain 2*0.5, offset -10*0.5 + -1.
             writer.AddScalingInformation("Measure", "Current", new TdmsChannelScalingInformation(2, -10));
             writer.AddScalingInformation("Measure", "Current", new TdmsChannelScalingInformation(0.5, -1));
             writer.AppendDataToChannel("Measure", "Current", new short[] { 15, 12 }, TdmsSupportedDataTypes.Int16);
@@ -50,7 +50,7 @@ namespace RENDANOR.Tests.Tdms
             reader.OpenFile(path);
             reader.GetStandardFileProperties(out string name, out string title, out string author, out string description);
             Assert.Equal(new[] { "Run 7", "Endurance", "Station 2", "Ä description" }, new[] { name, title, author, description });
-            Assert.Equal(new double[] { 4, 1, 9 }, reader.GetChannelData<double>("Measure", "Current"));
+            Assert.Equal(new double[] { 9, 6, 14 }, reader.GetChannelData<double>("Measure", "Current"));
             Assert.Equal(new[] { 5, 6, 7, 8 }, reader.GetChannelData<int>("Measure", "Count"));
             Assert.Equal(new[] { "idle", "", "run ✓" }, reader.GetChannelData<string>("Measure", "State"));
             Assert.Equal(new[] { start, start.AddSeconds(0.25) }, reader.GetChannelData<DateTime>("Measure", "Time"));

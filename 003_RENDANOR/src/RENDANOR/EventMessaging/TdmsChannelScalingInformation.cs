@@ -39,10 +39,11 @@ namespace RENDANOR.EventMessaging
         /// <param name="offset">Defines the offset to add.</param>
         public void RecalculateScalingInformation ( double gain , double offset )
         {
-            // Gain and offset compose independently: the gain multiplies and the offset adds. For
-            // example, (2, 1) recalculated with (3, 4) becomes (6, 5).
+            // The new scale is applied to the result of the stored one: the gains multiply and the
+            // stored offset is scaled by the new gain before the new offset is added. For example,
+            // (2, 1) recalculated with (3, 4) becomes (6, 7).
             this.gain   *= gain;
-            this.offset += offset;
+            this.offset = this.offset * gain + offset;
         }
     }
 }
