@@ -66,9 +66,10 @@ namespace RENDANOR.EventMessaging.GenericSubscriber
             foreach (MessageType message in list)
             {
               byte[] bytes = message is GenericCanMessage ? (message as GenericCanMessage).ConvertMessageToByteArray() : (message is GenericLinMessage ? (message as GenericLinMessage).ConvertMessageToByteArray() : null);
-              // Encoding.Default depends on the machine code page; a message that is neither CAN
-              // nor LIN gives null bytes and GetString throws.
-              stringBuilder.Append(Encoding.Default.GetString(bytes));
+              // The messages write their text lines as UTF-8; a message that is neither CAN nor LIN
+              // has no line and is skipped.
+              if (bytes != null)
+                stringBuilder.Append(Encoding.UTF8.GetString(bytes));
             }
             messages = stringBuilder.ToString();
           }
