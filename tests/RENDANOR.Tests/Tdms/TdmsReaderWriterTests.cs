@@ -99,6 +99,26 @@ namespace RENDANOR.Tests.Tdms
         }
 
         [Fact]
+        public void CreateFile_AfterOpenFile_ReleasesTheReadFileAndWritesTheNewOne()
+        {
+            var writer = new TdmsReaderWriter();
+            writer.CreateFile(path, true, true, false);
+            writer.CloseFile();
+            var second = path + ".second.tdms";
+            try
+            {
+                writer.OpenFile(path);
+                writer.CreateFile(second, true, true, false);
+                writer.CloseFile();
+                Assert.True(File.Exists(second));
+            }
+            finally
+            {
+                File.Delete(second);
+            }
+        }
+
+        [Fact]
         public void UnsupportedValues_AreRejected()
         {
             var writer = new TdmsReaderWriter();

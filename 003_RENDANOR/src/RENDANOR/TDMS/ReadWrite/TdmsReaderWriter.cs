@@ -83,10 +83,14 @@ namespace RENDANOR.TDMS.ReadWrite
             {
 
                 // Any file still open is saved before it is closed. When buffering is enabled,
-                // CloseFile would otherwise drop data still in the buffer.
+                // CloseFile would otherwise drop data still in the buffer. A read-only one cannot be
+                // saved.
                 if (tdmsFile != null)
                 {
-                    SaveFile();
+                    if (fileOptions.Access != TdmsFileAccess.Read)
+                    {
+                        SaveFile();
+                    }
                     CloseFile();
                 }
 
