@@ -590,8 +590,8 @@ namespace RENDANOR.Vector.MDF
                 }
             }
 
-            // general type for whole channel group
-            MdfSimpleDataType channelGroupType = (dataTypes.Distinct().Count() > 1) ? MdfSimpleDataType.MIXED : dataTypes[0];
+            // general type for whole channel group; a group without value channels has none
+            MdfSimpleDataType channelGroupType = (dataTypes.Distinct().Count() > 1) ? MdfSimpleDataType.MIXED : dataTypes.DefaultIfEmpty(MdfSimpleDataType.UNKOWN).First();
 
             return new MdfChannelGrpDefinition(channelGroupName, channelGroupType, channelNames.ToArray(), dataTypes.ToArray());
         }

@@ -100,6 +100,20 @@ namespace RENDANOR.Tests.VectorMdf
         }
 
         [Fact]
+        public void GetChannelGroups_ListsAGroupWithOnlyItsTimeChannel()
+        {
+            string path = WriteMdf(TimeStampType.eLocalTimeWithOffsets, new DateTime(2023, 5, 17, 10, 0, 0), 0, 120,
+                ("Ticks", new (string, ChannelDataType)[0], new[] { new object[] { 0.5 } }),
+                ("Temperatures", new[] { ("T1", ChannelDataType.eReal_LE) }, new[] { new object[] { 0.0, 20.5 } }));
+
+            var groups = _lib.MdfReader.GetChannelGroups(path);
+
+            Assert.Equal(new[] { "Ticks", "Temperatures" }, groups.Select(g => g.Name));
+            Assert.Empty(groups[0].ChannelNames);
+            Assert.Equal(MdfSimpleDataType.UNKOWN, groups[0].GroupDataType);
+        }
+
+        [Fact]
         public void ToDateTime_GivesLocalPartsOfTheOffsetTime_AndDropsSubMilliseconds()
         {
             string path = WriteMdf(TimeStampType.eUtcTimeWithOffsets, new DateTime(2021, 7, 1, 8, 30, 15), 999999999, 120);
