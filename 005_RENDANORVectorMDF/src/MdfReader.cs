@@ -331,12 +331,11 @@ namespace RENDANOR.Vector.MDF
             IChannel masterChannel = null;
             IDataPointer dpr = null;
 
-            // find channel group
+            // find channel group; it stays with the references, which DisposeReadReferences
+            // releases, so Cleanup is not given it here
             IChannelGroup group = mdfReadReferences.Mapping[grpDefinition];
             if (group == null)
             {
-                // Cleanup disposes the mapped group, yet it stays in Mapping, so a second read of
-                // the same definition would work on a disposed group.
                 Cleanup(group, channels, masterChannel, dpr);
                 return rList;
             }
@@ -351,7 +350,7 @@ namespace RENDANOR.Vector.MDF
             masterChannel = group.GetMasterChannel(SyncType.eTimeSync, ref error);
             if (masterChannel == null || error != ErrorCode.eOK)
             {
-                Cleanup(group, channels, masterChannel, dpr);
+                Cleanup(null, channels, masterChannel, dpr);
                 throw new Exception(string.Format("Channel group '{0}' has no master channel, which is not supported: {1}", grpDefinition.Name, error));
             }
 
@@ -359,7 +358,7 @@ namespace RENDANOR.Vector.MDF
             // there's no reason to continue without channels to read
             if (channels.Count == 0)
             {
-                Cleanup(group, channels, masterChannel, dpr);
+                Cleanup(null, channels, masterChannel, dpr);
                 return rList;
             }
 
@@ -367,7 +366,7 @@ namespace RENDANOR.Vector.MDF
             dpr = group.CreateDataPointerEx(DataPointerOptionsFlags.eDataPointerOptionsFlagsDefault, ref error);
             if (dpr == null || error != ErrorCode.eOK)
             {
-                Cleanup(group, channels, masterChannel, dpr);
+                Cleanup(null, channels, masterChannel, dpr);
                 throw new Exception(string.Format("Could not create data pointer object for channel group '{0}': {1}", grpDefinition.Name, error));
             }
 
@@ -375,7 +374,7 @@ namespace RENDANOR.Vector.MDF
             ulong recCount = dpr.GetRecordCount();
             if (recCount == 0)
             {
-                Cleanup(group, channels, masterChannel, dpr);
+                Cleanup(null, channels, masterChannel, dpr);
                 return rList;
             }
 
@@ -411,7 +410,7 @@ namespace RENDANOR.Vector.MDF
                             // sanity checks
                             if (masterChannelValues.Length != vd.Length)
                             {
-                                Cleanup(group, channels, masterChannel, dpr);
+                                Cleanup(null, channels, masterChannel, dpr);
                                 throw new Exception("Record length mismatch in channel group '" + grpDefinition.Name + "'");
                             }
 
@@ -423,21 +422,21 @@ namespace RENDANOR.Vector.MDF
                             // sanity checks
                             if (masterChannelValues.Length != vs.Length)
                             {
-                                Cleanup(group, channels, masterChannel, dpr);
+                                Cleanup(null, channels, masterChannel, dpr);
                                 throw new Exception("Record length mismatch in channel group '" + grpDefinition.Name + "'");
                             }
 
                             dValues.Add(vs);
                             break;
                         default:
-                            Cleanup(group, channels, masterChannel, dpr);
+                            Cleanup(null, channels, masterChannel, dpr);
                             throw new NotSupportedException("not supported data type");
                     }
                 }
                 rList.AddRange(CreateMdfRecords(timestampOffset, masterChannelValues, dValues));
                 left -= (left < uint.MaxValue) ? left : uint.MaxValue;
             }
-            Cleanup(group, channels, masterChannel, dpr);
+            Cleanup(null, channels, masterChannel, dpr);
 
 
             return rList;

@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
 using RENDANOR.Vector.MDF;
 using Vector.Mdf4LibDotNet;
 using Xunit;
@@ -111,6 +114,45 @@ namespace RENDANOR.Tests.VectorMdf
             Assert.Equal(new[] { "Ticks", "Temperatures" }, groups.Select(g => g.Name));
             Assert.Empty(groups[0].ChannelNames);
             Assert.Equal(MdfSimpleDataType.UNKOWN, groups[0].GroupDataType);
+        }
+
+        /// <summary>
+        /// Passes every call on to the group and counts the Dispose calls.
+        /// </summary>
+        private class DisposeCountingGroup : RealProxy
+        {
+            private readonly IChannelGroup _group;
+            public int Disposed;
+
+            public DisposeCountingGroup(IChannelGroup group) : base(typeof(IChannelGroup)) { _group = group; }
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                if (call.MethodName == nameof(IDisposable.Dispose)) Disposed++;
+                object result = call.MethodBase.Invoke(_group, call.Args);
+                return new ReturnMessage(result, call.Args, call.ArgCount, call.LogicalCallContext, call);
+            }
+        }
+
+        [Fact]
+        public void ReadDataPrepared_ReadsAGroupTwice_AndDisposeReadReferencesReleasesItOnce()
+        {
+            var start = new DateTime(2023, 5, 17, 10, 0, 0);
+            string path = WriteMdf(TimeStampType.eLocalTimeWithOffsets, start, 0, 120,
+                ("Temperatures", new[] { ("T1", ChannelDataType.eReal_LE) }, new[] { new object[] { 0.0, 20.5 }, new object[] { 1.0, 21.5 } }));
+            var groups = _lib.MdfReader.GetChannelGroups(path);
+            var refs = _lib.MdfReader.PrepareForReading(new MdfFileInfo { FilePath = path, MdfCreationDate = start }, groups);
+            var counter = new DisposeCountingGroup(refs.Mapping[groups[0]]);
+            refs.Mapping[groups[0]] = (IChannelGroup)counter.GetTransparentProxy();
+
+            var first = _lib.MdfReader.ReadDataPrepared(refs, groups[0]);
+            var second = _lib.MdfReader.ReadDataPrepared(refs, groups[0]);
+            _lib.MdfReader.DisposeReadReferences(new Dictionary<string, MdfReadReferences> { { path, refs } });
+
+            Assert.Equal(new object[] { 20.5, 21.5 }, first.Select(r => r.Values[0]));
+            Assert.Equal(first.Select(r => r.Values[0]), second.Select(r => r.Values[0]));
+            Assert.Equal(1, counter.Disposed);
         }
 
         [Fact]
