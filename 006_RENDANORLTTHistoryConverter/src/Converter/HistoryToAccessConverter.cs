@@ -370,7 +370,7 @@ namespace RENDANOR.LTT.HistoryConverter.Converter
                 }
                 else if (IsInfoCatColumn(index))
                 {
-                    ProcessInfoCatColumns(columns, column, index);
+                    ProcessInfoCatColumns(columns, columnsOld, column, index);
                 }
                 else
                 {
@@ -525,13 +525,14 @@ namespace RENDANOR.LTT.HistoryConverter.Converter
             return index == ColumnConfig.GetIndex(HistoryColumnID.Category);
         }
 
-        private static void ProcessInfoCatColumns(string[] columns, string col, int index)
+        private static void ProcessInfoCatColumns(string[] columns, List<string> values, string col, int index)
         {
             // The Info text, when present, replaces the Category value written to [Action];
-            // otherwise an empty Category becomes a single space.
-            if (!(string.IsNullOrEmpty(columns[ColumnConfig.GetIndex(HistoryColumnID.Info)])))
+            // otherwise an empty Category becomes a single space. It is read from values, as an
+            // Info column ahead of Category already holds the marker in columns.
+            if (!(string.IsNullOrEmpty(values[ColumnConfig.GetIndex(HistoryColumnID.Info)])))
             {
-                columns[ColumnConfig.GetIndex(HistoryColumnID.Category)] = columns[ColumnConfig.GetIndex(HistoryColumnID.Info)];
+                columns[ColumnConfig.GetIndex(HistoryColumnID.Category)] = values[ColumnConfig.GetIndex(HistoryColumnID.Info)];
             }
             else if (string.IsNullOrEmpty(col))
             {

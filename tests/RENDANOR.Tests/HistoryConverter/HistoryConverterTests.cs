@@ -242,6 +242,40 @@ namespace RENDANOR.Tests.HistoryConverter
             Assert.StartsWith("SELECT HISTORY.Errortext", database.Views["Create Error List"]);
         }
 
+        // One row converted into Access under a layout of the given columns, as in the test above.
+        AccessEngine.TableData ConvertToAccess(string name, HistoryColumnID[] layout, string row)
+        {
+            var config = new LttHistoryColumnConfig { ColumnDefinitions = layout.Select(id => new HistoryColumnDefinition { ID = id, ColumnName = id.ToString() }).ToList() };
+            ConfigFile.Save(Path.Combine(_dir, name + ".xml"), config);
+            HistoryConversionBase.LoadColumnConfiguration(Path.Combine(_dir, name + ".xml"));
+            string mdb = Path.Combine(_dir, name + ".mdb");
+            var catalog = new ADOX.Catalog();
+            catalog.Create("Provider=Microsoft.ACE.OLEDB.12.0;Data Source=" + mdb + ";");
+            var converter = new HistoryToAccessConverter();
+            var worker = new BackgroundWorker { WorkerSupportsCancellation = true };
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                Call(converter, "CreateTable", catalog, worker);
+                Call(converter, "AddHistoryDataToAccess", new[] { string.Join(";", layout), row }, catalog.ActiveConnection, worker);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+            return AccessEngine.Database.Find(mdb).Tables["History"];
+        }
+
+        [Fact, MethodImpl(MethodImplOptions.NoInlining)]
+        public void AccessConversion_FollowsALayoutWithInfoBeforeCategory()
+        {
+            // [Action] gets the Info text also when the Info column comes first.
+            var history = ConvertToAccess("infofirst", new[] { HistoryColumnID.Date, HistoryColumnID.Time, HistoryColumnID.Info, HistoryColumnID.Category },
+                                          "01.02.2021;10:00:00.250;Undervoltage;ERROR");
+            Assert.Equal(new object[] { "Undervoltage", "Undervoltage" }, new[] { "Action", "Errortext" }.Select(c => history.Value(0, c)));
+        }
+
         [Fact]
         public void DefaultConfiguration_IsWrittenAndLoadedBack()
         {
