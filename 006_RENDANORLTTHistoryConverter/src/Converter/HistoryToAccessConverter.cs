@@ -408,9 +408,9 @@ namespace RENDANOR.LTT.HistoryConverter.Converter
             }
             else
             {
-                // Date and time are joined with a space into one literal; without either column a
-                // fixed default timestamp is used.
-                sqlQuery += (HasColumn(HistoryColumnID.Date) || HasColumn(HistoryColumnID.Time)) ? "('" + columns[ColumnConfig.GetIndex(HistoryColumnID.Date)] + " " + columns[ColumnConfig.GetIndex(HistoryColumnID.Time)] + "'), " :
+                // Date and time are joined with a space into one literal; a missing column takes its
+                // part of the fixed default timestamp used without either column.
+                sqlQuery += (HasColumn(HistoryColumnID.Date) || HasColumn(HistoryColumnID.Time)) ? "('" + (HasColumn(HistoryColumnID.Date) ? columns[ColumnConfig.GetIndex(HistoryColumnID.Date)] : "01.01.1904") + " " + (HasColumn(HistoryColumnID.Time) ? columns[ColumnConfig.GetIndex(HistoryColumnID.Time)] : "00:00:00.000") + "'), " :
                                                                                                     "(' 01.01.1904 00:00:00.000 '), ";
                 sqlQuery += (HasColumn(HistoryColumnID.SerialNo)) ? "('" + columns[ColumnConfig.GetIndex(HistoryColumnID.SerialNo)] + "')," : "(' '),";
                 sqlQuery += (HasColumn(HistoryColumnID.DutType)) ? "('" + columns[ColumnConfig.GetIndex(HistoryColumnID.DutType)] + "')," : "(' '),";

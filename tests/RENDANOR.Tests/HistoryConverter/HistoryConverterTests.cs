@@ -268,12 +268,16 @@ namespace RENDANOR.Tests.HistoryConverter
         }
 
         [Fact, MethodImpl(MethodImplOptions.NoInlining)]
-        public void AccessConversion_FollowsALayoutWithInfoBeforeCategory()
+        public void AccessConversion_FollowsALayoutWithInfoBeforeCategoryOrWithoutTime()
         {
             // [Action] gets the Info text also when the Info column comes first.
             var history = ConvertToAccess("infofirst", new[] { HistoryColumnID.Date, HistoryColumnID.Time, HistoryColumnID.Info, HistoryColumnID.Category },
                                           "01.02.2021;10:00:00.250;Undervoltage;ERROR");
             Assert.Equal(new object[] { "Undervoltage", "Undervoltage" }, new[] { "Action", "Errortext" }.Select(c => history.Value(0, c)));
+
+            // A layout with a date but no time column stores the date at midnight.
+            history = ConvertToAccess("dateonly", new[] { HistoryColumnID.Date, HistoryColumnID.Category, HistoryColumnID.Info }, "01.02.2021;ERROR;Undervoltage");
+            Assert.Equal(new DateTime(2021, 2, 1), history.Value(0, "Date_Time"));
         }
 
         [Fact]
