@@ -529,10 +529,11 @@ namespace RENDANOR.LTT.HistoryConverter.Converter
         {
             // The Info text, when present, replaces the Category value written to [Action];
             // otherwise an empty Category becomes a single space. It is read from values, as an
-            // Info column ahead of Category already holds the marker in columns.
+            // Info column ahead of Category already holds the marker in columns; its quotes are
+            // stripped here, as an Info column after Category has not been stripped yet.
             if (!(string.IsNullOrEmpty(values[ColumnConfig.GetIndex(HistoryColumnID.Info)])))
             {
-                columns[ColumnConfig.GetIndex(HistoryColumnID.Category)] = values[ColumnConfig.GetIndex(HistoryColumnID.Info)];
+                columns[ColumnConfig.GetIndex(HistoryColumnID.Category)] = values[ColumnConfig.GetIndex(HistoryColumnID.Info)].Replace("\"", "").Replace("'", "");
             }
             else if (string.IsNullOrEmpty(col))
             {

@@ -275,9 +275,10 @@ namespace RENDANOR.Tests.HistoryConverter
                                           "01.02.2021;10:00:00.250;Undervoltage;ERROR");
             Assert.Equal(new object[] { "Undervoltage", "Undervoltage" }, new[] { "Action", "Errortext" }.Select(c => history.Value(0, c)));
 
-            // A layout with a date but no time column stores the date at midnight.
-            history = ConvertToAccess("dateonly", new[] { HistoryColumnID.Date, HistoryColumnID.Category, HistoryColumnID.Info }, "01.02.2021;ERROR;Undervoltage");
-            Assert.Equal(new DateTime(2021, 2, 1), history.Value(0, "Date_Time"));
+            // A layout with a date but no time column stores the date at midnight; an Info text after
+            // Category loses its quote in [Action] as in Errortext.
+            history = ConvertToAccess("dateonly", new[] { HistoryColumnID.Date, HistoryColumnID.Category, HistoryColumnID.Info }, "01.02.2021;ERROR;Operator's note");
+            Assert.Equal(new object[] { new DateTime(2021, 2, 1), "Operators note", "Operators note" }, new[] { "Date_Time", "Action", "Errortext" }.Select(c => history.Value(0, c)));
         }
 
         [Fact]
