@@ -511,10 +511,10 @@ namespace RENDANOR.LTT.HistoryConverter.Converter
             else
             {
                 // A colon form keeps hours and minutes digits as integer and fraction, e.g.
-                // "12:30" becomes "12,30", parsed with the current culture's separator; it needs
+                // "12:30" becomes "12,30" with the current culture's separator; it needs
                 // at least one colon or space or parts[1] fails.
                 string[] parts = col.Split(':', ' ');
-                conv = System.Convert.ToDouble(parts[0] + "," + parts[1]);
+                conv = System.Convert.ToDouble(parts[0] + Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator + parts[1]);
             }
 
             columns[index] = System.Convert.ToString(conv);
