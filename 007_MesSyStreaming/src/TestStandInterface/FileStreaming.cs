@@ -127,7 +127,7 @@ namespace MesSyStreaming.TestStandInterface
 
         /// <summary>
         /// Frame layout: 129 channels plus one more 16-bit word, making 260 bytes. Then an 8-byte
-        /// timestamp at offset 260, then 2 CRC bytes at offsets 266 and 267. 260 + 8 + 2 = 268.
+        /// timestamp at offset 258, then 2 CRC bytes at offsets 266 and 267. 258 + 8 + 2 = 268.
         /// </summary>
         private const int numberOfAnalogChannel = 129;
         private const int NumberOfBytesSingleMessage = 268;
@@ -420,8 +420,8 @@ namespace MesSyStreaming.TestStandInterface
                 if (result == ReadSingleMessageResult.passed)
                 {
                     System.Array.Copy(SingleMessage, analogChannelData, AnalogDataChannelLength);
-                    // The timestamp starts right after the 260-byte channel block.
-                    System.Array.Copy(SingleMessage, 2 * (numberOfAnalogChannel + 1), TimestampBytes, 0, 8);
+                    // The timestamp starts right after the 258-byte channel block.
+                    System.Array.Copy(SingleMessage, 2 * numberOfAnalogChannel, TimestampBytes, 0, 8);
 
                     Timestamp = GetTimestamp(TimestampBytes);
                 }

@@ -1,9 +1,15 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using MesSyStreaming.TestStandInterface;
+using EventAggregator = RENDANOR.EventMessaging.EventAggregator;
+using EventAggregatorMessage = RENDANOR.EventMessaging.EventAggregatorMessage;
+using RENDANOR.EventMessaging.GenericSubscriber;
+using RENDANOR.EventMessaging.SubscriberManagement;
 using RENDANOR.Helper;
 using RENDANOR.TDMS.ReadWrite;
 using Xunit;
@@ -87,6 +93,40 @@ namespace RENDANOR.Tests.MesSyStreaming
             reader.GetProperty("Analog", "A0", "wf_start_time", out NationalInstruments.PrecisionDateTime startTime);
             Assert.Equal(start, startTime.DateTime);
             reader.CloseFile();
+        }
+
+        /// <summary>
+        /// MesSyStreaming's own publisher of the analog device, an internal class of that assembly.
+        /// </summary>
+        static IAutomatedPublisher AnalogStreamPublisher(EventAggregator aggregator, int port) =>
+            (IAutomatedPublisher)Activator.CreateInstance(Type.GetType("MesSyStreaming.TestStandInterface.AnalogStreamPublisher, MesSyStreaming", true), aggregator, "127.0.0.1", port);
+
+        [Fact]
+        public void AnalogStreamPublisher_PublishesEachRecordAsOneDataSetWithItsTime()
+        {
+            // Nothing is written here, but Dispose deletes the directory.
+            Directory.CreateDirectory(directory);
+            var device = new TcpListener(IPAddress.Loopback, 0);
+            device.Start();
+            int port = ((IPEndPoint)device.LocalEndpoint).Port;
+            var start = new DateTime(2024, 2, 2, 9, 0, 0, DateTimeKind.Utc);
+            var channel1 = new SubscribedAnalogChannel("127.0.0.1", port, 1, new TdmsFileDestination("Analog", "A1"));
+            var aggregator = new EventAggregator();
+            var received = new System.Collections.Concurrent.BlockingCollection<EventAggregatorMessage>();
+            aggregator.Subscribe<EventAggregatorMessage>(received.Add, new AnalogChannelSubscription(new List<SubscribedAnalogChannel> { channel1 }));
+            var publisher = AnalogStreamPublisher(aggregator, port);
+            publisher.Connect();
+            using (var client = device.AcceptTcpClient())
+            {
+                var records = Record(100, -5, start).Concat(Record(200, -6, start.AddMilliseconds(1))).ToArray();
+                client.GetStream().Write(records, 0, records.Length);
+                Assert.True(received.TryTake(out var message, 5000));
+                publisher.Disconnect();
+                device.Stop();
+
+                var analog = (AnalogDeviceMessage<short>)message;
+                Assert.Equal(new[] { start, start.AddMilliseconds(1) }, analog.Timestamps.Select(t => t.ToUniversalTime()));
+            }
         }
 
         [Fact]
