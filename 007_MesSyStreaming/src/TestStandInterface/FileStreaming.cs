@@ -126,8 +126,9 @@ namespace MesSyStreaming.TestStandInterface
         private const int ConnectionTimeout = 10000;//ms
 
         /// <summary>
-        /// Frame layout: 129 channels plus one more 16-bit word, making 260 bytes. Then an 8-byte
-        /// timestamp at offset 258, then 2 CRC bytes at offsets 266 and 267. 258 + 8 + 2 = 268.
+        /// Frame layout: 129 channels of 16 bits, the last one the debug channel, making 258 bytes.
+        /// Then an 8-byte timestamp at offset 258, then 2 CRC bytes at offsets 266 and 267.
+        /// 258 + 8 + 2 = 268.
         /// </summary>
         private const int numberOfAnalogChannel = 129;
         private const int NumberOfBytesSingleMessage = 268;
@@ -277,9 +278,7 @@ namespace MesSyStreaming.TestStandInterface
                     if (IsConnectedAndCanRead(tcpClient) && tcpClient.Available >= NumberOfBytesSingleMessage)
                     {
                         var analogChannels = ReadMessages(out List<DateTime> Timestamps);
-                        // Each frame adds 130 shorts, because the extra word is copied along with
-                        // the channels. With a divisor of 129 this count is not the number of
-                        // frames. Example: 2 frames give 260 shorts, and 260 / 129 = 2.
+                        // Each frame adds 129 shorts, so this is the number of frames.
                         var Datasets = (analogChannels.Count() / numberOfAnalogChannel);
 
                         EventAggregatorMessage message = new GenericSubscriber.AnalogDeviceMessage<short>(analogChannels, RENDANOR.TDMS.ReadWrite.TdmsSupportedDataTypes.Int16, Datasets, numberOfAnalogChannel, Timestamps, new TcpIpDevicePublicationDetails(Server, Port));
@@ -405,8 +404,8 @@ namespace MesSyStreaming.TestStandInterface
         {
             lock (Lock)
             {
-                // 2 * (129 + 1) = 260 bytes, the channel block including the extra word.
-                int AnalogDataChannelLength = 2 * (numberOfAnalogChannel + 1);
+                // 2 * 129 = 258 bytes, the channel block including the debug channel.
+                int AnalogDataChannelLength = 2 * numberOfAnalogChannel;
                 analogChannelData = new byte[AnalogDataChannelLength];
 
                 byte[] TimestampBytes = new byte[8];

@@ -126,6 +126,7 @@ namespace RENDANOR.Tests.MesSyStreaming
 
                 var analog = (AnalogDeviceMessage<short>)message;
                 Assert.Equal(new[] { start, start.AddMilliseconds(1) }, analog.Timestamps.Select(t => t.ToUniversalTime()));
+                Assert.Equal(new short[] { -5, -6 }, analog.GetChannelData(channel1));
             }
         }
 
