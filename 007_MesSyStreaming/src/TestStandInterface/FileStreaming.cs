@@ -267,7 +267,7 @@ namespace MesSyStreaming.TestStandInterface
             {
                 try
                 {
-                    // Throwing from here propagates out of the timer callback after logging.
+                    // A throw from here is logged, and the next tick tries again.
                     if (IsNotConnected(tcpClient))
                     {
                         throw new Exception("AnalogStreamPublisher: Publisher lost connection.");
@@ -295,7 +295,6 @@ namespace MesSyStreaming.TestStandInterface
                 catch (Exception ex)
                 {
                     Logger.Error(ex);
-                    throw;
                 }
             }
         }

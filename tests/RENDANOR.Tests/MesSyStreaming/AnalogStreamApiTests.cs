@@ -131,6 +131,24 @@ namespace RENDANOR.Tests.MesSyStreaming
         }
 
         [Fact]
+        public void AnalogStreamPublisher_KeepsTickingWhenTheDeviceIsNotConnected()
+        {
+            // Nothing is written here, but Dispose deletes the directory.
+            Directory.CreateDirectory(directory);
+            var device = new TcpListener(IPAddress.Loopback, 0);
+            device.Start();
+            int port = ((IPEndPoint)device.LocalEndpoint).Port;
+            device.Stop();
+            var publisher = AnalogStreamPublisher(new EventAggregator(), port);
+            // Nothing listens, so the connect fails with the timer already running.
+            Assert.ThrowsAny<Exception>(publisher.Connect);
+            for (int i = 0; i < 50 && publisher.GetPublisherTicks() < 2; i++) Thread.Sleep(100);
+            Assert.True(publisher.GetPublisherTicks() >= 2);
+            // Stops the timer; no termination byte goes out on a client that never connected.
+            try { publisher.Disconnect(); } catch (InvalidOperationException) { }
+        }
+
+        [Fact]
         public void Trace_GivesEmptyWaveformsWhenNothingWasTraced()
         {
             // Nothing is written here, but Dispose deletes the directory.

@@ -115,9 +115,8 @@ namespace MesSyStreaming.TestStandInterface
             catch (Exception e)
             {
                 Logger.Error(e);
-                // -1 flags the failure to the caller before the exception is rethrown.
+                // -1 flags the failure to the caller; the next tick tries again.
                 numberOfMessages = -1;
-                throw;
             }
         }
 
