@@ -23,6 +23,7 @@ using Thread = System.Threading.Thread;
 using OfficeOpenXml;
 using RENDANOR.LTT.ViewModels.Base;
 using RENDANOR.LTT.ViewModels.Dialogs;
+using RENDANOR.LTT.ViewModels.Dialogs.TestStationOverview;
 using RENDANOR.LTT.ViewModels.Main;
 using RENDANOR.LTT.ViewModels.TestGroup;
 using RENDANOR.LTT.ViewModels.TestStation;
@@ -163,6 +164,28 @@ namespace RENDANOR.Tests.Gui
             Assert.Contains(";LTT SW Version;;V", lines[2]);
             Assert.Contains(lines, x => x.Contains("ltt_test_config_20240305_140709.xml"));
             Assert.EndsWith(";" + LTT.Resources.Resources.TXT_RESET_TMP_ERROR_COUNTERS + " " + LTT.Resources.Resources.TXT_STATION + " 11 (21);;", lines.Last());
+        }
+
+        /// <summary>
+        /// Resetting the temporary counters in the station overview first saves them to the
+        /// temporary overview file.
+        /// </summary>
+        [Fact]
+        public void OverviewResetSavesTheTemporaryCounts()
+        {
+            using (var m = new LttConfigModel())
+            {
+                m.AddLimit(new Limit { Signal2DutType = new Signal2DutType { DutType = m.DutTypes.Single(), Signal = new Signal { Name = "SIG" } }, ErrorNumber = 60, Name = "L60" });
+                m.SaveChanges();
+            }
+            var station = Station1();
+            station.DutErrorData.Single(x => x.ErrorNumber == 60).IncrementErrorCount();
+            var overview = new TestStationOverViewModel(stations);
+            overview.ResetTempErrorCountersCommand.Command.Execute(null);
+            string tmp = new TestStationOverviewFileManager("").GetSavePathsForTemporaryOverview(stations).Single();
+            Assert.Contains("60; SIG @ L60; 1; ", File.ReadAllText(tmp));
+            Assert.Equal(0, station.GetTemporaryErrorCount(60));
+            overview.Dispose();
         }
 
         [Fact]

@@ -303,25 +303,25 @@ namespace RENDANOR.LTT.ViewModels.Dialogs.TestStationOverview
         /// <summary>
         /// Export writes whichever counters actualOverViewData currently shows, so the view is
         /// switched to total counts first, then to temporary counts. Afterwards it is switched back
-        /// to match the user's radio selection. Passing true writes only the global files.
+        /// to match the user's radio selection. Passing true writes only the temporary files.
         /// </summary>
         private void SaveOverview(bool onlyTemporary)
         {
-            actualOverViewData.ShowTotalErrorCounters();
-            var globalSavePaths = overViewFileManager.GetSavePathsForGlobalOverview(TestStations);
-            foreach (var filePath in globalSavePaths)
-            {
-                SaveOverview(filePath);
-            }
-
             if (!onlyTemporary)
             {
-                actualOverViewData.ShowTempErrorCounters();
-                var temporarySavePaths = overViewFileManager.GetSavePathsForTemporaryOverview(TestStations);
-                foreach (var filePath in temporarySavePaths)
+                actualOverViewData.ShowTotalErrorCounters();
+                var globalSavePaths = overViewFileManager.GetSavePathsForGlobalOverview(TestStations);
+                foreach (var filePath in globalSavePaths)
                 {
                     SaveOverview(filePath);
                 }
+            }
+
+            actualOverViewData.ShowTempErrorCounters();
+            var temporarySavePaths = overViewFileManager.GetSavePathsForTemporaryOverview(TestStations);
+            foreach (var filePath in temporarySavePaths)
+            {
+                SaveOverview(filePath);
             }
 
             // Restores the counter set the dialog was showing before the save. Without this, the
