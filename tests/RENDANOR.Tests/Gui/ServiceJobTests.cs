@@ -168,10 +168,10 @@ namespace RENDANOR.Tests.Gui
 
         /// <summary>
         /// Resetting the temporary counters in the station overview first saves them to the
-        /// temporary overview file.
+        /// temporary overview file. While a file is shown loaded, the reset is not offered.
         /// </summary>
         [Fact]
-        public void OverviewResetSavesTheTemporaryCounts()
+        public void OverviewResetSavesTheTemporaryCountsAndIsOffWhileAFileIsShown()
         {
             using (var m = new LttConfigModel())
             {
@@ -185,6 +185,12 @@ namespace RENDANOR.Tests.Gui
             string tmp = new TestStationOverviewFileManager("").GetSavePathsForTemporaryOverview(stations).Single();
             Assert.Contains("60; SIG @ L60; 1; ", File.ReadAllText(tmp));
             Assert.Equal(0, station.GetTemporaryErrorCount(60));
+
+            // That file shown loaded, the reset is not offered, as it would save the loaded stations.
+            ((DialogServiceMock)ServiceLocator.Resolve<IDialogService>()).PresetFileName = tmp;
+            overview.LoadCommand.Command.Execute(null);
+            Assert.True(overview.ShowLoadedErrCounts);
+            Assert.False(overview.ResetTempErrorCountersCommand.Command.CanExecute(null));
             overview.Dispose();
         }
 

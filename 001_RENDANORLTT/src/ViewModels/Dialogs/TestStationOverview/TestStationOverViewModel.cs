@@ -148,11 +148,13 @@ namespace RENDANOR.LTT.ViewModels.Dialogs.TestStationOverview
             {
                 if (resetTempErrorCountersCommand == null)
                 {
+                    // Disabled while a loaded overview is displayed, like saving, since the reset
+                    // saves first.
                     resetTempErrorCountersCommand = new UiCommand(Resources.Resources.TXT_RESET_TMP_ERROR_COUNTERS, new DelegateCommand(
                         param =>
                         {
                             ResetTempErrorCounters();
-                        }), UiCommandExecutionMode.SingleInvoke);
+                        }, param => !ShowLoadedErrCounts), UiCommandExecutionMode.SingleInvoke);
                 }
                 return resetTempErrorCountersCommand;
             }
