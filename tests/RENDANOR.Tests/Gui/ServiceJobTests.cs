@@ -168,7 +168,8 @@ namespace RENDANOR.Tests.Gui
 
         /// <summary>
         /// Resetting the temporary counters in the station overview first saves them to the
-        /// temporary overview file. While a file is shown loaded, the reset is not offered.
+        /// temporary overview file. While a file is shown loaded, the reset is not offered, and
+        /// the dialog closes also when the file holds other stations.
         /// </summary>
         [Fact]
         public void OverviewResetSavesTheTemporaryCountsAndIsOffWhileAFileIsShown()
@@ -186,8 +187,12 @@ namespace RENDANOR.Tests.Gui
             Assert.Contains("60; SIG @ L60; 1; ", File.ReadAllText(tmp));
             Assert.Equal(0, station.GetTemporaryErrorCount(60));
 
-            // That file shown loaded, the reset is not offered, as it would save the loaded stations.
-            ((DialogServiceMock)ServiceLocator.Resolve<IDialogService>()).PresetFileName = tmp;
+            // A file of two stations shown loaded, the reset is not offered, as it would save the
+            // loaded stations; the dialog still closes.
+            var two = new[] { station, station };
+            string file = Path.Combine(DataPath, "two.csv");
+            new TestStationOverviewFileManager("Q1").Export(two, new TestStationOverviewData(two, "Q1", false).Errors, file);
+            ((DialogServiceMock)ServiceLocator.Resolve<IDialogService>()).PresetFileName = file;
             overview.LoadCommand.Command.Execute(null);
             Assert.True(overview.ShowLoadedErrCounts);
             Assert.False(overview.ResetTempErrorCountersCommand.Command.CanExecute(null));

@@ -493,13 +493,13 @@ namespace RENDANOR.LTT.ViewModels.Dialogs.TestStationOverview
         }
 
         /// <summary>
-        /// Station cells are keyed "TestStation_0", "TestStation_1", … in TestStations order. The
-        /// check is true as soon as one station has a count above zero.
+        /// Station cells are keyed "TestStation_0", "TestStation_1", … in the order of the actual
+        /// stations. The check is true as soon as one station has a count above zero.
         /// </summary>
         private bool IsStationWithCounterGreaterThanZero(int selectedRowIndex)
         {
             int stationIndex = 0;
-            for (; stationIndex < TestStations.Count; stationIndex++)
+            for (; stationIndex < actualOverViewData.TestStations.Count; stationIndex++)
             {
                 if (
                     ((DutErrorViewModel)actualOverViewData.Errors[selectedRowIndex].GetExpandoValue("TestStation_" + stationIndex))
@@ -509,7 +509,7 @@ namespace RENDANOR.LTT.ViewModels.Dialogs.TestStationOverview
                 }
             }
 
-            return stationIndex < TestStations.Count;
+            return stationIndex < actualOverViewData.TestStations.Count;
         }
 
         /// <summary>
@@ -527,7 +527,7 @@ namespace RENDANOR.LTT.ViewModels.Dialogs.TestStationOverview
         {
             for (int rowIndex = 0; rowIndex < actualOverViewData.Errors.Count; rowIndex++)
             {
-                for (int stationIndex = 0; stationIndex < TestStations.Count; stationIndex++)
+                for (int stationIndex = 0; stationIndex < actualOverViewData.TestStations.Count; stationIndex++)
                 {
                     ((DutErrorViewModel)actualOverViewData.Errors[rowIndex].GetExpandoValue("TestStation_" + stationIndex)).ErrorCounterChangedToOne += ErrorCounterChangedToOne;
                 }
@@ -544,7 +544,7 @@ namespace RENDANOR.LTT.ViewModels.Dialogs.TestStationOverview
 
         private void DeregisterRow(int i)
         {
-            for (int stationIndex = 0; stationIndex < TestStations.Count; stationIndex++)
+            for (int stationIndex = 0; stationIndex < actualOverViewData.TestStations.Count; stationIndex++)
             {
                 ((DutErrorViewModel)actualOverViewData.Errors[i].GetExpandoValue("TestStation_" + stationIndex)).ErrorCounterChangedToOne -= ErrorCounterChangedToOne;
             }
