@@ -103,9 +103,10 @@ namespace RENDANOR.LTT
                 _logger.Info("Private Memory: {0:F2} MB", process.PrivateMemoryInBytes / 1024d / 1024d);
                 _logger.Info("Working Set: {0:F2} MB", process.WorkingSetInBytes / 1024d / 1024d);
 
-                // Checked after logging, so at least one sample is always written.
-                if (_cancelToken.IsCancellationRequested) break;
                 System.Threading.Thread.Sleep(intervalInSeconds * 1000);
+                // Checked after logging, so at least one sample is always written, and after the
+                // sleep, as stopping clears the logger.
+                if (_cancelToken.IsCancellationRequested) break;
             }
         }
     }

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Threading;
+using System.Threading.Tasks;
 using NLog;
 using NLog.Config;
 using NLog.Targets;
@@ -38,6 +40,20 @@ namespace RENDANOR.Tests.Gui
             Assert.True(File.Exists(Path.Combine(shipped, "..", "src", "Resources", "Skins",
                 main.GuiSettings.Skin, main.GuiSettings.Skin + ".xaml")));
             factory.Dispose();
+        }
+
+        /// <summary>
+        /// The CPU and memory watch, stopped while it sleeps between two samples, ends without an
+        /// error.
+        /// </summary>
+        [Fact]
+        public async Task ProcessLoggerStoppedBetweenSamplesEnds()
+        {
+            var watch = new RENDANOR.LTT.ProcessLogger();
+            Task run = watch.StartAsync(1);
+            Thread.Sleep(500);
+            watch.StopAsync();
+            await run;
         }
     }
 }
