@@ -33,6 +33,24 @@ namespace RENDANOR.Tests.Gui
         // Before the test methods are compiled: they name classes whose fields are WPF types.
         public ViewModelJobTests() => WpfShell.Register();
 
+        /// <summary>
+        /// A UI thread's synchronisation context as async void uses it: posted work waits until
+        /// RunUntilError runs it, which returns the first error thrown.
+        /// </summary>
+        sealed class UiThread : System.Threading.SynchronizationContext
+        {
+            readonly System.Collections.Concurrent.BlockingCollection<Action> posts = new System.Collections.Concurrent.BlockingCollection<Action>();
+
+            public override void Post(System.Threading.SendOrPostCallback d, object state) => posts.Add(() => d(state));
+
+            public Exception RunUntilError()
+            {
+                while (posts.TryTake(out Action next, 60000))
+                    try { next(); } catch (Exception e) { return e; }
+                return null;
+            }
+        }
+
         static ConfigDb ShippedConfig()
         {
             Config.GlobalConfigTests.InstallShippedConfig();
@@ -114,6 +132,19 @@ namespace RENDANOR.Tests.Gui
                     Assert.True(restart.Wait(60000));
                     Assert.Equal("[StationGlobals]\r\n", File.ReadAllText(ini));
                     Assert.Single(Directory.GetFiles(safety, "*_ImportBackup_*.zip"));
+
+                    // An archive that is no zip: the import fails, the dialog is no longer busy and
+                    // the error goes to the UI thread, whose handler reports it.
+                    Directory.Delete(safety, true);
+                    File.WriteAllText(Path.Combine(work, "bad.zip"), "no zip");
+                    vm.ImportPath = Path.Combine(work, "bad.zip");
+                    var ui = new UiThread();
+                    var before = System.Threading.SynchronizationContext.Current;
+                    System.Threading.SynchronizationContext.SetSynchronizationContext(ui);
+                    vm.ImportCommand.Execute(null);
+                    System.Threading.SynchronizationContext.SetSynchronizationContext(before);
+                    Assert.IsType<InvalidDataException>(ui.RunUntilError());
+                    Assert.False(vm.IsBusy);
                 }
                 finally
                 {

@@ -481,18 +481,25 @@ namespace RENDANOR.LTT.ViewModels.Dialogs.ConfigurationManager
                   false);
             if (result.HasValue && result.Value)
             {
-                IsBusy = true;
-                await Task.Run(() =>
+                try
                 {
-                    // The current settings are backed up to a new zip under ExePath\backup before
-                    // the import overwrites them.
-                    var backUpPath = Path.Combine(Config.GlobalConfig.ExePath, "backup", ConfigManager.GetNewOutputDirectoryName("ImportBackup") + ".zip");
-                    Directory.CreateDirectory(Path.GetDirectoryName(backUpPath));
-                    _configManager.CreateBackup(backUpPath);
-                    _configManager.ImportConfig(ImportPath);
-                });
-                // Only reached if both the backup and the import completed without throwing.
-                RequestRestartApplication?.Invoke();
+                    IsBusy = true;
+                    await Task.Run(() =>
+                    {
+                        // The current settings are backed up to a new zip under ExePath\backup
+                        // before the import overwrites them.
+                        var backUpPath = Path.Combine(Config.GlobalConfig.ExePath, "backup", ConfigManager.GetNewOutputDirectoryName("ImportBackup") + ".zip");
+                        Directory.CreateDirectory(Path.GetDirectoryName(backUpPath));
+                        _configManager.CreateBackup(backUpPath);
+                        _configManager.ImportConfig(ImportPath);
+                    });
+                    // Only reached if both the backup and the import completed without throwing.
+                    RequestRestartApplication?.Invoke();
+                }
+                finally
+                {
+                    IsBusy = false;
+                }
             }
         }
 
