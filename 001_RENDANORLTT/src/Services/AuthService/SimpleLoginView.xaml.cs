@@ -11,7 +11,7 @@ namespace RENDANOR.LTT.Services.AuthService
     /// </summary>
     public partial class SimpleLoginView : CustomWindowControl, INotifyPropertyChanged
     {
-        private string correctPassword = "rendanor";
+        private string correctPassword = System.Configuration.ConfigurationManager.AppSettings["AdminPassword"];
 
         /// <summary>
         /// False only while a non-empty wrong password is typed, so an empty box shows no error.
