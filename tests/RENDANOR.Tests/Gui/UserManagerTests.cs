@@ -1,7 +1,15 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
 using RENDANOR.Common;
+using RENDANOR.LTT.Services;
 using RENDANOR.LTT.Services.AuthService;
+using RENDANOR.LTT.Services.DialogService;
+using RENDANOR.LTT.ViewModels.Base;
+using RENDANOR.Tests.HistoryConverter;
 using Xunit;
 
 namespace RENDANOR.Tests.Gui
@@ -11,6 +19,9 @@ namespace RENDANOR.Tests.Gui
     /// </summary>
     public class UserManagerTests
     {
+        // Before the test methods are compiled: the dialog's view model has fields of WPF types.
+        public UserManagerTests() => WpfShell.Register();
+
         private static UserConfig Config(bool withManager)
         {
             var admin = new Role("Admin");
@@ -22,6 +33,24 @@ namespace RENDANOR.Tests.Gui
             config.Users.Add(new User { Name = "alice", Role = "Admin" });
             config.Users.Add(new User { Name = "bob", Role = "Operator" });
             return config;
+        }
+
+        // AuthService looks up the machine's accounts through System.DirectoryServices.AccountManagement,
+        // which Mono lacks; this one serves the configuration it is given.
+        class ConfiguredAuth : IAuthService
+        {
+            public ConfiguredAuth() => Manager = new UserManager(Configuration, null);
+            public UserManager Manager { get; }
+            public UserConfig Configuration { get; } = Config(true);
+            public event EventHandler UserChanged { add { } remove { } }
+            public bool IsAdvSecurityEnabled => true;
+            public User LoggedInUser => Configuration.Users[0];
+            public bool CheckPrivilege(UserPrivileges privilege) => true;
+            public bool Login() => true;
+            public void Logout() { }
+            public void Reset() { }
+            public void LoadConfiguration() { }
+            public Task<IList<string>> GetAllUsersAsync() => Task.FromResult<IList<string>>(new List<string> { "alice", "bob" });
         }
 
         [Fact]
@@ -46,6 +75,26 @@ namespace RENDANOR.Tests.Gui
             Assert.Equal(2, target.Users.Count);
             Assert.True(target.UserHasPrivilege(target.Users[0], UserPrivileges.AllowUserManagement));
             Directory.Delete(dir, true);
+        }
+
+        /// <summary>
+        /// The user management dialog on the configuration of the auth service.
+        /// </summary>
+        [Fact]
+        public void UserManagementDialogEditsUsersAndRoles()
+        {
+            typeof(ViewModelBase).GetField("_isInDesignMode", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, (bool?)false);
+            ServiceLocator.RegisterSingleton<IDialogService, DialogServiceMock>();
+            ServiceLocator.RegisterSingleton<IAuthService, ConfiguredAuth>();
+            var vm = new UserManagementViewModel();
+
+            // A new user without a role yet does not stop an unused role from being deleted.
+            vm.CurrentUser = vm.Users.Single(x => x.Name == "bob");
+            vm.DeleteUserCommand.Execute(null);
+            vm.AddUserCommand.Execute(null);
+            vm.CurrentRole = vm.Roles.Single(x => x.Name == "Operator");
+            vm.DeleteRoleCommand.Execute(null);
+            Assert.Equal(new[] { "Admin" }, vm.Roles.Select(x => x.Name));
         }
     }
 }

@@ -191,7 +191,7 @@ namespace RENDANOR.LTT.Services.AuthService
             {
                 // A role still assigned to any user cannot be removed, so no user is left pointing
                 // to a missing role.
-                if (Users.Any(x => x.Role.Equals(CurrentRole.Name)))
+                if (Users.Any(x => x.Role == CurrentRole.Name))
                 {
                     DialogService.ShowErrorMessage(Resources.Resources.TXT_ROLE_DEL_NOT_ALLOWED);
                     return;
