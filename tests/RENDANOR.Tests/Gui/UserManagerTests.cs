@@ -86,6 +86,7 @@ namespace RENDANOR.Tests.Gui
             typeof(ViewModelBase).GetField("_isInDesignMode", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, (bool?)false);
             ServiceLocator.RegisterSingleton<IDialogService, DialogServiceMock>();
             ServiceLocator.RegisterSingleton<IAuthService, ConfiguredAuth>();
+            var config = ServiceLocator.Resolve<IAuthService>().Configuration;
             var vm = new UserManagementViewModel();
 
             // A new user without a role yet does not stop an unused role from being deleted.
@@ -95,6 +96,12 @@ namespace RENDANOR.Tests.Gui
             vm.CurrentRole = vm.Roles.Single(x => x.Name == "Operator");
             vm.DeleteRoleCommand.Execute(null);
             Assert.Equal(new[] { "Admin" }, vm.Roles.Select(x => x.Name));
+
+            // Nobody left who may manage users: the apply is refused and the configuration stays.
+            vm.CurrentUser = vm.Users.Single(x => x.Name == "alice");
+            vm.DeleteUserCommand.Execute(null);
+            Assert.False(vm.OnApply());
+            Assert.Equal(new[] { "alice:Admin", "bob:Operator" }, config.Users.Select(x => x.Name + ":" + x.Role));
         }
     }
 }

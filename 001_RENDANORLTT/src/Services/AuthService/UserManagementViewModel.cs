@@ -287,13 +287,13 @@ namespace RENDANOR.LTT.Services.AuthService
             // Cleanup runs before validation so that removed entries cannot count toward the
             // required user manager.
             RemoveInvalidEntries();
-            // The configuration is written before the check, so a rejected apply still leaves the
-            // edited lists in _userConfig, though they are not saved.
-            _userConfig.Users = Users.ToList();
-            _userConfig.Roles = Roles.ToList();
 
             if (IsValidConfiguration)
             {
+                // Only a valid configuration replaces the lists in _userConfig; a rejected apply
+                // leaves them as they were.
+                _userConfig.Users = Users.ToList();
+                _userConfig.Roles = Roles.ToList();
                 _userManager.SaveUserConfig();
 
                 return base.OnApply();
