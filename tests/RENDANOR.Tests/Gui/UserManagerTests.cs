@@ -97,11 +97,14 @@ namespace RENDANOR.Tests.Gui
             vm.DeleteRoleCommand.Execute(null);
             Assert.Equal(new[] { "Admin" }, vm.Roles.Select(x => x.Name));
 
-            // Nobody left who may manage users: the apply is refused and the configuration stays.
+            // Nobody left who may manage users: the apply is refused and the configuration (which
+            // Export writes) stays as it was, also the privileges of its roles.
             vm.CurrentUser = vm.Users.Single(x => x.Name == "alice");
             vm.DeleteUserCommand.Execute(null);
+            vm.Roles[0].Privileges.Single(x => x.Name == UserPrivileges.AllowCloseGUI).Value = false;
             Assert.False(vm.OnApply());
             Assert.Equal(new[] { "alice:Admin", "bob:Operator" }, config.Users.Select(x => x.Name + ":" + x.Role));
+            Assert.True(config.UserHasPrivilege(config.Users[0], UserPrivileges.AllowCloseGUI));
         }
     }
 }

@@ -68,8 +68,8 @@ namespace RENDANOR.LTT.Services.AuthService
             _userManager = ServiceLocator.Resolve<IAuthService>().Manager;
             _userConfig = ServiceLocator.Resolve<IAuthService>().Configuration;
 
-            Users = new ObservableCollection<User>(_userConfig.Users);
-            Roles = new ObservableCollection<Role>(_userConfig.Roles);
+            Users = new ObservableCollection<User>(_userConfig.Users.Select(x => new User { Name = x.Name, Role = x.Role }));
+            Roles = new ObservableCollection<Role>(_userConfig.Roles.Select(x => new Role { Name = x.Name, Privileges = x.Privileges.Select(y => new UserPrivilege { Name = y.Name, Value = y.Value }).ToList() }));
 
             IsBusy = true;
 
@@ -269,8 +269,8 @@ namespace RENDANOR.LTT.Services.AuthService
                     _userManager.ImportUserConfig(filePath);
                     // Import replaces the configuration behind the manager, so both collections
                     // are rebuilt from it and any unsaved edits in the dialog are dropped.
-                    Users = new ObservableCollection<User>(_userConfig.Users);
-                    Roles = new ObservableCollection<Role>(_userConfig.Roles);
+                    Users = new ObservableCollection<User>(_userConfig.Users.Select(x => new User { Name = x.Name, Role = x.Role }));
+                    Roles = new ObservableCollection<Role>(_userConfig.Roles.Select(x => new Role { Name = x.Name, Privileges = x.Privileges.Select(y => new UserPrivilege { Name = y.Name, Value = y.Value }).ToList() }));
                     // The collections are new instances, so bindings must be told to pick them up.
                     OnPropertyChanged("Users");
                     OnPropertyChanged("Roles");
