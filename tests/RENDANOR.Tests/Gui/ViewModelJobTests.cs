@@ -292,6 +292,21 @@ namespace RENDANOR.Tests.Gui
             }
         }
 
+        /// <summary>
+        /// Each table of conflicting limits is headed by the DUT type it belongs to.
+        /// </summary>
+        [Fact]
+        public void LimitGeneratorInfoHeadsEachTableWithItsDutType()
+        {
+            typeof(ViewModelBase).GetField("_isInDesignMode", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, (bool?)false);
+            var info = new LimitGeneratorInfo { DutType = new DutType { Name = "T1" } };
+            info.GeneratedErrorNumbers.Add(100);
+            info.ConflictingSignals.Add(new Signal { Name = "S1" });
+            info.ConflictingLimits.Add(new Limit { ErrorNumber = 100, Name = "Max" });
+            var vm = new LimitGeneratorInfoViewModel(new[] { info }.ToList());
+            Assert.Equal(RENDANOR.LTT.Resources.Resources.TXT_DUT_TYPE + ": T1", vm.ListData.Single().HeaderText);
+        }
+
         [Fact]
         public void CommandRegistryClearEmptiesTheContextMenu()
         {

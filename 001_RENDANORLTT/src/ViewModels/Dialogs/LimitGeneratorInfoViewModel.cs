@@ -45,7 +45,7 @@ namespace RENDANOR.LTT.ViewModels.Dialogs
                 // must line up with columnNames and columnDataTypes.
                 listData.Data = CreateDataTable(columnNames, columnDataTypes);
                 listData.Data = FillDataTable(listData.Data, rowsData);
-                listData.HeaderText = $"{Resources.Resources.TXT_DUT_TYPE}:";
+                listData.HeaderText = $"{Resources.Resources.TXT_DUT_TYPE}: {limitGeneratorInfo.DutType.Name}";
 
                 this.ListData.Add(listData);
             }
