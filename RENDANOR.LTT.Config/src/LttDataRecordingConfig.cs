@@ -65,6 +65,10 @@ namespace RENDANOR.LTT.Config
         /// </summary>
         [XmlArrayItem("ID")]
         public HashSet<int> Limits { get; set; } = new HashSet<int>();
+        /// <summary>
+        /// Set once a choice of Limits has been applied; an empty Limits is then kept as chosen.
+        /// </summary>
+        public bool LimitsChosen { get; set; }
         [XmlArrayItem("Measurement")]
         public List<RecordedMeasurement> Measurements { get; set; } = new List<RecordedMeasurement>();
 

@@ -293,6 +293,29 @@ namespace RENDANOR.Tests.Gui
         }
 
         /// <summary>
+        /// The shipped settings open with the error numbers from 50 on selected; once all are
+        /// deselected and applied, the dialog opens again with none selected.
+        /// </summary>
+        [Fact]
+        public void RecordingKeepsAnAppliedEmptySelection()
+        {
+            typeof(ViewModelBase).GetField("_isInDesignMode", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, (bool?)false);
+            using (ShippedConfig())
+            {
+                using (var m = new LttConfigModel())
+                {
+                    m.Limits.Add(new Limit { Signal2DutType = new Signal2DutType { DutType = new DutType { Name = "A" }, Signal = new Signal { Name = "S1" } }, ErrorNumber = 120, Name = "Max" });
+                    m.SaveChanges();
+                }
+                var vm = new DataRecordingConfigViewModel(false);
+                Assert.True(vm.Limits.Single().IsSelected);
+                vm.Limits.Single().IsSelected = false;
+                vm.OnApply();
+                Assert.False(new DataRecordingConfigViewModel(false).Limits.Single().IsSelected);
+            }
+        }
+
+        /// <summary>
         /// Each table of conflicting limits is headed by the DUT type it belongs to.
         /// </summary>
         [Fact]

@@ -453,9 +453,9 @@ namespace RENDANOR.LTT.ViewModels.Dialogs
             List<SimpleLimitViewModel> allPossibleErrors = possibleLimits.Distinct(new CompareLimitsByErrorNumber()).ToList();
 
 
-            // An empty or missing limit set is seeded with every error number of 50 or above.
-            // Numbers below 50 are treated as outputs and left out.
-            if (Config.Limits is null || Config.Limits.Count == 0)
+            // An empty or missing limit set is seeded with every error number of 50 or above,
+            // unless a choice has been applied. Numbers below 50 are treated as outputs and left out.
+            if (Config.Limits is null || (Config.Limits.Count == 0 && !Config.LimitsChosen))
             {
                 // don't record measurements identified as outputs by their bitnumbers
                 Config.Limits = new HashSet<int>(allPossibleErrors.Select(x => x.ErrorNumber).Where(x => x >= MainViewModel.SYSTEM_ERROR_RANGE));
@@ -517,6 +517,7 @@ namespace RENDANOR.LTT.ViewModels.Dialogs
 
             // update Config with limit nummers
             Config.Limits = new HashSet<int>(uniqueSelectedLimits.Select(x => x.ErrorNumber));
+            Config.LimitsChosen = true;
 
             // remove empty lines in uniqueLimits - which are duplicates for each DutType of MTF
             var uniqueLimits = uniqueSelectedLimits.Distinct(new CompareLimitsByErrorNumber());
