@@ -24,6 +24,7 @@ using OfficeOpenXml;
 using RENDANOR.LTT.ViewModels.Base;
 using RENDANOR.LTT.ViewModels.Dialogs;
 using RENDANOR.LTT.ViewModels.Dialogs.TestStationOverview;
+using RENDANOR.LTT.ViewModels.Dialogs.TestStationConfig;
 using RENDANOR.LTT.ViewModels.Main;
 using RENDANOR.LTT.ViewModels.TestGroup;
 using RENDANOR.LTT.ViewModels.TestStation;
@@ -81,6 +82,27 @@ namespace RENDANOR.Tests.Gui
         public class NoViews : IWindowViewModelMappings
         {
             public Type GetWindowTypeFromViewModelType(Type viewModelType) => null;
+        }
+
+        /// <summary>
+        /// A dialog service that confirms every dialog; a project dialog that lists project Q1
+        /// deletes it. A proxy, as a class naming the service's WPF types cannot be loaded here.
+        /// </summary>
+        class DialogsDeletingQ1 : System.Runtime.Remoting.Proxies.RealProxy
+        {
+            public DialogsDeletingQ1() : base(typeof(IDialogService)) { }
+
+            public override System.Runtime.Remoting.Messaging.IMessage Invoke(System.Runtime.Remoting.Messaging.IMessage message)
+            {
+                var call = (System.Runtime.Remoting.Messaging.IMethodCallMessage)message;
+                if (call.ArgCount > 1 && call.Args[1] is ProjectIdsConfigViewModel projects && projects.Items.Any(x => x.ItemName == "Q1"))
+                {
+                    projects.SelectedItems.Add(projects.Items.Single(x => x.ItemName == "Q1"));
+                    projects.DeleteSelectedItems();
+                }
+                object result = ((MethodInfo)call.MethodBase).ReturnType == typeof(bool?) ? (object)true : null;
+                return new System.Runtime.Remoting.Messaging.ReturnMessage(result, null, 0, call.LogicalCallContext, call);
+            }
         }
 
         TestStationViewModel Station1()
@@ -370,6 +392,31 @@ namespace RENDANOR.Tests.Gui
                 dbService.ExecuteNonQuery("DROP DATABASE IF EXISTS `" + measDb + "`");
                 dbService.Disconnect();
             }
+        }
+
+        /// <summary>
+        /// A project deleted in the first of two runs of the project dialog has its CSV data
+        /// deleted when the station configuration is applied.
+        /// </summary>
+        [Fact]
+        public void ProjectDeletedInAnEarlierProjectDialogRunLosesItsDataOnApply()
+        {
+            var station = Station1();
+            var csv = new MesDatCsvModel();
+            csv.Initialize(GlobalConfig.MainConfig.Paths.DataLogsBasePath, ModelDirection.Writer);
+            csv.CreateTestContainer(new TestContainerSpec { ProjectID = "Q1", TestOrderID = "O1", DutType = "T1", DutName = "D1" }, false);
+            // The empty entry as the program names it at start.
+            LttConfigModel.NoValueString = LTT.Resources.Resources.TXT_NONE1;
+            var registrations = (System.Collections.IDictionary)typeof(ServiceLocator).GetField("registrations", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            var registration = registrations[typeof(IDialogService)];
+            registration.GetType().GetField("Instance").SetValue(registration, new DialogsDeletingQ1().GetTransparentProxy());
+            using (var config = new TestStationConfigViewModel(stations, new TestGroupCollection { new TestGroupViewModel(0, station.TestGroup.TestGroupId, stations, null) }))
+            {
+                config.ConfigProjectIdsCommand.Execute(null);
+                config.ConfigProjectIdsCommand.Execute(null);
+                Assert.True(config.OnApply());
+            }
+            Assert.Empty(Directory.GetFiles(GlobalConfig.MainConfig.Paths.DataLogsBasePath, "*.csv", SearchOption.AllDirectories));
         }
 
         [Fact]

@@ -699,11 +699,9 @@ namespace RENDANOR.LTT.ViewModels.Dialogs.TestStationConfig
 																			Resources.Resources.TXT_PROJECT_MANAGER);
 			ProjectIdsConfigViewModel viewModel = new ProjectIdsConfigViewModel(ProjectIdsContainer.ItemsListNoItemOnTop, displayData);
 			bool? result = ServiceLocator.Resolve<IDialogService>().ShowDialog(this, viewModel);
-			// The dictionary is rebuilt each time, so only the deletions from the latest run of
-			// this dialog remain queued. Dictionary.Add throws if a key occurs twice, so
-			// ItemsToRemove must not reuse a DeleteOptions key already taken by
-			// TestOrdersToRemove.
-			testOrderDeleteData = new Dictionary<DeleteOptions, List<TestOrder>>();
+			// The deletions of every run of this dialog stay queued until apply. Dictionary.Add
+			// throws if a key occurs twice, so ItemsToRemove must not reuse a DeleteOptions key
+			// already taken by TestOrdersToRemove.
 			foreach (var pair in viewModel.TestOrdersToRemove)
 			{
 				DeleteOptions options = pair.Key;
@@ -768,7 +766,7 @@ namespace RENDANOR.LTT.ViewModels.Dialogs.TestStationConfig
 
 		private Dictionary<DeleteOptions, List<TestOrder>> testOrderDeleteData = new Dictionary<DeleteOptions, List<TestOrder>>();
 		/// <summary>
-		/// Unlike testOrderDeleteData, this dictionary is never reset. Entries accumulate across
+		/// Like testOrderDeleteData, this dictionary is never reset. Entries accumulate across
 		/// repeated DUT dialogs, and a second run with an equal DeleteOptions key throws in Add.
 		/// </summary>
 		private Dictionary<DeleteOptions, List<DUT>> dutDeleteData = new Dictionary<DeleteOptions, List<DUT>>();
