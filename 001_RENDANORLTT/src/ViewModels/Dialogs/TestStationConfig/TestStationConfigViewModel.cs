@@ -536,8 +536,8 @@ namespace RENDANOR.LTT.ViewModels.Dialogs.TestStationConfig
 		}
 
 		/// <summary>
-		/// Swapping DUT and cable keeps cable ids and vibration axes in place, unlike SwapDut. Both
-		/// commands trigger the opposite action to their names.
+		/// Cable id and vibration axis belong to the test order, so swapping the orders moves them
+		/// with the DUT. SwapDut swaps them back, so with it they stay at their stations.
 		/// </summary>
 		private void SwapDutAndCable()
 		{
