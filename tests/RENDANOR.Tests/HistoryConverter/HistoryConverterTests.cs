@@ -196,8 +196,6 @@ namespace RENDANOR.Tests.HistoryConverter
         {
             var config = new LttHistoryColumnConfig();
             config.CreateDefaultConfiguration();
-            ConfigFile.Save(Path.Combine(_dir, "default.xml"), config);
-            HistoryConversionBase.LoadColumnConfiguration(Path.Combine(_dir, "default.xml"));
             var values = new Dictionary<HistoryColumnID, string>
             {
                 [HistoryColumnID.Date] = "01.02.2021", [HistoryColumnID.Time] = "10:00:00.250", [HistoryColumnID.Station] = "3",
@@ -209,27 +207,7 @@ namespace RENDANOR.Tests.HistoryConverter
             string file = WriteHis("P1__O7__S3__DUT1__T1__a.his", string.Join(";", config.ColumnDefinitions.Select(c => c.ColumnName)),
                                    row("Undervoltage"), row("Disabled: undervoltage"), row("Overvoltage"));
 
-            // Convert's CreateDbFile cannot be compiled under Mono (its WindowsBase lacks Dispatcher.Invoke(Action)):
-            // the catalog is created as there, the steps after it are the converter's.
-            string mdb = Path.Combine(_dir, "P1__O7__S3__DUT1__T1.mdb");
-            var catalog = new ADOX.Catalog();
-            catalog.Create("Provider=Microsoft.ACE.OLEDB.12.0;Data Source=" + mdb + ";");
-            var converter = new HistoryToAccessConverter();
-            var worker = new BackgroundWorker { WorkerSupportsCancellation = true };
-            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
-            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
-            try
-            {
-                Call(converter, "CreateTable", catalog, worker);
-                Call(converter, "CreateErrorListView", catalog, catalog.ActiveConnection);
-                Call(converter, "AddHistoryDataToAccess", File.ReadAllText(file).Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries), catalog.ActiveConnection, worker);
-            }
-            finally
-            {
-                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
-            }
-
-            var database = AccessEngine.Database.Find(mdb);
+            var database = ConvertToAccess("P1__O7__S3__DUT1__T1", config, File.ReadAllText(file).Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries));
             var history = database.Tables["History"];
             Assert.Equal(24, history.Columns.Count);
             Assert.Equal(2, history.Rows.Count);
@@ -242,10 +220,11 @@ namespace RENDANOR.Tests.HistoryConverter
             Assert.StartsWith("SELECT HISTORY.Errortext", database.Views["Create Error List"]);
         }
 
-        // One row converted into Access under a layout of the given columns, as in the test above.
-        AccessEngine.TableData ConvertToAccess(string name, HistoryColumnID[] layout, string row)
+        // The history lines converted into Access under the column configuration. Convert's CreateDbFile
+        // cannot be compiled under Mono (its WindowsBase lacks Dispatcher.Invoke(Action)): the catalog is
+        // created as there, the steps after it are the converter's.
+        AccessEngine.Database ConvertToAccess(string name, LttHistoryColumnConfig config, params string[] lines)
         {
-            var config = new LttHistoryColumnConfig { ColumnDefinitions = layout.Select(id => new HistoryColumnDefinition { ID = id, ColumnName = id.ToString() }).ToList() };
             ConfigFile.Save(Path.Combine(_dir, name + ".xml"), config);
             HistoryConversionBase.LoadColumnConfiguration(Path.Combine(_dir, name + ".xml"));
             string mdb = Path.Combine(_dir, name + ".mdb");
@@ -258,14 +237,20 @@ namespace RENDANOR.Tests.HistoryConverter
             try
             {
                 Call(converter, "CreateTable", catalog, worker);
-                Call(converter, "AddHistoryDataToAccess", new[] { string.Join(";", layout), row }, catalog.ActiveConnection, worker);
+                Call(converter, "CreateErrorListView", catalog, catalog.ActiveConnection);
+                Call(converter, "AddHistoryDataToAccess", lines, catalog.ActiveConnection, worker);
             }
             finally
             {
                 System.Threading.Thread.CurrentThread.CurrentCulture = culture;
             }
-            return AccessEngine.Database.Find(mdb).Tables["History"];
+            return AccessEngine.Database.Find(mdb);
         }
+
+        // One row under a layout of the given columns.
+        AccessEngine.TableData ConvertToAccess(string name, HistoryColumnID[] layout, string row) =>
+            ConvertToAccess(name, new LttHistoryColumnConfig { ColumnDefinitions = layout.Select(id => new HistoryColumnDefinition { ID = id, ColumnName = id.ToString() }).ToList() },
+                            string.Join(";", layout), row).Tables["History"];
 
         [Fact, MethodImpl(MethodImplOptions.NoInlining)]
         public void AccessConversion_FollowsALayoutWithInfoBeforeCategoryOrWithoutTime()
