@@ -86,21 +86,26 @@ namespace RENDANOR.Tests.Gui
 
         /// <summary>
         /// A dialog service that confirms every dialog; a project dialog that lists project Q1
-        /// deletes it. A proxy, as a class naming the service's WPF types cannot be loaded here.
+        /// deletes it and ends with the given result. A proxy, as a class naming the service's WPF
+        /// types cannot be loaded here.
         /// </summary>
         class DialogsDeletingQ1 : System.Runtime.Remoting.Proxies.RealProxy
         {
-            public DialogsDeletingQ1() : base(typeof(IDialogService)) { }
+            readonly bool projectDialogResult;
+
+            public DialogsDeletingQ1(bool projectDialogResult) : base(typeof(IDialogService)) { this.projectDialogResult = projectDialogResult; }
 
             public override System.Runtime.Remoting.Messaging.IMessage Invoke(System.Runtime.Remoting.Messaging.IMessage message)
             {
                 var call = (System.Runtime.Remoting.Messaging.IMethodCallMessage)message;
+                bool confirmed = true;
                 if (call.ArgCount > 1 && call.Args[1] is ProjectIdsConfigViewModel projects && projects.Items.Any(x => x.ItemName == "Q1"))
                 {
                     projects.SelectedItems.Add(projects.Items.Single(x => x.ItemName == "Q1"));
                     projects.DeleteSelectedItems();
+                    confirmed = projectDialogResult;
                 }
-                object result = ((MethodInfo)call.MethodBase).ReturnType == typeof(bool?) ? (object)true : null;
+                object result = ((MethodInfo)call.MethodBase).ReturnType == typeof(bool?) ? (object)confirmed : null;
                 return new System.Runtime.Remoting.Messaging.ReturnMessage(result, null, 0, call.LogicalCallContext, call);
             }
         }
@@ -395,11 +400,10 @@ namespace RENDANOR.Tests.Gui
         }
 
         /// <summary>
-        /// A project deleted in the first of two runs of the project dialog has its CSV data
-        /// deleted when the station configuration is applied.
+        /// The station configuration of station 1, whose project Q1 has CSV data, with project
+        /// dialogs that delete Q1 and end with the given result.
         /// </summary>
-        [Fact]
-        public void ProjectDeletedInAnEarlierProjectDialogRunLosesItsDataOnApply()
+        TestStationConfigViewModel ConfigWithQ1Data(bool projectDialogResult)
         {
             var station = Station1();
             var csv = new MesDatCsvModel();
@@ -409,14 +413,39 @@ namespace RENDANOR.Tests.Gui
             LttConfigModel.NoValueString = LTT.Resources.Resources.TXT_NONE1;
             var registrations = (System.Collections.IDictionary)typeof(ServiceLocator).GetField("registrations", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
             var registration = registrations[typeof(IDialogService)];
-            registration.GetType().GetField("Instance").SetValue(registration, new DialogsDeletingQ1().GetTransparentProxy());
-            using (var config = new TestStationConfigViewModel(stations, new TestGroupCollection { new TestGroupViewModel(0, station.TestGroup.TestGroupId, stations, null) }))
+            registration.GetType().GetField("Instance").SetValue(registration, new DialogsDeletingQ1(projectDialogResult).GetTransparentProxy());
+            return new TestStationConfigViewModel(stations, new TestGroupCollection { new TestGroupViewModel(0, station.TestGroup.TestGroupId, stations, null) });
+        }
+
+        /// <summary>
+        /// A project deleted in the first of two runs of the project dialog has its CSV data
+        /// deleted when the station configuration is applied.
+        /// </summary>
+        [Fact]
+        public void ProjectDeletedInAnEarlierProjectDialogRunLosesItsDataOnApply()
+        {
+            using (var config = ConfigWithQ1Data(true))
             {
                 config.ConfigProjectIdsCommand.Execute(null);
                 config.ConfigProjectIdsCommand.Execute(null);
                 Assert.True(config.OnApply());
             }
             Assert.Empty(Directory.GetFiles(GlobalConfig.MainConfig.Paths.DataLogsBasePath, "*.csv", SearchOption.AllDirectories));
+        }
+
+        /// <summary>
+        /// A project deleted in a cancelled run of the project dialog keeps its CSV data when the
+        /// station configuration is applied.
+        /// </summary>
+        [Fact]
+        public void ProjectDeletedInACancelledProjectDialogKeepsItsDataOnApply()
+        {
+            using (var config = ConfigWithQ1Data(false))
+            {
+                config.ConfigProjectIdsCommand.Execute(null);
+                Assert.True(config.OnApply());
+            }
+            Assert.NotEmpty(Directory.GetFiles(GlobalConfig.MainConfig.Paths.DataLogsBasePath, "*.csv", SearchOption.AllDirectories));
         }
 
         [Fact]

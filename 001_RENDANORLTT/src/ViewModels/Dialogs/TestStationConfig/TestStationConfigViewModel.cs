@@ -699,9 +699,14 @@ namespace RENDANOR.LTT.ViewModels.Dialogs.TestStationConfig
 																			Resources.Resources.TXT_PROJECT_MANAGER);
 			ProjectIdsConfigViewModel viewModel = new ProjectIdsConfigViewModel(ProjectIdsContainer.ItemsListNoItemOnTop, displayData);
 			bool? result = ServiceLocator.Resolve<IDialogService>().ShowDialog(this, viewModel);
-			// The deletions of every run of this dialog stay queued until apply. Dictionary.Add
-			// throws if a key occurs twice, so ItemsToRemove must not reuse a DeleteOptions key
-			// already taken by TestOrdersToRemove.
+			if (result != true)
+			{
+				SelectStation(LastSelectedStationIndex);
+				return;
+			}
+			// The deletions of every applied run of this dialog stay queued until apply.
+			// Dictionary.Add throws if a key occurs twice, so ItemsToRemove must not reuse a
+			// DeleteOptions key already taken by TestOrdersToRemove.
 			foreach (var pair in viewModel.TestOrdersToRemove)
 			{
 				DeleteOptions options = pair.Key;
@@ -782,6 +787,11 @@ namespace RENDANOR.LTT.ViewModels.Dialogs.TestStationConfig
 																			Resources.Resources.TXT_DUT_NAMES);
 			DutConfigViewModel viewConfigModel = new DutConfigViewModel(DutsContainer.ItemsListNoItemOnTop, displayData);
 			bool? result = ServiceLocator.Resolve<IDialogService>().ShowDialog(this, viewConfigModel);
+			if (result != true)
+			{
+				SelectStation(LastSelectedStationIndex);
+				return;
+			}
 
 			DutItemDbController controller = new DutItemDbController(Model);
 			foreach (var pair in viewConfigModel.ItemsToRemove)
@@ -990,6 +1000,11 @@ namespace RENDANOR.LTT.ViewModels.Dialogs.TestStationConfig
 																			Resources.Resources.TXT_CABLE_IDS);
 			CableIdsConfigViewModel viewConfigModel = new CableIdsConfigViewModel(CableIdsContainer.ItemsListNoItemOnTop, displayData);
 			bool? result = ServiceLocator.Resolve<IDialogService>().ShowDialog(this, viewConfigModel);
+			if (result != true)
+			{
+				SelectStation(LastSelectedStationIndex);
+				return;
+			}
 
 			UpdateCableIdsInModel(viewConfigModel.Items);
 			UpdateCableIdsInTestStationConfiguration(viewConfigModel.Items);
@@ -1030,6 +1045,11 @@ namespace RENDANOR.LTT.ViewModels.Dialogs.TestStationConfig
 																			Resources.Resources.TXT_TEMPCHAMBER_IDS);
 			TempChamberIdsConfigViewModel viewConfigModel = new TempChamberIdsConfigViewModel(TempChamberIdsContainer.ItemsListNoItemOnTop, displayData);
 			bool? result = ServiceLocator.Resolve<IDialogService>().ShowDialog(this, viewConfigModel);
+			if (result != true)
+			{
+				SelectStation(LastSelectedStationIndex);
+				return;
+			}
 
 			UpdateTempChamberIdsInModel(viewConfigModel.Items);
 			UpdateTempChamberIdsInTestStationConfiguration(viewConfigModel.Items);
