@@ -68,8 +68,7 @@ namespace RENDANOR.LTT.Services.AuthService
             _userManager = ServiceLocator.Resolve<IAuthService>().Manager;
             _userConfig = ServiceLocator.Resolve<IAuthService>().Configuration;
 
-            Users = new ObservableCollection<User>(_userConfig.Users.Select(x => new User { Name = x.Name, Role = x.Role }));
-            Roles = new ObservableCollection<Role>(_userConfig.Roles.Select(x => new Role { Name = x.Name, Privileges = x.Privileges.Select(y => new UserPrivilege { Name = y.Name, Value = y.Value }).ToList() }));
+            CopyUsersAndRoles();
 
             IsBusy = true;
 
@@ -269,8 +268,7 @@ namespace RENDANOR.LTT.Services.AuthService
                     _userManager.ImportUserConfig(filePath);
                     // Import replaces the configuration behind the manager, so both collections
                     // are rebuilt from it and any unsaved edits in the dialog are dropped.
-                    Users = new ObservableCollection<User>(_userConfig.Users.Select(x => new User { Name = x.Name, Role = x.Role }));
-                    Roles = new ObservableCollection<Role>(_userConfig.Roles.Select(x => new Role { Name = x.Name, Privileges = x.Privileges.Select(y => new UserPrivilege { Name = y.Name, Value = y.Value }).ToList() }));
+                    CopyUsersAndRoles();
                     // The collections are new instances, so bindings must be told to pick them up.
                     OnPropertyChanged("Users");
                     OnPropertyChanged("Roles");
@@ -304,6 +302,16 @@ namespace RENDANOR.LTT.Services.AuthService
 
                 return false;
             }
+        }
+
+        /// <summary>
+        /// The dialog edits copies of the configuration's users, roles and privileges, so only
+        /// Apply changes the configuration.
+        /// </summary>
+        private void CopyUsersAndRoles()
+        {
+            Users = new ObservableCollection<User>(_userConfig.Users.Select(x => new User { Name = x.Name, Role = x.Role }));
+            Roles = new ObservableCollection<Role>(_userConfig.Roles.Select(x => new Role { Name = x.Name, Privileges = x.Privileges.Select(y => new UserPrivilege { Name = y.Name, Value = y.Value }).ToList() }));
         }
 
         /// <summary>
