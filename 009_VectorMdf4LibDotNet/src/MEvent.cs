@@ -162,9 +162,9 @@ namespace Vector.Mdf4LibDotNet
 
         /// <summary>
         /// Dispose(true) releases the native interface directly. Dispose(false) runs from
-        /// finalization, so base.Finalize sits in a finally and still runs if Destruct throws. The
-        /// attribute lets corrupted-state exceptions raised by the native release reach that
-        /// handler instead of bypassing it.
+        /// finalization, where C# calls the base finalizer itself after the class's own. The
+        /// attribute lets corrupted-state exceptions raised by the native release reach the caller
+        /// instead of bypassing it.
         /// </summary>
         [HandleProcessCorruptedStateExceptions()]
         protected void Dispose(Boolean disposing)
@@ -175,14 +175,7 @@ namespace Vector.Mdf4LibDotNet
             }
             else
             {
-                try
-                {
-                    Destruct();
-                }
-                finally
-                {
-                    base.Finalize();
-                }
+                Destruct();
             }
         }
 

@@ -521,8 +521,8 @@ namespace Vector.Mdf4LibDotNet
 
         /// <summary>
         /// Dispose(true) releases the native interface directly. Dispose(false) runs from
-        /// finalization, so base.Finalize sits in a finally and still runs if Destruct throws. The
-        /// attribute lets corrupted-state exceptions from the native release reach that handler.
+        /// finalization, where C# calls the base finalizer itself after the class's own. The
+        /// attribute lets corrupted-state exceptions from the native release reach the caller.
         /// </summary>
         [HandleProcessCorruptedStateExceptions()]
         protected void Dispose(Boolean disposing)
@@ -533,14 +533,7 @@ namespace Vector.Mdf4LibDotNet
             }
             else
             {
-                try
-                {
-                    Destruct();
-                }
-                finally
-                {
-                    base.Finalize();
-                }
+                Destruct();
             }
         }
 
