@@ -390,9 +390,9 @@ namespace RENDANOR.LTT.HistoryConverter.Converter
             sqlQuery += "VALUES(";
 
 
-            // When the Info column is empty the Action field is written blank; otherwise Action
+            // When the Info column is empty or missing the Action field is written blank; otherwise Action
             // already holds the Info text copied in ProcessInfoCatColumns.
-            if (string.IsNullOrEmpty(columns[ColumnConfig.GetIndex(HistoryColumnID.Info)]))
+            if (!HasColumn(HistoryColumnID.Info) || string.IsNullOrEmpty(columns[ColumnConfig.GetIndex(HistoryColumnID.Info)]))
             {
                 sqlQuery += "(' '),";
             }
@@ -402,7 +402,7 @@ namespace RENDANOR.LTT.HistoryConverter.Converter
             }
             // Entries whose error text contains "Disabled:" produce no statement at all and are
             // skipped by the caller.
-            if (columns[ColumnConfig.GetIndex(HistoryColumnID.Info)].Contains("Disabled:"))
+            if (HasColumn(HistoryColumnID.Info) && columns[ColumnConfig.GetIndex(HistoryColumnID.Info)].Contains("Disabled:"))
             {
                 sqlQuery = null;
             }
@@ -423,7 +423,7 @@ namespace RENDANOR.LTT.HistoryConverter.Converter
                 // Errortext and Extra_Text are exclusive: with Info text present it goes to
                 // Errortext, otherwise the blank Info value goes to Extra_Text and Errortext
                 // stays blank (the .his layout has no error text apart from Info).
-                if (string.IsNullOrWhiteSpace(columns[ColumnConfig.GetIndex(HistoryColumnID.Info)]))
+                if (!HasColumn(HistoryColumnID.Info) || string.IsNullOrWhiteSpace(columns[ColumnConfig.GetIndex(HistoryColumnID.Info)]))
                 {
                     sqlQuery += "(' '),";
                 }
@@ -443,7 +443,7 @@ namespace RENDANOR.LTT.HistoryConverter.Converter
                 sqlQuery += (HasColumn(HistoryColumnID.VibrationAxis)) ? "('" + columns[ColumnConfig.GetIndex(HistoryColumnID.VibrationAxis)] + "')," : "(' '),";
                 sqlQuery += (HasColumn(HistoryColumnID.OpMode)) ? "('" + columns[ColumnConfig.GetIndex(HistoryColumnID.OpMode)] + "')," : "(' '),";
                 sqlQuery += (HasColumn(HistoryColumnID.Preload)) ? "('" + columns[ColumnConfig.GetIndex(HistoryColumnID.Preload)] + "')," : "(' '),";
-                if (string.IsNullOrWhiteSpace(columns[ColumnConfig.GetIndex(HistoryColumnID.Info)]))
+                if (HasColumn(HistoryColumnID.Info) && string.IsNullOrWhiteSpace(columns[ColumnConfig.GetIndex(HistoryColumnID.Info)]))
                 {
                     sqlQuery += "('" + columns[ColumnConfig.GetIndex(HistoryColumnID.Info)] + "'))";
                 }
@@ -531,7 +531,7 @@ namespace RENDANOR.LTT.HistoryConverter.Converter
             // otherwise an empty Category becomes a single space. It is read from values, as an
             // Info column ahead of Category already holds the marker in columns; its quotes are
             // stripped here, as an Info column after Category has not been stripped yet.
-            if (!(string.IsNullOrEmpty(values[ColumnConfig.GetIndex(HistoryColumnID.Info)])))
+            if (ColumnConfig.GetIndex(HistoryColumnID.Info) >= 0 && !(string.IsNullOrEmpty(values[ColumnConfig.GetIndex(HistoryColumnID.Info)])))
             {
                 columns[ColumnConfig.GetIndex(HistoryColumnID.Category)] = values[ColumnConfig.GetIndex(HistoryColumnID.Info)].Replace("\"", "").Replace("'", "");
             }

@@ -253,7 +253,7 @@ namespace RENDANOR.Tests.HistoryConverter
                             string.Join(";", layout), row).Tables["History"];
 
         [Fact, MethodImpl(MethodImplOptions.NoInlining)]
-        public void AccessConversion_FollowsALayoutWithInfoBeforeCategoryOrWithoutTime()
+        public void AccessConversion_FollowsALayoutWithInfoBeforeCategoryOrWithoutTimeOrInfo()
         {
             // [Action] gets the Info text also when the Info column comes first.
             var history = ConvertToAccess("infofirst", new[] { HistoryColumnID.Date, HistoryColumnID.Time, HistoryColumnID.Info, HistoryColumnID.Category },
@@ -264,6 +264,10 @@ namespace RENDANOR.Tests.HistoryConverter
             // Category loses its quote in [Action] as in Errortext.
             history = ConvertToAccess("dateonly", new[] { HistoryColumnID.Date, HistoryColumnID.Category, HistoryColumnID.Info }, "01.02.2021;ERROR;Operator's note");
             Assert.Equal(new object[] { new DateTime(2021, 2, 1), "Operators note", "Operators note" }, new[] { "Date_Time", "Action", "Errortext" }.Select(c => history.Value(0, c)));
+
+            // A layout without an Info column is converted with [Action] and Errortext blank.
+            history = ConvertToAccess("noinfo", new[] { HistoryColumnID.Date, HistoryColumnID.Time, HistoryColumnID.Category, HistoryColumnID.SerialNo }, "01.02.2021;10:00:00.250;ERROR;DUT1");
+            Assert.Equal(new object[] { " ", "DUT1", " " }, new[] { "Action", "DUT_Number", "Errortext" }.Select(c => history.Value(0, c)));
         }
 
         [Fact]
