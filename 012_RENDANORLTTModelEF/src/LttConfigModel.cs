@@ -657,7 +657,7 @@ namespace RENDANOR.LTT.Model.EF
                 {
                     paramList =                    
                     OperationModeParameters
-                        .Where(x => x.TestGroupId == group.TestGroupId)
+                        .Where(x => x.TestGroupId == null || x.TestGroupId == group.TestGroupId)
                         .Where(x => x.OperationModeId == opmode.OperationModeId)
                         .ToList()
                         .Select(x => new Parameter() { 
@@ -708,7 +708,7 @@ namespace RENDANOR.LTT.Model.EF
                 int grpID = grpIds[i];
                 foreach (var param in paramList)
                 {
-                    var opModepParam = om.OperationModeParameters.Where(x => x.TestGroupId == grpID).Where(x => x.Name.Equals(param.Name)).FirstOrDefault();
+                    var opModepParam = om.OperationModeParameters.Where(x => x.TestGroupId == null || x.TestGroupId == grpID).Where(x => x.Name.Equals(param.Name)).FirstOrDefault();
                     if (opModepParam == null)
                     {
                         om.OperationModeParameters.Add(new OperationModeParameter() {

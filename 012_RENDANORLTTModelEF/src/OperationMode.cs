@@ -38,9 +38,9 @@ namespace RENDANOR.LTT.Model.EF
                 }
                 else
                 {
-                    // Parameters with a null TestGroupId never match here, so they appear only
-                    // when CurrentTestGroup is null.
-                    return OperationModeParameters.Where(x => x.TestGroupId == CurrentTestGroup.TestGroupId).ToList();
+                    // Parameters with a null TestGroupId apply to every group and are listed
+                    // with the group's own.
+                    return OperationModeParameters.Where(x => x.TestGroupId == null || x.TestGroupId == CurrentTestGroup.TestGroupId).ToList();
                 }
             }
         }

@@ -175,6 +175,40 @@ namespace RENDANOR.Tests.ModelEF
         }
 
         [Fact]
+        public void OperationModeParametersOfAGroupIncludeThoseForEveryGroupAlsoAfterASync()
+        {
+            using (new ConfigDb())
+            {
+                using (var m = new LttConfigModel())
+                {
+                    var group = ConfigDb.Seed(m).DUT.TestGroup;
+                    var om = m.InsertOperationMode("Run");
+                    om.OperationModeParameters.Add(new OperationModeParameter { Name = "All", Value = "1", Type = "NUMBER" });
+                    om.OperationModeParameters.Add(new OperationModeParameter { Name = "Own", Value = "a", Type = "STRING", TestGroup = group });
+                    om.OperationModeParameters.Add(new OperationModeParameter { Name = "Other", Value = "b", Type = "STRING", TestGroup = new TestGroup { Name = "G2" } });
+                    m.SaveChanges();
+                }
+                using (var m = new LttConfigModel())
+                {
+                    var group = m.TestGroups.Single(x => x.Name == "G1");
+                    Assert.Equal(new[] { "All=1", "Own=a" }, m.GetOperationModeParameters(group, "Run").Select(x => x.Name + "=" + x.Value).OrderBy(x => x).ToArray());
+
+                    // A sequence listing the shared parameter adds no copy of it for the groups.
+                    m.SyncOpModeParametersWithTestSequence(m.InsertOperationMode("Run"), new[] {
+                        new Parameter { Name = "All", Value = "2", Type = ParameterType.NUMBER },
+                        new Parameter { Name = "Own", Value = "c", Type = ParameterType.STRING },
+                        new Parameter { Name = "Other", Value = "d", Type = ParameterType.STRING } });
+                    m.SaveChanges();
+                }
+                using (var m = new LttConfigModel())
+                {
+                    var group = m.TestGroups.Single(x => x.Name == "G1");
+                    Assert.Equal(new[] { "All=1", "Other=d", "Own=a" }, m.GetOperationModeParameters(group, "Run").Select(x => x.Name + "=" + x.Value).OrderBy(x => x).ToArray());
+                }
+            }
+        }
+
+        [Fact]
         public void CreateDefaultErrorsAddsSignalsLimitsAndDutErrorsOnce()
         {
             using (new ConfigDb())

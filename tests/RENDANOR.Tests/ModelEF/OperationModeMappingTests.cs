@@ -29,5 +29,16 @@ namespace RENDANOR.Tests.ModelEF
             Assert.Equal(0b0001, BitViewModel.ToggleBit(new BitViewModel(2, false, "TCC"), 0b0101));
             Assert.Equal(7, BitViewModel.ToggleBit(null, 7));
         }
+
+        [Fact]
+        public void ParametersForAGroupIncludeThoseForEveryGroup()
+        {
+            var om = new OperationMode { CurrentTestGroup = new TestGroup { TestGroupId = 1 } };
+            om.OperationModeParameters.Add(new OperationModeParameter { Name = "All" });
+            om.OperationModeParameters.Add(new OperationModeParameter { Name = "Own", TestGroupId = 1 });
+            om.OperationModeParameters.Add(new OperationModeParameter { Name = "Other", TestGroupId = 2 });
+
+            Assert.Equal(new[] { "All", "Own" }, om.OperationModeParametersForGroup.Select(x => x.Name).ToArray());
+        }
     }
 }
