@@ -448,6 +448,27 @@ namespace RENDANOR.Tests.Gui
             Assert.NotEmpty(Directory.GetFiles(GlobalConfig.MainConfig.Paths.DataLogsBasePath, "*.csv", SearchOption.AllDirectories));
         }
 
+        /// <summary>
+        /// A loaded station configuration whose first entry names a station that does not exist
+        /// still applies the valid entry after it.
+        /// </summary>
+        [Fact]
+        public void LoadedStationConfigAppliesTheValidStationAfterAnInvalidOne()
+        {
+            var station = Station1();
+            string file = Path.Combine(GlobalConfig.ConfigPath, "stations.xml");
+            var loaded = new LttTestStationsConfig();
+            loaded.TestStations.Add(new LttTestStationConfig { DisplayIndex = 99, DutName = "D9", DutType = "T1", Group = "G1" });
+            loaded.TestStations.Add(new LttTestStationConfig { DisplayIndex = 11, ProjectID = "Q1", TestOrderId = "O1", DutName = "D9", DutType = "T1", Group = "G1" });
+            GlobalConfig.Save(file, loaded);
+            ((DialogServiceMock)ServiceLocator.Resolve<IDialogService>()).PresetFileName = file;
+            using (var config = new TestStationConfigViewModel(stations, new TestGroupCollection { new TestGroupViewModel(0, station.TestGroup.TestGroupId, stations, null) }))
+            {
+                config.LoadCommand.Execute(null);
+                Assert.Equal("D9", station.DUT.Name);
+            }
+        }
+
         [Fact]
         public void DataTransferToAShareFindsTheProjectAndCopiesTheDutsFilesAndMeasurementExport()
         {

@@ -918,29 +918,29 @@ namespace RENDANOR.LTT.ViewModels.Dialogs.TestStationConfig
             }
 
 			List<string> stationInformationError = new List<string>();
-            // Each failure uses break, so the first invalid station stops the loop. Later stations
-            // are not applied and only one error is reported.
+            // An invalid station is skipped with its error; the later stations are still applied
+            // and every invalid one is reported.
             foreach (var station in testStationConfig.TestStations)
             {
 				TestStationViewModel actualStation = TestStations.Where(x => x.TestStationDisplayIndex == station.DisplayIndex).FirstOrDefault();
 				if(actualStation == null)
                 {
 					stationInformationError.Add(Resources.Resources.TXT_TEST_STATION + station.DisplayIndex.ToString() + ":" + Resources.Resources.TXT_TEST_STATION_NOT_EXIST);
-					break;
+					continue;
                 }
 
 				DutType dutType = Model.DutTypes.Where(x => x.Name == station.DutType).FirstOrDefault();
 				if(dutType == null)
                 {
 					stationInformationError.Add(Resources.Resources.TXT_TEST_STATION + station.DisplayIndex.ToString() + ":" + Resources.Resources.TXT_DUTTYPE_NOT_EXIST);
-					break;
+					continue;
                 }
 
 				TestGroup testGroup = Model.TestGroups.Where(x => x.Name == station.Group).FirstOrDefault();
 				if(testGroup == null)
                 {
 					stationInformationError.Add(Resources.Resources.TXT_TEST_STATION + station.DisplayIndex + ":" + Resources.Resources.TXT_TEST_GROUP_NOT_EXIST);
-					break;
+					continue;
                 }
 
 				int actualStationIndex = TestStations.IndexOf(actualStation);
