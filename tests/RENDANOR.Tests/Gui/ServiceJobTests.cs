@@ -226,6 +226,18 @@ namespace RENDANOR.Tests.Gui
             overview.Dispose();
         }
 
+        /// <summary>
+        /// Saving the overview under another folder with no stations has no file names to save
+        /// and does nothing, without throwing.
+        /// </summary>
+        [Fact]
+        public void OverviewSaveAsWithNoStationsDoesNotThrow()
+        {
+            ((DialogServiceMock)ServiceLocator.Resolve<IDialogService>()).PresetFileName = DataPath;
+            using (var overview = new TestStationOverViewModel(stations))
+                overview.SaveAsCommand.Command.Execute(null);
+        }
+
         [Fact]
         public void TsControllerLoadsTheTestplanAndStartsAndStopsAStation()
         {

@@ -340,13 +340,17 @@ namespace RENDANOR.LTT.ViewModels.Dialogs.TestStationOverview
 
         /// <summary>
         /// File names are taken from the default save paths, but both files go into the folder the
-        /// user picks. The browser opens in the folder of the first global path, or with no initial
-        /// folder if there is none.
+        /// user picks. The browser opens in the folder of the first global path. With no stations
+        /// there are no save paths and nothing happens.
         /// </summary>
         private void SaveOverviewAs()
         {
             var saveGlobal = overViewFileManager.GetSavePathsForGlobalOverview(TestStations).FirstOrDefault();
             var saveTemporary = overViewFileManager.GetSavePathsForTemporaryOverview(TestStations).FirstOrDefault();
+            if (saveGlobal == null || saveTemporary == null)
+            {
+                return;
+            }
             var browser = ServiceLocator.Resolve<IFolderBrowserDialog>();
             browser.InitialDirectory = saveGlobal != null ? System.IO.Directory.GetParent(saveGlobal).FullName : "";
             browser.Title = Resources.Resources.TXT_SAVE_OVERVIEW_AS;
