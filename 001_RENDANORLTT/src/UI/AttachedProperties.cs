@@ -24,9 +24,10 @@ namespace RENDANOR.LTT.UI
 
         /// <summary>
         /// Maps each ItemContainerGenerator to its ItemsControl, because ItemsChanged reports the
-        /// generator as sender, not the control.
+        /// generator as sender, not the control. The generator is held weakly, so an entry goes
+        /// with its control.
         /// </summary>
-        private static readonly Dictionary<object, ItemsControl> itemsControls = new Dictionary<object, ItemsControl>();
+        private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<object, ItemsControl> itemsControls = new System.Runtime.CompilerServices.ConditionalWeakTable<object, ItemsControl>();
 
         public static readonly DependencyProperty WatermarkProperty = DependencyProperty.RegisterAttached("Watermark", typeof(object), typeof(AttachedProperties), new FrameworkPropertyMetadata(null, OnWatermarkChanged));
 
@@ -58,6 +59,10 @@ namespace RENDANOR.LTT.UI
                 // for ItemsSource property  
                 DependencyPropertyDescriptor prop = DependencyPropertyDescriptor.FromProperty(ItemsControl.ItemsSourceProperty, itemsControl.GetType());
                 prop.AddValueChanged(itemsControl, ItemsSourceChanged);
+                // The descriptor holds the control strongly, so the handler is released while the
+                // control is unloaded and added again, once, when it is loaded again.
+                itemsControl.Loaded += (sender, args) => { prop.RemoveValueChanged(itemsControl, ItemsSourceChanged); prop.AddValueChanged(itemsControl, ItemsSourceChanged); };
+                itemsControl.Unloaded += (sender, args) => prop.RemoveValueChanged(itemsControl, ItemsSourceChanged);
             }
         }
 
