@@ -624,7 +624,7 @@ namespace RENDANOR.TDMS.ReadWrite
 
         /// <summary>
         /// Accepted forms are List&lt;T&gt; and T[]. A single value of type T throws
-        /// NotSupportedException. Any other object matches no branch and writes nothing.
+        /// NotSupportedException, and so does any other object that is not of these forms.
         /// </summary>
         private void AppendWaveformToChannelWithScaling<T>(string ChannelGroupName, string ChannelName, Object Data)
         {
@@ -656,6 +656,11 @@ namespace RENDANOR.TDMS.ReadWrite
                     T dataScalar = (T)Data;
 
                     throw new NotSupportedException("Scalar data is not supported for scaled channels.");
+                }
+
+                if (dataList == null)
+                {
+                    throw new NotSupportedException("Data does not match the given data type.");
                 }
             }
         }

@@ -130,6 +130,7 @@ namespace RENDANOR.Tests.Tdms
             writer.AddScalingInformation("G", "T", new TdmsChannelScalingInformation(1, 0));
 
             Assert.Throws<NotSupportedException>(() => writer.AppendDataToChannel("G", "C", 1.5, TdmsSupportedDataTypes.Double));
+            Assert.Throws<NotSupportedException>(() => writer.AppendDataToChannel("G", "C", new[] { 1.5 }, TdmsSupportedDataTypes.Int32));
             Assert.Throws<NotSupportedException>(() => writer.AppendDataToChannel("G", "T", new[] { DateTime.Now }, TdmsSupportedDataTypes.DateTime));
             Assert.Throws<NotSupportedException>(() => writer.CreateProperty("G", "C", "p", 1.5m));
             Assert.Throws<NotSupportedException>(() => writer.CreateProperty("G", "", "p", new object()));

@@ -734,7 +734,8 @@ namespace RENDANOR.TDMS.ReadWrite
         private void AppendWaveformToChannelWithScaling<T>(string ChannelGroupName, string ChannelName, object Data)
         {
             // The List<T> and T[] checks are independent, not else-if. A List<T> is never a T[],
-            // so only one of the two writes can happen for the same data.
+            // so only one of the two writes can happen for the same data. Data that is neither
+            // throws.
             List<T> list = Data as List<T>;
             if (list != null)
             {
@@ -759,6 +760,10 @@ namespace RENDANOR.TDMS.ReadWrite
             else if (Data is T)
             {
                 throw new NotSupportedException("Scalar data is not supported for scaled channels.");
+            }
+            else if (list == null)
+            {
+                throw new NotSupportedException("Data does not match the given data type.");
             }
         }
 
