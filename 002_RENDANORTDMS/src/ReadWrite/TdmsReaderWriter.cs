@@ -411,7 +411,7 @@ namespace RENDANOR.TDMS.ReadWrite
         {
             if (ChannelGroupExists(ChannelGroupName))
             {
-                GetChannelGroup(ChannelGroupName).WaveformLayout = layout;
+                GetChannelGroup(ChannelGroupName).WaveformLayout = (TdmsWaveformLayout)layout;
             }
         }
 
