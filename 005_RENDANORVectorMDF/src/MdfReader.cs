@@ -260,7 +260,8 @@ namespace RENDANOR.Vector.MDF
         /// Opens the file and keeps it and the matching channel groups open so that several
         /// ReadDataPrepared calls can share them. The caller owns the result and must release it
         /// with DisposeReadReferences. Returns null when the file has no groups. Groups whose names
-        /// match no definition are neither mapped nor disposed here.
+        /// match no definition, or whose name was already mapped, are neither mapped nor disposed
+        /// here.
         /// </summary>
         public MdfReadReferences PrepareForReading(MdfFileInfo fileInfo, IList<MdfChannelGrpDefinition> grpDefinitions)
         {
@@ -290,10 +291,10 @@ namespace RENDANOR.Vector.MDF
                 }
 
                 var cgName = channelGroup.GetAcquisitionName();
-                // With duplicate definition names, only the first one is mapped. Two file groups
-                // with the same name map to the same key, and Dictionary.Add throws on the second.
+                // With duplicate definition names, only the first one is mapped. Of two file groups
+                // with the same name only the first is mapped, as ReadData reads the first.
                 var grpDef = grpDefinitions.FirstOrDefault(x => x.Name == cgName);
-                if (grpDef != null)
+                if (grpDef != null && !rRef.Mapping.ContainsKey(grpDef))
                 {
                     rRef.Mapping.Add(grpDef, channelGroup);
                 }

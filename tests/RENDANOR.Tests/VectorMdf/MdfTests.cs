@@ -156,6 +156,23 @@ namespace RENDANOR.Tests.VectorMdf
         }
 
         [Fact]
+        public void PrepareForReading_MapsTheFirstOfTwoGroupsSharingAName_AsReadDataReadsIt()
+        {
+            var start = new DateTime(2023, 5, 17, 10, 0, 0);
+            string path = WriteMdf(TimeStampType.eLocalTimeWithOffsets, start, 0, 120,
+                ("Temperatures", new[] { ("T1", ChannelDataType.eReal_LE) }, new[] { new object[] { 0.0, 20.5 } }),
+                ("Temperatures", new[] { ("T1", ChannelDataType.eReal_LE) }, new[] { new object[] { 1.0, 99.0 } }));
+            var groups = _lib.MdfReader.GetChannelGroups(path);
+
+            var refs = _lib.MdfReader.PrepareForReading(new MdfFileInfo { FilePath = path, MdfCreationDate = start }, groups);
+            var prepared = _lib.MdfReader.ReadDataPrepared(refs, groups[0]);
+            _lib.MdfReader.DisposeReadReferences(new Dictionary<string, MdfReadReferences> { { path, refs } });
+
+            Assert.Equal(new object[] { 20.5 }, prepared.Select(r => r.Values[0]));
+            Assert.Equal(_lib.MdfReader.ReadData(path, groups[0]).Select(r => r.Values[0]), prepared.Select(r => r.Values[0]));
+        }
+
+        [Fact]
         public void ToDateTime_GivesLocalPartsOfTheOffsetTime_AndDropsSubMilliseconds()
         {
             string path = WriteMdf(TimeStampType.eUtcTimeWithOffsets, new DateTime(2021, 7, 1, 8, 30, 15), 999999999, 120);
