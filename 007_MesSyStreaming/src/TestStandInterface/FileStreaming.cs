@@ -178,7 +178,20 @@ namespace MesSyStreaming.TestStandInterface
                 // while Connect holds the lock wait for it to release.
                 tickTimer = new System.Threading.Timer(TickEvent, "dummyEventArgs", 0, TimerPeriod);
 
-                TryConnectDevice();
+                try
+                {
+                    TryConnectDevice();
+                }
+                catch
+                {
+                    // A failed connect releases the timer and the client again, so no tick runs on
+                    // and a later Disconnect finds nothing to shut down.
+                    tickTimer.Dispose();
+                    tickTimer = null;
+                    tcpClient.Close();
+                    tcpClient = null;
+                    throw;
+                }
 
                 // Throws away whatever bytes are already buffered at connect time, so the first
                 // publish starts from fresh data.
@@ -190,8 +203,8 @@ namespace MesSyStreaming.TestStandInterface
         {
             lock (Lock)
             {
-                // Waits at most 10 s for the connect. On timeout it throws, with the timer and the
-                // client already created.
+                // Waits at most 10 s for the connect. On timeout it throws, and Connect releases the
+                // timer and the client it has already created.
                 if (!tcpClient.ConnectAsync(Server, Port).Wait(ConnectionTimeout))
                 {
                     throw new Exception("AnalogStreamPublisher: Failed to connect device.");

@@ -131,7 +131,7 @@ namespace RENDANOR.Tests.MesSyStreaming
         }
 
         [Fact]
-        public void AnalogStreamPublisher_KeepsTickingWhenTheDeviceIsNotConnected()
+        public void AnalogStreamPublisher_StopsTickingAfterAFailedConnect()
         {
             // Nothing is written here, but Dispose deletes the directory.
             Directory.CreateDirectory(directory);
@@ -140,12 +140,15 @@ namespace RENDANOR.Tests.MesSyStreaming
             int port = ((IPEndPoint)device.LocalEndpoint).Port;
             device.Stop();
             var publisher = AnalogStreamPublisher(new EventAggregator(), port);
-            // Nothing listens, so the connect fails with the timer already running.
+            // Nothing listens, so the connect fails after the timer was started.
             Assert.ThrowsAny<Exception>(publisher.Connect);
-            for (int i = 0; i < 50 && publisher.GetPublisherTicks() < 2; i++) Thread.Sleep(100);
-            Assert.True(publisher.GetPublisherTicks() >= 2);
-            // Stops the timer; no termination byte goes out on a client that never connected.
-            try { publisher.Disconnect(); } catch (InvalidOperationException) { }
+            // A tick that was already waiting for Connect may still finish.
+            Thread.Sleep(300);
+            long ticks = publisher.GetPublisherTicks();
+            Thread.Sleep(500);
+            Assert.Equal(ticks, publisher.GetPublisherTicks());
+            // The failed connect left nothing to shut down.
+            publisher.Disconnect();
         }
 
         [Fact]
