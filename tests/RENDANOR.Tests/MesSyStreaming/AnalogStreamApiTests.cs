@@ -131,6 +131,34 @@ namespace RENDANOR.Tests.MesSyStreaming
         }
 
         [Fact]
+        public void AnalogStreamPublisher_KeepsCountingTicksThatFailed()
+        {
+            // Nothing is written here, but Dispose deletes the directory.
+            Directory.CreateDirectory(directory);
+            var device = new TcpListener(IPAddress.Loopback, 0);
+            device.Start();
+            int port = ((IPEndPoint)device.LocalEndpoint).Port;
+            var channel1 = new SubscribedAnalogChannel("127.0.0.1", port, 1, new TdmsFileDestination("Analog", "A1"));
+            var aggregator = new EventAggregator();
+            // Each published record fails in its subscriber, so each tick with a record fails.
+            aggregator.Subscribe<EventAggregatorMessage>(m => throw new InvalidOperationException(), new AnalogChannelSubscription(new List<SubscribedAnalogChannel> { channel1 }));
+            var publisher = AnalogStreamPublisher(aggregator, port);
+            publisher.Connect();
+            using (var client = device.AcceptTcpClient())
+            {
+                long ticks = publisher.GetPublisherTicks();
+                for (int i = 0; i < 50; i++)
+                {
+                    client.GetStream().Write(Record(100, -5, DateTime.UtcNow), 0, 268);
+                    Thread.Sleep(20);
+                }
+                Assert.True(publisher.GetPublisherTicks() >= ticks + 5);
+                publisher.Disconnect();
+                device.Stop();
+            }
+        }
+
+        [Fact]
         public void AnalogStreamPublisher_StopsTickingAfterAFailedConnect()
         {
             // Nothing is written here, but Dispose deletes the directory.
