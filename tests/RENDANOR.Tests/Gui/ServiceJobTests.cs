@@ -526,6 +526,26 @@ namespace RENDANOR.Tests.Gui
             }
         }
 
+        /// <summary>
+        /// The test configuration handed to the engine gives each group the parameters of its
+        /// operation modes, those for every group included.
+        /// </summary>
+        [Fact]
+        public void TestConfigExportListsTheParametersForEveryGroupUnderEachGroup()
+        {
+            using (var m = new LttConfigModel())
+            {
+                var om = m.InsertOperationMode("Run");
+                om.OperationModeParameters.Add(new OperationModeParameter { Name = "All", Value = "1", Type = "NUMBER" });
+                om.OperationModeParameters.Add(new OperationModeParameter { Name = "Own", Value = "2", Type = "NUMBER", TestGroup = m.TestGroups.Single() });
+                m.SaveChanges();
+            }
+            string path = Path.Combine(DataPath, "TestConfig.xml");
+            ServiceLocator.Resolve<IModelTransferService>().ExportTestConfig(path);
+            var group = GlobalConfig.Load<LttTestConfig>(path, false).OpModeConfig.OperationModes.Single().TestGroups.Single();
+            Assert.Equal(new[] { "All=1", "Own=2" }, group.Parameters.Select(x => x.Name + "=" + x.Value).OrderBy(x => x));
+        }
+
         [Fact]
         public void LimitsExportedToExcelAndImportedBackUpdateAddAndDelete()
         {

@@ -103,7 +103,7 @@ namespace RENDANOR.LTT.Services.ModelTransfer
                         LttOpModeTestGroup testGroup = new LttOpModeTestGroup() { Name = grp.Name, TccMask = grp.TccMask };
                         opMode.TestGroups.Add(testGroup);
 
-                        foreach (OperationModeParameter par in op.OperationModeParameters.Where(x => x.TestGroupId == grp.TestGroupId))
+                        foreach (OperationModeParameter par in op.OperationModeParameters.Where(x => x.TestGroupId == null || x.TestGroupId == grp.TestGroupId))
                         {
                             testGroup.Parameters.Add(new LttOpModeParameter() { Name = par.Name, Value = par.Value });
                         }
