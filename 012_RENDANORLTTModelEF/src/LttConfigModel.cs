@@ -732,7 +732,7 @@ namespace RENDANOR.LTT.Model.EF
             {
                 if (!paramList.Any(x => x.Name.Equals(opar.Name)))
                 {
-                    om.OperationModeParameters.Remove(opar);
+                    OperationModeParameters.Remove(opar);
                 }
             }
 

@@ -307,10 +307,18 @@ namespace RENDANOR.Tests.Gui
             ts.ExecutionTerminated += (s, e) => events.Add("terminated " + e.Execution.SocketIndex);
             Func<string> next = () => { Assert.True(events.TryTake(out string x, 10000)); return x; };
 
+            // The opmode's parameter from an earlier file, which the file no longer defines.
+            using (var m = new LttConfigModel())
+            {
+                m.InsertOperationMode("OPMODE Run").OperationModeParameters.Add(new OperationModeParameter { Name = "Old", Value = "1", Type = "NUMBER", TestGroup = m.TestGroups.Single() });
+                m.SaveChanges();
+            }
             ts.Load(path);
             // The load finishes once every station is ready.
             Assert.Equal(new[] { "loaded True ", "ready 0" }, new[] { next(), next() }.OrderBy(x => x));
             Assert.True(ts.IsReady);
+            using (var m = new LttConfigModel())
+                Assert.Empty(m.OperationModeParameters);
             Assert.Equal(new[] { "OPMODE Run" }, ts.AvailableOpModes);
             Assert.Equal(new[] { "OPMODE Run" }, ts.OperationModesForGroup.Values.Single());
             Assert.Equal("LTT", engine.StationOptions.StationID);

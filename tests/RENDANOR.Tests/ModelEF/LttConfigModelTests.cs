@@ -204,6 +204,14 @@ namespace RENDANOR.Tests.ModelEF
                 {
                     var group = m.TestGroups.Single(x => x.Name == "G1");
                     Assert.Equal(new[] { "All=1", "Other=d", "Own=a" }, m.GetOperationModeParameters(group, "Run").Select(x => x.Name + "=" + x.Value).OrderBy(x => x).ToArray());
+
+                    // A parameter the sequence no longer lists is deleted for every group.
+                    m.SyncOpModeParametersWithTestSequence(m.InsertOperationMode("Run"), new[] { new Parameter { Name = "All", Value = "2", Type = ParameterType.NUMBER } });
+                    m.SaveChanges();
+                }
+                using (var m = new LttConfigModel())
+                {
+                    Assert.Equal(new[] { "All" }, m.OperationModeParameters.Select(x => x.Name).ToArray());
                 }
             }
         }

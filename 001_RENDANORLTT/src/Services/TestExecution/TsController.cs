@@ -1767,7 +1767,7 @@ namespace RENDANOR.LTT.Services.TestExecution
                     {
                         var opModeModel = model.InsertOperationMode(opModeName);
 
-                        opModeModel.OperationModeParameters.Clear();
+                        model.OperationModeParameters.RemoveRange(opModeModel.OperationModeParameters.ToList());
 
                         opModesWithoutParams.Add(opModeName);
                     }
