@@ -390,8 +390,8 @@ namespace RENDANOR.LTT.HistoryConverter.Converter
             sqlQuery += "VALUES(";
 
 
-            // When the Info column is empty or missing the Action field is written blank; otherwise Action
-            // already holds the Info text copied in ProcessInfoCatColumns.
+            // When the Info column is empty or missing the Action field is written blank;
+            // otherwise Action already holds the Info text copied in ProcessInfoCatColumns.
             if (!HasColumn(HistoryColumnID.Info) || string.IsNullOrEmpty(columns[ColumnConfig.GetIndex(HistoryColumnID.Info)]))
             {
                 sqlQuery += "(' '),";
@@ -531,7 +531,7 @@ namespace RENDANOR.LTT.HistoryConverter.Converter
             // otherwise an empty Category becomes a single space. It is read from values, as an
             // Info column ahead of Category already holds the marker in columns; its quotes are
             // stripped here, as an Info column after Category has not been stripped yet.
-            if (ColumnConfig.GetIndex(HistoryColumnID.Info) >= 0 && !(string.IsNullOrEmpty(values[ColumnConfig.GetIndex(HistoryColumnID.Info)])))
+            if (HasColumn(HistoryColumnID.Info) && !(string.IsNullOrEmpty(values[ColumnConfig.GetIndex(HistoryColumnID.Info)])))
             {
                 columns[ColumnConfig.GetIndex(HistoryColumnID.Category)] = values[ColumnConfig.GetIndex(HistoryColumnID.Info)].Replace("\"", "").Replace("'", "");
             }
@@ -676,7 +676,7 @@ namespace RENDANOR.LTT.HistoryConverter.Converter
             }
         }
 
-        private bool HasColumn(HistoryColumnID id)
+        private static bool HasColumn(HistoryColumnID id)
         {
             // A negative index means the configuration has no such column, and the insert uses its
             // default instead.

@@ -352,7 +352,7 @@ namespace RENDANOR.LTT.ViewModels.Dialogs.TestStationOverview
                 return;
             }
             var browser = ServiceLocator.Resolve<IFolderBrowserDialog>();
-            browser.InitialDirectory = saveGlobal != null ? System.IO.Directory.GetParent(saveGlobal).FullName : "";
+            browser.InitialDirectory = System.IO.Directory.GetParent(saveGlobal).FullName;
             browser.Title = Resources.Resources.TXT_SAVE_OVERVIEW_AS;
             browser.ShowNewFolderButton = true;
             if (ServiceLocator.Resolve<IDialogService>().ShowFolderBrowserDialog(browser, null) is true)
