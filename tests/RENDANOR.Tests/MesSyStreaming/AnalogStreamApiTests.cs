@@ -20,7 +20,22 @@ namespace RENDANOR.Tests.MesSyStreaming
     {
         readonly string directory = Path.Combine(Path.GetTempPath(), "rendanor-messy-" + Guid.NewGuid().ToString("N"));
 
-        public void Dispose() => Directory.Delete(directory, true);
+        public void Dispose()
+        {
+            if (Directory.Exists(directory))
+                Directory.Delete(directory, true);
+        }
+
+        /// <summary>
+        /// The analog device: a listener on a free loopback port.
+        /// </summary>
+        static TcpListener Device(out int port)
+        {
+            var device = new TcpListener(IPAddress.Loopback, 0);
+            device.Start();
+            port = ((IPEndPoint)device.LocalEndpoint).Port;
+            return device;
+        }
 
         /// <summary>
         /// One record of the analog device: 129 big-endian channels (the last one 0x7FFF), the
@@ -45,9 +60,7 @@ namespace RENDANOR.Tests.MesSyStreaming
         public void FileStream_StartsOnTheDeviceAndStopsIntoAClosedTdmsFile()
         {
             Assert.Equal(0xE5CC, CRC.CRC16_CCITT_0x1D0F(System.Text.Encoding.ASCII.GetBytes("123456789")));
-            var device = new TcpListener(IPAddress.Loopback, 0);
-            device.Start();
-            int port = ((IPEndPoint)device.LocalEndpoint).Port;
+            var device = Device(out int port);
             var start = new DateTime(2024, 2, 2, 9, 0, 0, DateTimeKind.Utc);
             var badRecord = Record(7, 7, start);
             badRecord[267] ^= 1;
@@ -104,11 +117,7 @@ namespace RENDANOR.Tests.MesSyStreaming
         [Fact]
         public void AnalogStreamPublisher_PublishesEachRecordAsOneDataSetWithItsTime()
         {
-            // Nothing is written here, but Dispose deletes the directory.
-            Directory.CreateDirectory(directory);
-            var device = new TcpListener(IPAddress.Loopback, 0);
-            device.Start();
-            int port = ((IPEndPoint)device.LocalEndpoint).Port;
+            var device = Device(out int port);
             var start = new DateTime(2024, 2, 2, 9, 0, 0, DateTimeKind.Utc);
             var channel1 = new SubscribedAnalogChannel("127.0.0.1", port, 1, new TdmsFileDestination("Analog", "A1"));
             var aggregator = new EventAggregator();
@@ -133,11 +142,7 @@ namespace RENDANOR.Tests.MesSyStreaming
         [Fact]
         public void AnalogStreamPublisher_KeepsCountingTicksThatFailed()
         {
-            // Nothing is written here, but Dispose deletes the directory.
-            Directory.CreateDirectory(directory);
-            var device = new TcpListener(IPAddress.Loopback, 0);
-            device.Start();
-            int port = ((IPEndPoint)device.LocalEndpoint).Port;
+            var device = Device(out int port);
             var channel1 = new SubscribedAnalogChannel("127.0.0.1", port, 1, new TdmsFileDestination("Analog", "A1"));
             var aggregator = new EventAggregator();
             // Each published record fails in its subscriber, so each tick with a record fails.
@@ -161,11 +166,7 @@ namespace RENDANOR.Tests.MesSyStreaming
         [Fact]
         public void AnalogStreamPublisher_StopsTickingAfterAFailedConnect()
         {
-            // Nothing is written here, but Dispose deletes the directory.
-            Directory.CreateDirectory(directory);
-            var device = new TcpListener(IPAddress.Loopback, 0);
-            device.Start();
-            int port = ((IPEndPoint)device.LocalEndpoint).Port;
+            var device = Device(out int port);
             device.Stop();
             var publisher = AnalogStreamPublisher(new EventAggregator(), port);
             // Nothing listens, so the connect fails after the timer was started.
@@ -182,11 +183,7 @@ namespace RENDANOR.Tests.MesSyStreaming
         [Fact]
         public void Trace_GivesEmptyWaveformsWhenNothingWasTraced()
         {
-            // Nothing is written here, but Dispose deletes the directory.
-            Directory.CreateDirectory(directory);
-            var device = new TcpListener(IPAddress.Loopback, 0);
-            device.Start();
-            int port = ((IPEndPoint)device.LocalEndpoint).Port;
+            var device = Device(out int port);
             var subscription = new AnalogSubscriptionList();
             subscription.AddSubscription("127.0.0.1", port, 0, "Analog", "A0");
             var selection = new AnalogWaveSelection();
